@@ -1,0 +1,103 @@
+using UnityEngine;
+
+/// <summary>
+/// Drives tappable background objects: plays a requested clip, then falls back to a random idle
+/// clip.
+/// </summary>
+public class EnvAnimationController : MonoBehaviour {
+	
+	public delegate void EnvAnimation_EventHandler();
+	public static event EnvAnimation_EventHandler EnvAnimationActive;	
+	
+	public delegate void PlayingEnvAnimationAuido_EventHandler(bool isPlaying,GameObject objName);
+	public static event PlayingEnvAnimationAuido_EventHandler PlayingEnvAnimationAudio;	
+	
+	public EnvObjAnimation[] envObject;
+	
+	private GameController gameController;
+	private bool[] envObjectAnimationing;
+	private string currentAnimation;
+	private bool _isPlayingAnimation;
+	
+	public void Start () {
+		// Parallel to envObject: true while that object has a clip running and needs no new idle.
+		envObjectAnimationing = new bool[envObject.Length];
+		gameController = GameObject.FindWithTag("gameController").GetComponent<GameController>();
+		
+		
+		for(int j =0; j< envObjectAnimationing.Length; j++){
+			envObjectAnimationing[j] = false;
+			for(int i = 0; i < envObject[j].bundleEff.Length; i++){
+				ParticleEmitter emitter = envObject[j].bundleEff[i].particleEmitter;
+				// Emitters start off so effects only show during a requested animation.
+				emitter.emit = false;
+			}
+		}
+		_isPlayingAnimation = false;
+	}
+	
+	/// <summary>
+	/// effType below zero means no particle effect; otherwise it indexes bundleEff of object i.
+	/// </summary>
+	public void playAnimation(string eat,int i,int effType, AudioClip animationAC){
+	       Animation anim = envObject[i].envObj.GetComponentInChildren<Animation>();
+	       anim.CrossFade(eat);
+	       currentAnimation = eat;
+	
+		
+		if(animationAC !=  null){
+			AudioController.PlayOneShot(animationAC);
+			if(PlayingEnvAnimationAudio != null){
+				GameObject envObjGO = envObject[i].envObj;
+				PlayingEnvAnimationAudio(true, envObjGO);
+			}
+		}
+		if(effType >= 0){
+			// effType must be below bundleEff.Length for this object.
+			ParticleEmitter emitter = envObject[i].bundleEff[effType].particleEmitter;
+			emitter.emit = true;
+		}
+		_isPlayingAnimation = true;
+		envObjectAnimationing[i] = true;
+	}
+	
+	public void Update () {
+		for(int envI = 0; envI < envObject.Length; envI++){
+			Animation anim = envObject[envI].envObj.GetComponentInChildren<Animation>();
+			
+			// Any object without a playing clip raises EnvAnimationActive, every frame until a new
+			// clip starts.
+			if(anim.animation.isPlaying == false){
+				envObjectAnimationing[envI] = false;
+				
+				for(int i = 0; i < envObject[envI].bundleEff.Length; i++){
+					ParticleEmitter emitter = envObject[envI].bundleEff[i].particleEmitter;
+					emitter.emit = false;
+				}
+				
+				if(EnvAnimationActive != null){
+					EnvAnimationActive();
+				}
+			}
+			
+			// Picks idle0 up to idle(n-1) at random, where n is the idle count stored under the
+			// object's name.
+			if(envObjectAnimationing[envI] == false){
+				string envObjectName = envObject[envI].envObj.name;
+				if(PlayingEnvAnimationAudio != null){
+					GameObject envObjGO = envObject[envI].envObj;
+					PlayingEnvAnimationAudio(false, envObjGO);
+				}
+				
+				
+				// The GameObject's name is the lookup key, so it must match an entry in
+				// envAnimations.
+				int noOfIdleAnimation = gameController.envAnimations[envObjectName].noOfIdleAnimation;
+				int animationType = Random.Range(0, noOfIdleAnimation);
+				anim.animation.Play("idle"+animationType);	
+				envObjectAnimationing[envI] = true;
+			}
+		}
+	}
+	
+}

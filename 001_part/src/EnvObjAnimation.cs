@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[System.Serializable] 
+public class EnvObjAnimation {
+	public GameObject envObj;
+	public GameObject[] bundleEff;
+}

@@ -1,0 +1,19 @@
+using UnityEngine;
+
+public class MiniGameStageData : MonoBehaviour {
+	
+	public MiniGameController miniGameController;
+
+	// Use this for initialization
+	public void Start () {
+		initStage();
+	}
+	
+	/// <summary>
+	/// Reads the stage count and nothing else.
+	/// </summary>
+	public void initStage(){
+		int numOfAdd = miniGameController.miniGameStage.Count;
+		
+	}
+}

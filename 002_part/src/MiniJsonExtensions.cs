@@ -1,0 +1,32 @@
+using System.Collections;
+using System.Collections.Generic;
+
+/// <summary>
+/// The decode helpers return null when the JSON's top level is not of the requested type, because
+/// of the as cast.
+/// </summary>
+public static class MiniJsonExtensions
+{
+	public static string toJson( this Hashtable obj )
+	{
+		return MiniJSON.jsonEncode( obj );
+	}
+	
+	
+	public static string toJson( this Dictionary<string,string> obj )
+	{
+		return MiniJSON.jsonEncode( obj );
+	}
+	
+	
+	public static ArrayList arrayListFromJson( this string json )
+	{
+		return MiniJSON.jsonDecode( json ) as ArrayList;
+	}
+	
+	
+	public static Hashtable hashtableFromJson( this string json )
+	{
+		return MiniJSON.jsonDecode( json ) as Hashtable;
+	}
+}

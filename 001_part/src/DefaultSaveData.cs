@@ -22,7 +22,7 @@ public class DefaultSaveData {
         instance.currentClothes = 0;
         instance.currentBackgroundType = "normal";
         // On other platforms currentBackground keeps the SaveData default.
-        if (CurrentPlatformSetting.getCurrentPlatform() == Platform.iOS)
+        if (CurrentPlatformSetting.getCurrentPlatform() == Platform.IOS_Iphone)
         {
             instance.currentBackground = 0;
         }
@@ -85,7 +85,7 @@ public class DefaultSaveData {
         {
             // Owned background index matches currentBackground above: 0 on iOS, 3 on Android; e.g.
             // with 5 backgrounds on Android only index 3 is owned.
-            if (CurrentPlatformSetting.getCurrentPlatform() == Platform.iOS)
+            if (CurrentPlatformSetting.getCurrentPlatform() == Platform.IOS_Iphone)
             {
                 defaultUnlock = 0;
             }

@@ -53,39 +53,6 @@ public enum ButtonMode
 	HideAll
 }
 
-public enum ButtonType
-{
-	TrainingMode,
-	ItemTrainingMode,
-	DrinkMode,
-	FoodMode,
-	SPMode,
-	Shopping,
-	Purchase,
-	Milk,
-	Juice,
-	Cookie,
-	IceCream,
-	Lolipop,
-	RecorderControl,
-	CamMode,
-	ResetEmotion,
-	MoreGame,
-	Home,
-	Special1,
-	Special2,
-	RecorderCancel,
-	ScreenDetector,
-	HelpButton,
-	BubbleGame,
-	SpecialMode,
-	BuyRemoveAdBtn,
-	/// <summary>
-	/// default(ButtonType) is TrainingMode, not None.
-	/// </summary>
-	None
-}
-
 public enum ClickRating
 {
 	Prefect,
@@ -147,7 +114,11 @@ public enum GameMode
 	Tutor,
 	SpecialMode,
 	PurchaseItem,
-	Gifting
+	Gifting,
+	CatchMode,
+	HideMode,
+	RecorderOptionGameMode,
+	ShoppingGameMode
 }
 
 public enum GiftState
@@ -197,6 +168,11 @@ public enum ItemPageType
 	PreviousPage,
 	NextPage,
 	Close
+}
+
+public enum LocalizationVersion
+{
+	Default
 }
 
 public enum MiniGameBtnType
@@ -253,17 +229,20 @@ public enum PageType
 	ItemTraining
 }
 
+public enum Platform
+{
+	IOS_Iphone,
+	IOS_Ipad,
+	Android,
+	Default
+}
+
 public enum PlayModeAnimationState
 {
 	Idle,
 	Ready,
 	Playing,
 	Finish
-}
-
-public enum PopUpBtnType
-{
-	OK
 }
 
 public enum PopUpType
@@ -293,4 +272,14 @@ public enum RotateCamMode
 	RotateCam,
 	GameCam,
 	PlayingMode
+}
+
+public enum ScreenDetectPost
+{
+	None
+}
+
+public enum SharedObj
+{
+	Env
 }

@@ -651,6 +651,7 @@ public class GameController : MonoBehaviour
             StoreKitController.purchaseProduct(CurrentPlatformSetting.productIds[index], 1);
 
             CancelInvoke("storeKitTimeOut");
+            InvokeRepeating("storeKitTimeOut", storeKitTimeLimit, storeKitTimeLimit);
 
             FlurryController.LogEvent("In App Purchase - Enter in App Purchase");
 

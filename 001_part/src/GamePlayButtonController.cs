@@ -381,10 +381,10 @@ public class GamePlayButtonController : MonoBehaviour {
 		case ButtonType.HelpButton:
 			// On a platform that is neither iPhone nor Android no tutor page is shown, yet the
 			// mode still becomes Tutor.
-			if(CurrentPlatformSetting.getCurrentPlatform() == Platform.IPHONE || CurrentPlatformSetting.getCurrentPlatform() == Platform.IPHONE_RETINA){
+			if(CurrentPlatformSetting.getCurrentPlatform() == Platform.IOS_Iphone || CurrentPlatformSetting.getCurrentPlatform() == Platform.IOS_Iphone){
 				_uiDialogManager.dialogDisplay(DialogType.TutorPageIOS);
 			}
-			else if(CurrentPlatformSetting.getCurrentPlatform() == Platform.ANDROID){
+			else if(CurrentPlatformSetting.getCurrentPlatform() == Platform.Android){
 				_uiDialogManager.dialogDisplay(DialogType.TutorPageAndroid);
 			}
 			screenDetector.SetActiveRecursively(true);
@@ -747,9 +747,9 @@ public class GamePlayButtonController : MonoBehaviour {
 				screenDetector.SetActiveRecursively(false);
 				_animationResolver.EatSnack();
 				changeToNeedFinishAnimationMode(true);
-				// Above the food's effect limit a thinking animation plays instead, so that
+				// At or above the food's effect limit a thinking animation plays instead, so that
 				// animation's name is awaited.
-				if(_gameController.getCurrentEmotion() <= _gameController.getFoodEffLimit(FoodType.Cookie)){
+				if(_gameController.getCurrentEmotion() < _gameController.getFoodEffLimit(FoodType.Cookie)){
 					//Normal Animation
 					previousPlayAnimation = "snack";
 				}else{
@@ -788,7 +788,7 @@ public class GamePlayButtonController : MonoBehaviour {
 				_animationResolver.DrinkMilk();
 				changeToNeedFinishAnimationMode(true);
 				//need animation end to reset idle and mode
-				if(_gameController.getCurrentEmotion() <= _gameController.getFoodEffLimit(FoodType.Milk)){
+				if(_gameController.getCurrentEmotion() < _gameController.getFoodEffLimit(FoodType.Milk)){
 					//Normal Animation
 					previousPlayAnimation = "milk";
 				}else{

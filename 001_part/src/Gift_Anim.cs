@@ -1,18 +1,6 @@
 using UnityEngine;
 
 /// <summary>
-/// States of the gift, in the order they run.
-/// </summary>
-public enum GiftState {
-	Hide,
-	Start,
-	CloseIdle,
-	Open,
-	OpenIdle,
-	Exit
-}
-
-/// <summary>
 /// Plays the gift fall, idle, open and exit animations, with each step allowed only from the state
 /// before it.
 /// </summary>

@@ -179,10 +179,3 @@ public class PopUpDialog : MonoBehaviour {
         }
     }
 }
-public enum PopUpType
-{
-    LevelUp,
-    DailyBonus,
-    CantConnect,
-    TapjayGetPoint,
-}

@@ -24,7 +24,7 @@ public class GUI3D : MonoBehaviour
     void Awake()
     {
         // On iPad and Default the target is a fixed 4:3; Android uses the actual screen size.
-        if (CurrentPlatformSetting.currentPlatform == Platform.IPad ||
+        if (CurrentPlatformSetting.currentPlatform == Platform.IOS_Ipad ||
 		    CurrentPlatformSetting.currentPlatform == Platform.Default)
         {
             if (Screen.height > Screen.width)

@@ -293,7 +293,7 @@ public class GestureRegconition : MonoBehaviour {
 		List<List<int>> dist = fill2DTable(n, m, 0);
 
 		for (i = 1; i <= a.Count; i++) {
-				for (j = 1; j < b.Count; j++) {
+				for (j = 1; j <= b.Count; j++) {
 						curr[i][j] = difAngle(a[(i - 1)], b[(j - 1)]);
 				}
 		}
@@ -311,7 +311,7 @@ public class GestureRegconition : MonoBehaviour {
 		int cost = 0;
 		for (i = 1; i <= a.Count; i++) {
 
-				for (j = 1; j < b.Count; j++) {
+				for (j = 1; j <= b.Count; j++) {
 						cost = curr[i][j];
 						int l = dist[i - 1][j] + cost;
 						int right = dist[i][j - 1] + cost;
@@ -322,8 +322,6 @@ public class GestureRegconition : MonoBehaviour {
 				}
 		}
 		
-		// Only columns below b.Count are filled. With fewer than two captured moves this reads
-		// column 0, which holds 100000 for any pattern not starting with -1.
-		return dist[a.Count][ (int) Mathf.Clamp(b.Count -1, 0, Mathf.Infinity) ];
+		return dist[a.Count][b.Count];
 	}
 }

@@ -1,0 +1,381 @@
+using UnityEngine;
+using static SceneKit;
+
+/// <summary>
+/// The main scene: the pet with its clips, props and touch regions, the cameras and finger managers,
+/// the game controller with its 3D interface (button groups, dialogs, pop-up, bar), the background
+/// spawn point, the gift and the other-apps panel.
+/// </summary>
+public static class MainSceneBuilder
+{
+    public static void Build()
+    {
+        Camera uiCam = UICamera("UICamera");
+        GameObject camGo = new GameObject("Main Camera");
+        camGo.tag = "MainCamera";
+        Camera mainCam = camGo.AddComponent<Camera>();
+        mainCam.cullingMask = 1 << CharLayer;
+
+        GameObject pet = Pet();
+        TouchOrbit orbit = camGo.AddComponent<TouchOrbit>();
+        orbit.target = pet.transform.Find("CharMidPoint");
+        orbit.distance = 1.5f;
+        orbit.minDistance = 1f;
+        orbit.maxDistance = 3f;
+        orbit.rotateSpeed = 10f;
+        orbit.zoomSpeed = 10f;
+        orbit.translateSpeed = 10f;
+        orbit.xSensitivity = 0.5f;
+        orbit.ySensitivity = 0.5f;
+        orbit.xMinLimit = -360f;
+        orbit.xMaxLimit = 360f;
+        orbit.yMinLimit = -20f;
+        orbit.yMaxLimit = 60f;
+        orbit.zoomSensitivity = 2f;
+        orbit.translateSensitivity = 1f;
+        orbit.minOffset = new Vector2(-0.5f, -0.5f);
+        orbit.maxOffset = new Vector2(0.5f, 0.5f);
+        camGo.AddComponent<TouchOrbitControl>().enabled = false;
+
+        FingerManager petFingers = Fingers("InteractiveFingerManager", mainCam, CharLayer);
+        petFingers.checkFirstHitOnly = true;
+        FingerManager uiFingers = Fingers("UIFingerManager", uiCam, UILayer);
+        uiFingers.checkFirstHitOnly = true;
+
+        GameObject bgManager = Obj("BackgroundManager", null, 0, 0, 1f);
+        bgManager.tag = "backgroundManager";
+        bgManager.layer = CharLayer;
+        bgManager.AddComponent<BackgroundManager>().spwanTran = Obj("SpawnPoint", bgManager).transform;
+
+        GameObject extra = Obj("ExtraProps", null, 0, 0, 0.5f);
+        extra.tag = "extraProps";
+        Obj("ExtraProp", extra).AddComponent<ExtraProps>();
+
+        GameObject shadow = Obj("FakeShadow", null, 0, -0.45f, 0);
+        FakeShadow fs = new GameObject("FakeShadowController").AddComponent<FakeShadow>();
+        fs.CharMidPointObj = pet.transform.Find("CharMidPoint").gameObject;
+        fs.fakeShadow = shadow;
+
+        GameObject gestures = new GameObject("Gestures");
+        GestureController gc = gestures.AddComponent<GestureController>();
+        gc.gestureRegconition = gestures.AddComponent<GestureRegconition>();
+        gc.definitionFile = (TextAsset)Resources.Load("XML/gestureDefinition");
+        gc.useDefinitionFile = true;
+        gc.autoStart = true;
+        gc.gestureDefinitions = new GestureDefinition[0];
+
+        new GameObject("AnimationAudioManager").AddComponent<AnimationAudioManager>();
+        Controller(pet, uiFingers, petFingers);
+        AppPanel(uiCam);
+    }
+
+    static GameObject Pet()
+    {
+        GameObject pet = Obj("Cuby", null, 0, 0, 0);
+        pet.tag = "mainChar";
+        pet.layer = CharLayer;
+        Obj("CharMidPoint", pet);
+        AnimationData data = XMLSerializer.DeserializeObject2<AnimationData>(((TextAsset)Resources.Load("XML/animationData")).text);
+        Animation anim = pet.AddComponent<Animation>();
+        foreach (PrimaryAnimationData pad in data.primaryAnimationData)
+        {
+            anim.AddClip(pad.animationName, pad.animationName.StartsWith("idle") ? 2f : 1.5f);
+        }
+
+        BundledAnimationsObject bundled = pet.AddComponent<BundledAnimationsObject>();
+        System.Collections.Generic.List<Animation> props = new System.Collections.Generic.List<Animation>();
+        foreach (PrimaryAnimationData pad in data.primaryAnimationData)
+        {
+            foreach (BundledAnimationDataInfo b in pad.bundledAnimationDataInfo)
+            {
+                if (pet.transform.Find(b.ObjectName) == null)
+                {
+                    GameObject prop = Obj(b.ObjectName, pet);
+                    prop.AddComponent<Renderer>();
+                    props.Add(Clips(prop, 1.5f, b.clip));
+                    prop.active = false;
+                }
+            }
+        }
+        props.Add(Ball(pet));
+        bundled.animationObj = props.ToArray();
+
+        AnimationDataSource source = pet.AddComponent<AnimationDataSource>();
+        source.bundledAnimationObject = bundled;
+        pet.AddComponent<AnimationController>().animationDataSource = source;
+
+        CharClothes clothes = pet.AddComponent<CharClothes>();
+        clothes.charBodyTexture = Obj("Body", pet);
+        clothes.charBodyTexture.AddComponent<Renderer>().materials = new Material[] { new Material(), new Material() };
+        clothes.charHairTexture = Obj("Hair", pet);
+        clothes.charHairTexture.AddComponent<Renderer>();
+
+        Region("Head", pet, InteractionMovement.Head, 0, 0.35f, 0.25f);
+        Region("LeftHand", pet, InteractionMovement.LHand, -0.28f, 0.05f, 0.15f);
+        Region("RightHand", pet, InteractionMovement.RHand, 0.28f, 0.05f, 0.15f);
+        Region("LeftFoot", pet, InteractionMovement.LFoot, -0.12f, -0.35f, 0.12f);
+        Region("RightFoot", pet, InteractionMovement.RFoot, 0.12f, -0.35f, 0.12f);
+        Region("Tummy", pet, InteractionMovement.Body, 0, 0.02f, 0.25f);
+        Region("PeekabooTree0", pet, InteractionMovement.PeekabooTree0, -0.45f, 0.2f, 0.2f);
+        Region("PeekabooTree1", pet, InteractionMovement.PeekabooTree1, 0.45f, 0.2f, 0.2f);
+        GameObject full = Region("FullScreen", pet, InteractionMovement.FullScreen, 0, 0, 20f);
+        full.transform.localPosition = new Vector3(0, 0, 3f);
+        return pet;
+    }
+
+    static GameObject Region(string name, GameObject pet, InteractionMovement im, float x, float y, float size)
+    {
+        GameObject go = Target(name, pet, x, y, size);
+        go.AddComponent<InteractiveDetector>().interactionMovement = im;
+        return go;
+    }
+
+    /// <summary>The ball the pet plays with: a shared prop, switched on by backgrounds that list it.</summary>
+    static Animation Ball(GameObject pet)
+    {
+        GameObject ball = Target("Env", pet, 0.3f, -0.3f, 0.15f);
+        Animation anim = Clips(ball, 1f, "ball_idle", "ball_start", "ball_playing", "ball_play_idle", "ball_end");
+        PlayModeObjAnimationController pm = ball.AddComponent<PlayModeObjAnimationController>();
+        pm.interactiveObj = anim;
+        pm.idleAnimation = "ball_idle";
+        pm.startAnimation = "ball_start";
+        pm.playingAnimation = "ball_playing";
+        pm.playIdleAnimation = "ball_play_idle";
+        pm.endAnimation = "ball_end";
+        ball.AddComponent<ObjAnimationDetector>().sharedObj = SharedObj.Env;
+        ball.active = false;
+        return anim;
+    }
+
+    static void Controller(GameObject pet, FingerManager uiFingers, FingerManager petFingers)
+    {
+        GameObject root = Obj("GameController", null, 0, 0, 0);
+        root.tag = "gameController";
+        root.layer = UILayer;
+        GameController gc = root.AddComponent<GameController>();
+        GamePlayButtonController gpbc = root.AddComponent<GamePlayButtonController>();
+        AnimationResolver ar = root.AddComponent<AnimationResolver>();
+        root.AddComponent<InteractiveController>();
+        root.AddComponent<ItemManager>();
+        OptionsController oc = root.AddComponent<OptionsController>();
+        oc.BtnOn = (Texture)Resources.Load("UI/Generics/OptionOn");
+        oc.BtnOff = (Texture)Resources.Load("UI/Generics/OptionOff");
+        root.AddComponent<PurchaseManager>();
+        gc.interactiveFingerManager = petFingers;
+        gc.uiFingerManager = uiFingers;
+        gc.pointToMealRatio = 1;
+
+        ar.musicEff = Obj("MusicEff", pet);
+        Obj("Notes", ar.musicEff).AddComponent<ParticleEmitter>();
+        ar.lipsEff = Obj("LipsEff", pet);
+        Obj("Lips", ar.lipsEff).AddComponent<ParticleEmitter>();
+        ar.bubbleIcon = Obj("ThinkingBubble", root, 1.2f, 1.5f, 0);
+        ar.bubbleIcon.AddComponent<Renderer>();
+        ar.thinkingDisplayIcon = Obj("ThinkingIcon", ar.bubbleIcon);
+        ar.thinkingDisplayIcon.AddComponent<Renderer>();
+        ar.thinkingIcon = new Texture[] { (Texture)Resources.Load("UI/thinking/food"), (Texture)Resources.Load("UI/thinking/play") };
+
+        GameObject buttons = Obj("ButtonPlace", root);
+        gpbc.buttonPlace = buttons;
+        GameObject bottom = Obj("BottomBar", buttons);
+        Buttons(bottom, -4.3f, ButtonType.FoodMode, ButtonType.DrinkMode, ButtonType.SpecialMode, ButtonType.Shopping, ButtonType.BubbleGame, ButtonType.RecorderControl);
+        GameObject top = Obj("TopBar", buttons);
+        Buttons(top, 4.4f, ButtonType.MoreGame, ButtonType.ResetEmotion, ButtonType.None, ButtonType.None, ButtonType.None, ButtonType.BuyRemoveAdBtn);
+        gc.buyAdBtn = top.transform.Find("BuyRemoveAdBtn").gameObject;
+        GameObject home = Obj("HomeButton", buttons);
+        Button(home, ButtonType.Home, -2.6f, 3.4f);
+        GameObject cam = Obj("CamModeGroup", buttons);
+        Button(cam, ButtonType.CamMode, 2.6f, 3.4f);
+        gpbc.tutorButton = Button(cam, ButtonType.HelpButton, 2.6f, 2.5f);
+        gpbc.screenDetector = Button(root, ButtonType.ScreenDetector, 0, 0);
+        gpbc.screenDetector.GetComponent<BoxCollider>().size = new Vector3(20, 20, 0.1f);
+        gpbc.screenDetector.transform.localPosition = new Vector3(0, 0, 5);
+        gpbc.screenDetector.active = false;
+
+        UIDialogManager udm = Obj("UIDialogManager", root).AddComponent<UIDialogManager>();
+        udm.buttonInfo = new DialogInfo[] { Slide(bottom, 0, -3), Slide(top, 0, 3), Slide(home, -4, 0), Slide(cam, 4, 0) };
+        GameObject purchase = Dialog(root, "PurchaseFoodDialog");
+        int slot = 0;
+        foreach (PurchaseBtnType t in new PurchaseBtnType[] { PurchaseBtnType.FirstIcon, PurchaseBtnType.SecondIcon, PurchaseBtnType.ThirdIcon, PurchaseBtnType.FourthIcon, PurchaseBtnType.FreeIcon, PurchaseBtnType.Cancel })
+        {
+            Target<PurchaseBtn>(t.ToString(), purchase, -2.5f + slot++, 0.5f, 0.8f).purchaseBtnType = t;
+        }
+        GameObject drink = Dialog(root, "DrinkDialog");
+        Button(drink, ButtonType.Milk, -1, -3);
+        Button(drink, ButtonType.Juice, 1, -3);
+        gpbc.juiceOwned = Text("JuiceOwned", drink, 1, -3.6f);
+        GameObject food = Dialog(root, "FoodDialog");
+        Button(food, ButtonType.Cookie, -1.5f, -3);
+        Button(food, ButtonType.IceCream, 0, -3);
+        Button(food, ButtonType.Lolipop, 1.5f, -3);
+        gpbc.iceCreamOwned = Text("IceCreamOwned", food, 0, -3.6f);
+        gpbc.lollipopOwned = Text("LollipopOwned", food, 1.5f, -3.6f);
+        GameObject items = ItemDialog(root, gc);
+        GameObject options = Dialog(root, "OptionsDialog");
+        Option(options, OptionsType.Recorder, -1);
+        Option(options, OptionsType.Notification, 1);
+        Button(options, ButtonType.RecorderCancel, 0, -1.5f);
+        GameObject popUp = PopUp(root);
+        GameObject tutorIOS = Dialog(root, "TutorPageIOS");
+        GameObject special = Dialog(root, "SpecialDialog");
+        Button(special, ButtonType.Special1, -1, -3);
+        Button(special, ButtonType.Special2, 1, -3);
+        GameObject tutorAndroid = Dialog(root, "TutorPageAndroid");
+        udm.dialogInfo = new DialogInfo[] { Slide(purchase, 20, 0), Slide(drink, 20, 0), Slide(food, 20, 0), Slide(items, 20, 0), Slide(options, 20, 0), Slide(popUp, 20, 0), Slide(tutorIOS, 20, 0), Slide(special, 20, 0), Slide(tutorAndroid, 20, 0) };
+
+        gc.displayBarObj = Bar(top);
+        gc.displayGameMode = Text("GameModeText", root, 0, 3.6f);
+        gc.screenBlocker = Obj("ScreenBlocker", root, 0, 0, -1);
+        gc.screenBlocker.active = false;
+        GiftAnimation gift = Obj("Gift", pet, 0, 0.8f, -0.2f).AddComponent<GiftAnimation>();
+        gift.giftAnimationObj = Clips(gift.gameObject, 1f, "gift_fall_idle", "gift_fall", "gift_idle", "gift_open", "gift_open_idle", "gift_exit");
+        gift.giftPe = Obj("GiftSparkle", gift.gameObject).AddComponent<ParticleEmitter>();
+        gc.giftAnimation = gift;
+    }
+
+    static GameObject Button(GameObject parent, ButtonType type, float x, float y)
+    {
+        GamePlayButton b = Target<GamePlayButton>(type.ToString(), parent, x, y, 0.8f);
+        b.buttonType = type;
+        return b.gameObject;
+    }
+
+    static void Buttons(GameObject group, float y, params ButtonType[] types)
+    {
+        for (int i = 0; i < types.Length; i++)
+        {
+            if (types[i] != ButtonType.None)
+            {
+                Button(group, types[i], -2.6f + i * 1.04f, y);
+            }
+        }
+    }
+
+    static GameObject Dialog(GameObject root, string name)
+    {
+        GameObject d = Obj(name, root, 20, 0, -0.5f);
+        d.AddComponent<Renderer>();
+        return d;
+    }
+
+    /// <summary>A group or dialog shown at its place and slid away by the given offset.</summary>
+    static DialogInfo Slide(GameObject go, float dx, float dy)
+    {
+        DialogInfo di = new DialogInfo();
+        di.dialogObj = go;
+        di.displayPosition = new Vector3(0, 0, go.transform.localPosition.z);
+        di.hidePosition = new Vector3(dx, dy, go.transform.localPosition.z);
+        di.dialogMovementType = DialogMovementType.MoveTo;
+        go.transform.localPosition = dx == 20 ? di.hidePosition : di.displayPosition;
+        return di;
+    }
+
+    static void Option(GameObject dialog, OptionsType type, float x)
+    {
+        GameObject go = Target(type.ToString(), dialog, x, 0, 0.8f);
+        go.AddComponent<OptionsBtn>().optionsType = type;
+        Text("State", go, 0, -0.5f);
+    }
+
+    static GameObject ItemDialog(GameObject root, GameController gc)
+    {
+        GameObject d = Dialog(root, "ItemDialog");
+        d.tag = "itemDialog";
+        DialogButtonCollector collector = d.AddComponent<DialogButtonCollector>();
+        collector.itemIcon = new GameObject[6];
+        for (int i = 0; i < 6; i++)
+        {
+            GameObject icon = Target("ItemIcon" + i, d, -1.5f + (i % 3) * 1.5f, 1.5f - (i / 3) * 1.5f, 1f);
+            ItemIconInfo info = icon.AddComponent<ItemIconInfo>();
+            info.itemIndex = i;
+            info.itemIconTexture = Obj("Picture", icon);
+            info.itemIconTexture.AddComponent<Renderer>();
+            info.lockIcon = Obj("Lock", icon);
+            info.unlockLvText = Text("UnlockLv", icon, 0, -0.4f);
+            icon.AddComponent<ItemIconBtn>();
+            collector.itemIcon[i] = icon;
+        }
+        ItemManager im = gc.GetComponent<ItemManager>();
+        im.clothesIcon = Page(d, ItemPageType.ClothesPage, "ClothesPage", -2, 3);
+        im.backgroundIcon = Page(d, ItemPageType.BackgroundPage, "BackgroundPage", 2, 3);
+        im.previousPageIcon = Page(d, ItemPageType.PreviousPage, "PreviousPage", -2, -1.5f);
+        im.nextPageIcon = Page(d, ItemPageType.NextPage, "NextPage", 2, -1.5f);
+        im.closeIcon = Page(d, ItemPageType.Close, "Close", 0, -3);
+        return d;
+    }
+
+    static GameObject Page(GameObject dialog, ItemPageType type, string name, float x, float y)
+    {
+        ItemPageBtn b = Target<ItemPageBtn>(name, dialog, x, y, 0.8f);
+        b.itemPageType = type;
+        return b.gameObject;
+    }
+
+    static GameObject PopUp(GameObject root)
+    {
+        GameObject d = Dialog(root, "PopUpDialog");
+        PopUpDialog p = d.AddComponent<PopUpDialog>();
+        p.titleText = Text("Title", d, 0, 2);
+        p.descriptionText = Text("Description", d, 0, 1.3f);
+        p.noOfTapjoyGet = Text("TapjoyCount", d, 0.8f, 0.3f);
+        p.displayIcon = Obj("Icon", d, 0, 0.3f, 0);
+        p.displayIcon.AddComponent<Renderer>();
+        p.squareIconBackground = Obj("IconBackground", d, 0, 0.3f, 0.1f);
+        p.tapjoyGiftIcon = Obj("TapjoyGift", d, 0, 0.3f, 0);
+        p.tapjoyGiftIcon.AddComponent<Renderer>();
+        p.levelUpSp = Obj("LevelUpSparkle", d);
+        Target<PopUpBtn>("OK", d, 0, -1.5f, 0.8f).popUpBtnType = PopUpBtnType.ClickOK;
+        return d;
+    }
+
+    static GameObject Bar(GameObject top)
+    {
+        GameObject barGo = Obj("HappyBar", top, 0, 3.7f, 0);
+        DisplayBar bar = barGo.AddComponent<DisplayBar>();
+        bar.displayBarObj = Obj("Bar", barGo);
+        bar.displayBarObj.AddComponent<Renderer>();
+        bar.displayPercertageObj = Obj("Gain", barGo, 0, 0.4f, 0);
+        Text("GainText", bar.displayPercertageObj, 0, 0);
+        bar.starPercertage = new GameObject[3];
+        for (int i = 0; i < 3; i++)
+        {
+            bar.starPercertage[i] = Obj("Star" + i, barGo, 0.9f + i * 0.3f, 0, 0);
+            bar.starPercertage[i].AddComponent<Renderer>();
+        }
+        bar.emptyStar = (Texture)Resources.Load("UI/Generics/StarEmpty");
+        bar.fillStar = (Texture)Resources.Load("UI/Generics/StarFill");
+        bar.displayCurrentPercertageText = Text("Percentage", barGo, -0.5f, 0);
+        bar.displayHappyLvText = Text("Level", barGo, -1.2f, 0);
+        bar.displayMaxText = Text("Max", barGo, -1.2f, 0);
+        bar.fadeInTime = 0.5f;
+        return barGo;
+    }
+
+    /// <summary>The other-apps panel, with its own finger manager and a button prefab.</summary>
+    static void AppPanel(Camera uiCam)
+    {
+        GameObject go = Obj("AppStatusPanel", null, 0, 0, -2);
+        go.layer = UILayer;
+        AppStatusPanelController c = go.AddComponent<AppStatusPanelController>();
+        AppStatusPanel panel = go.AddComponent<AppStatusPanel>();
+        c.appStatusPanel = panel;
+        c.fetchAppDataURL = "http://" + Scenes.Server + "/apps.xml";
+        c.searchItunesDataURL = "http://" + Scenes.Server + "/lookup?id=";
+        c.defaultAppDataFilePath = "defaultAppData.xml";
+        c.defaultThumbnail = (Texture2D)Resources.Load("UI/Generics/DefaultThumbnail");
+        c.fingerManager = Fingers("AppPanelFingerManager", uiCam, UILayer);
+        c.fingerManager.checkFirstHitOnly = true;
+        c.fingerManager.enabled = false;
+        DefaultAppDataGenerator gen = go.AddComponent<DefaultAppDataGenerator>();
+        gen.defaultAppDataTemplate = (TextAsset)Resources.Load("XML/defaultAppData");
+        c.defaultAppDataGenerator = gen;
+        panel.panel = Obj("Panel", go, 20, 0, 0).transform;
+        panel.container_btns = Obj("Buttons", panel.panel.gameObject).transform;
+        Target<AppsStatusPanelCloseButton>("ClosePanel", panel.panel.gameObject, 2.6f, 4f, 0.6f);
+        GameObject button = Target("AppButton", go, 0, 0, 1f);
+        AppStatusButton asb = button.AddComponent<AppStatusButton>();
+        asb.tm_name = Text("Name", button, 0, -0.6f);
+        panel.p_panelButton = button.transform;
+        button.active = false;
+    }
+}

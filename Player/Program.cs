@@ -1,0 +1,37 @@
+using System;
+using System.IO;
+using UnityEngine;
+
+/// <summary>
+/// Does Unity's part on the phone: registers the scenes, loads the first one, runs frames and plays
+/// the steps given on the command line, e.g. "tap FoodMode tap Cookie wait 5".
+/// </summary>
+public static class Program
+{
+    public static int Main(string[] args)
+    {
+        Scenes.RegisterAll();
+        Engine.LoadScene("Initialization");
+        Engine.Seconds(3f);
+        for (int i = 0; i < args.Length; i++)
+        {
+            string step = args[i];
+            string arg = i + 1 < args.Length ? args[i + 1] : null;
+            switch (step)
+            {
+                case "tap": Touches.Tap(arg); i++; break;
+                case "swipe": Touches.Swipe(arg, float.Parse(args[i + 2]), float.Parse(args[i + 3])); i += 3; break;
+                case "wait": Engine.Seconds(float.Parse(arg)); i++; break;
+                case "frames": Engine.Frames(int.Parse(arg)); i++; break;
+                case "escape": Engine.PressEscape(); Engine.Frame(); break;
+                case "alert": EtceteraAndroidManager.clickAlertButton(arg); Engine.Frames(2); i++; break;
+                case "gui": Engine.ClickGUI(arg); Engine.Frame(); i++; break;
+                default: Console.WriteLine("unknown step: " + step); return 2;
+            }
+        }
+        Engine.Frame();
+        Engine.Quit();
+        Console.WriteLine("save file: " + Path.Combine(Application.persistentDataPath, "savedata.xml"));
+        return 0;
+    }
+}

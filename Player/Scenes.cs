@@ -1,0 +1,96 @@
+using System.Collections.Generic;
+using UnityEngine;
+using static SceneKit;
+
+/// <summary>
+/// The scenes Unity would load, as code: each creates the objects the scripts expect, with their
+/// tags, components, children, colliders and clips, and sets the inspector fields they read.
+/// </summary>
+public static class Scenes
+{
+    /// <summary>Where the stand-in server listens; the URL fields of the scenes point at it.</summary>
+    public static string Server
+    {
+        get { return System.Environment.GetEnvironmentVariable("GAME_SERVER") ?? "127.0.0.1:8765"; }
+    }
+
+    public static void RegisterAll()
+    {
+        Engine.RegisterScene("Initialization", Initialization);
+        Engine.RegisterScene("MainScene", MainScene);
+        Engine.RegisterPrefab(FingerManager.DefaultResourcesPath, FingerManagerPrefab);
+        MainScenePrefabs.Register();
+        MiniGameScene.Register();
+    }
+
+    static GameObject FingerManagerPrefab()
+    {
+        GameObject go = new GameObject("fingerManager");
+        go.AddComponent<FingerManager>().onlyAllowOneManager = false;
+        return go;
+    }
+
+    /// <summary>The start scene: platform settings, services, and the managers kept for the game.</summary>
+    static void Initialization()
+    {
+        GameObject init = new GameObject("Initialization");
+        CurrentPlatformSetting cps = init.AddComponent<CurrentPlatformSetting>();
+        cps.platform = Application.platform == RuntimePlatform.IPhonePlayer ? Platform.IOS_Iphone : Platform.Android;
+        cps.switchPlatform = new SwitchPlatform[] { PlatformEntry(Platform.IOS_Iphone, "ios"), PlatformEntry(Platform.IOS_Ipad, "ipad"), PlatformEntry(Platform.Android, "android") };
+
+        GameObject tapjoy = new GameObject("TapjoyManager");
+        GameObject storeKit = new GameObject("StoreKitManager");
+        Initialization i = init.AddComponent<Initialization>();
+        i.tapjoyManager = tapjoy.AddComponent<TapjoyManager>();
+        i.storeKitManager = storeKit.AddComponent<StoreKitManager>();
+        storeKit.AddComponent<StoreKitController>();
+
+        new GameObject("RatingAgent").AddComponent<RatingAgent>();
+        new GameObject("AdController").AddComponent<AdController>();
+        new GameObject("CallHome").AddComponent<CallHome>()._bundle_ID = "com.example.cuby";
+        new GameObject("ComponentController").AddComponent<ComponentController>().componentAPIURL = "http://" + Server + "/api.php";
+
+        GameObject audio = new GameObject("AudioController");
+        AudioController ac = audio.AddComponent<AudioController>();
+        ac.BGMs = Clips("Audio/BGM/bgm", 1);
+        ac.SFXs = Clips("Audio/SFX/sfx", 6);
+
+        TextDictionary td = new GameObject("TextDictionary").AddComponent<TextDictionary>();
+        TextTable main = new TextTable();
+        main.ID = "Main";
+        main.texMapFile = (TextAsset)Resources.Load("XML/textMain");
+        td.textTables = new TextTable[] { main };
+    }
+
+    static SwitchPlatform PlatformEntry(Platform platform, string name)
+    {
+        SwitchPlatform sp = new SwitchPlatform();
+        sp.platform = platform;
+        sp.itunesID = "100000001";
+        sp.productKey = name + "-billing-key";
+        sp.productsIds = new string[] { "food.pack.small", "food.pack.medium", "food.pack.large", "food.unlimited", "ads.remove" };
+        sp.tapjoyID = name + "-tapjoy-app";
+        sp.tapjoySKey = name + "-tapjoy-secret";
+        sp.flurryID = name + "-flurry";
+        sp.admobID = name + "-admob";
+        sp.tapjoyPlayPerAction = new string[] { "ppa-special80", "ppa-special90", "ppa-levelup", "ppa-stage1", "ppa-stage2", "ppa-stage3" };
+        sp.screenOrientation = ScreenOrientation.Portrait;
+        sp.localizationVersion = LocalizationVersion.Default;
+        return sp;
+    }
+
+    static AudioClip[] Clips(string path, int count)
+    {
+        AudioClip[] clips = new AudioClip[count];
+        for (int i = 0; i < count; i++)
+        {
+            clips[i] = (AudioClip)Resources.Load(path + i);
+        }
+        return clips;
+    }
+
+    static void MainScene()
+    {
+        MainSceneBuilder.Build();
+    }
+}

@@ -1,0 +1,86 @@
+// Stand-in for the banner-ad plug-ins: iAd (AdBinding, AdManager), AdMob (AdMobBinding,
+// AdMobAndroid and the AdMobAdapter / AdMobAndroidAdapter wrappers). Nothing is drawn; Ads records
+// which banners are on screen.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public static class Ads
+{
+	/// The banners on screen ("iAd", "AdMob", "Tapjoy"), oldest first.
+	public static readonly List<string> Showing = new List<string>();
+
+	/// The banner shown last that is still on screen, or null.
+	public static string Banner { get { return Showing.Count == 0 ? null : Showing[Showing.Count - 1]; } }
+
+	internal static void Show(string banner)
+	{
+		Showing.Remove(banner);
+		Showing.Add(banner);
+		Debug.Log("Ads: " + banner + " banner shown");
+	}
+
+	internal static void Hide(string banner)
+	{
+		if (Showing.Remove(banner)) Debug.Log("Ads: " + banner + " banner removed");
+	}
+
+	internal static void Reset()
+	{
+		Showing.Clear();
+		AdBinding.Orientation = default(DeviceOrientation);
+		AdBinding.BannerOnBottom = false;
+	}
+}
+
+public class AdBinding
+{
+	public static DeviceOrientation Orientation;
+	public static bool BannerOnBottom;
+
+	public static void createAdBanner(bool bannerOnBottom)
+	{
+		BannerOnBottom = bannerOnBottom;
+		Ads.Show("iAd");
+		Native.Later(() => AdManager.ViewDidChange(Ads.Showing.Contains("iAd")));
+	}
+
+	public static void destroyAdBanner() { Ads.Hide("iAd"); }
+
+	public static void rotateToOrientation(DeviceOrientation orientation)
+	{
+		Orientation = orientation;
+		Debug.Log("AdBinding.rotateToOrientation: " + orientation);
+	}
+}
+
+public class AdManager : MonoBehaviour
+{
+	/// Raised when the iAd banner has loaded (true) or could not be shown (false).
+	public static event Action<bool> adViewDidChange;
+
+	internal static void ViewDidChange(bool shown)
+	{
+		if (adViewDidChange != null) adViewDidChange(shown);
+	}
+}
+
+public class AdMobBinding
+{
+	public static void destroyBanner() { Ads.Hide("AdMob"); }
+}
+
+public class AdMobAndroid
+{
+	public static void destroyBanner() { Ads.Hide("AdMob"); }
+}
+
+public class AdMobAdapter
+{
+	public static void createBanner(bool bannerOnBottom) { Ads.Show("AdMob"); }
+}
+
+public class AdMobAndroidAdapter
+{
+	public static void createBanner() { Ads.Show("AdMob"); }
+}

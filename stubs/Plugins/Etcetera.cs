@@ -1,0 +1,147 @@
+// Stand-in for the Prime31 Etcetera plug-ins: the iOS review prompt and local notifications, and
+// the Android alert dialog. Nothing is shown; each request is recorded and the user's answer is
+// given by a call (rate, clickAlertButton).
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class EtceteraBinding
+{
+	public class ReviewRequest
+	{
+		public int launchesUntilPrompt, hoursUntilPrompt;
+		public string title, message, url;
+	}
+
+	/// The last review prompt asked for; null until askForReview is called.
+	public static ReviewRequest LastReviewRequest;
+	public static int ReviewRequestCount;
+
+	public static void askForReview(int launchesUntilPrompt, int hoursUntilPrompt, string title, string message, string url)
+	{
+		LastReviewRequest = new ReviewRequest { launchesUntilPrompt = launchesUntilPrompt, hoursUntilPrompt = hoursUntilPrompt, title = title, message = message, url = url };
+		ReviewRequestCount++;
+		Debug.Log("EtceteraBinding.askForReview: " + launchesUntilPrompt + " launches, " + hoursUntilPrompt + " hours, \"" + title + "\" " + url);
+	}
+
+	/// The user taps "Rate" on the review prompt (a call made between frames): in the coming frame
+	/// every RatingAgent gets clickedRating. Returns false (and sends nothing) when no prompt was asked for.
+	public static bool rate()
+	{
+		if (LastReviewRequest == null)
+		{
+			Debug.Log("EtceteraBinding.rate: no review prompt was asked for");
+			return false;
+		}
+		Debug.Log("EtceteraBinding.rate: " + LastReviewRequest.url);
+		Native.Later(() => Native.Send("RatingAgent", "clickedRating", string.Empty), 0);
+		return true;
+	}
+
+	internal static void Reset()
+	{
+		LastReviewRequest = null;
+		ReviewRequestCount = 0;
+	}
+}
+
+public class EtceteraTwoBinding
+{
+	public class LocalNotification
+	{
+		public int secondsFromNow;
+		public string text, action;
+		public int badgeCount;
+		public string sound, launchImage;
+	}
+
+	/// The local notifications scheduled and not cancelled, in order.
+	public static readonly List<LocalNotification> Notifications = new List<LocalNotification>();
+	/// The demo-only calls (external screen, movie), one line each.
+	public static readonly List<string> Calls = new List<string>();
+
+	public static void cancelAllLocalNotifications()
+	{
+		Debug.Log("EtceteraTwoBinding.cancelAllLocalNotifications: " + Notifications.Count + " cancelled");
+		Notifications.Clear();
+	}
+
+	public static void scheduleLocalNotification(int secondsFromNow, string text, string action)
+	{
+		scheduleLocalNotification(secondsFromNow, text, action, 0, string.Empty, string.Empty);
+	}
+
+	public static void scheduleLocalNotification(int secondsFromNow, string text, string action, int badgeCount, string sound, string launchImage)
+	{
+		Notifications.Add(new LocalNotification { secondsFromNow = secondsFromNow, text = text, action = action, badgeCount = badgeCount, sound = sound, launchImage = launchImage });
+		Debug.Log("EtceteraTwoBinding.scheduleLocalNotification: in " + secondsFromNow + " s, \"" + text + "\"");
+	}
+
+	public static void startListeningForExternalScreens(int seconds) { Record("startListeningForExternalScreens " + seconds); }
+	public static void stopScreenMirroring() { Record("stopScreenMirroring"); }
+	public static void setExternalScreenMirroringBackgroundColor(uint color) { Record("setExternalScreenMirroringBackgroundColor " + color.ToString("X8")); }
+	public static void setExternalScreenMirroringScale(float scale) { Record("setExternalScreenMirroringScale " + scale); }
+	public static void playMovie(string url, bool showControls, bool supportLandscape, bool supportPortrait)
+	{
+		Record("playMovie " + url);
+	}
+
+	static void Record(string call)
+	{
+		Calls.Add(call);
+		Debug.Log("EtceteraTwoBinding." + call);
+	}
+
+	internal static void Reset()
+	{
+		Notifications.Clear();
+		Calls.Clear();
+	}
+}
+
+public class EtceteraAndroid
+{
+	public class Alert
+	{
+		public string title, message, positiveButton, negativeButton;
+	}
+
+	/// The alert on screen, or null.
+	public static Alert OpenAlert;
+	public static int AlertCount;
+
+	public static void showAlert(string title, string message, string positiveButton, string negativeButton)
+	{
+		OpenAlert = new Alert { title = title, message = message, positiveButton = positiveButton, negativeButton = negativeButton };
+		AlertCount++;
+		Debug.Log("EtceteraAndroid.showAlert: \"" + title + "\" \"" + message + "\" [" + positiveButton + "] [" + negativeButton + "]");
+	}
+
+	internal static void Reset()
+	{
+		OpenAlert = null;
+		AlertCount = 0;
+	}
+}
+
+public class EtceteraAndroidManager : MonoBehaviour
+{
+	public static event Action<string> alertButtonClickedEvent;
+
+	/// The user taps a button of the open alert (a call made between frames): the alert closes and,
+	/// in the coming frame, alertButtonClickedEvent is raised with the button's text. Returns false
+	/// when no alert is open or it has no such button.
+	public static bool clickAlertButton(string buttonText)
+	{
+		EtceteraAndroid.Alert alert = EtceteraAndroid.OpenAlert;
+		if (alert == null || (buttonText != alert.positiveButton && buttonText != alert.negativeButton))
+		{
+			Debug.Log("EtceteraAndroidManager.clickAlertButton: no open alert with button " + buttonText);
+			return false;
+		}
+		EtceteraAndroid.OpenAlert = null;
+		Debug.Log("EtceteraAndroidManager.clickAlertButton: " + buttonText);
+		Native.Later(() => { if (alertButtonClickedEvent != null) alertButtonClickedEvent(buttonText); }, 0);
+		return true;
+	}
+}

@@ -1,0 +1,203 @@
+// Stand-in for the Tapjoy plug-ins (iOS TapjoyBinding, Android TapjoyAndroid): an offer-wall point
+// balance that starts at 0 and grows only by a test's own call, and records of what was shown.
+// Answers come on the next frame: on iOS as messages to the TapjoyManager object, on Android as
+// TapjoyAndroidManager events.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class TapjoyBinding
+{
+	/// The user's point balance on the Tapjoy server.
+	public static int Points;
+	/// init's arguments; getTapPoints and spendTapPoints fail until init was called.
+	public static string AppId, SecretKey;
+	public static bool Connected;
+	/// Pay-per-action ids reported done, in order.
+	public static readonly List<string> CompletedActions = new List<string>();
+	public static int OffersShown, FeaturedAppShown;
+	public static bool BannerShown;
+	public static Vector2 BannerPosition;
+	public static DeviceOrientation Orientation;
+
+	/// Test only: the user earns points on the offer wall.
+	public static void addPointsForTest(int points)
+	{
+		Points += points;
+		Debug.Log("Tapjoy: +" + points + " points, balance " + Points);
+	}
+
+	public static void init(string appId, string secretKey)
+	{
+		AppId = appId;
+		SecretKey = secretKey;
+		Connected = true;
+		Debug.Log("TapjoyBinding.init: " + appId);
+	}
+
+	public static void actionComplete(string actionId)
+	{
+		CompletedActions.Add(actionId);
+		Debug.Log("Tapjoy.actionComplete: " + actionId);
+	}
+
+	public static void createBanner(float x, float y)
+	{
+		BannerShown = true;
+		BannerPosition = new Vector2(x, y);
+		Ads.Show("Tapjoy");
+		Debug.Log("TapjoyBinding.createBanner: " + x + ", " + y);
+	}
+
+	public static void destroyBanner()
+	{
+		BannerShown = false;
+		Ads.Hide("Tapjoy");
+		Debug.Log("TapjoyBinding.destroyBanner");
+	}
+
+	public static void rotateToOrientation(DeviceOrientation orientation)
+	{
+		Orientation = orientation;
+		Debug.Log("TapjoyBinding.rotateToOrientation: " + orientation);
+	}
+
+	public static void getTapPoints()
+	{
+		bool connected = Connected;
+		Native.Later(() =>
+		{
+			if (connected) Native.Send("TapjoyManager", "tapPointsDidLoad", Points.ToString());
+			else Native.Send("TapjoyManager", "receivedTapPointsFailed", string.Empty);
+		});
+	}
+
+	public static void spendTapPoints(int points)
+	{
+		Debug.Log("Tapjoy.spendTapPoints: " + points);
+		Native.Later(() =>
+		{
+			if (Spend(points)) Native.Send("TapjoyManager", "spentTapPoints", Points.ToString());
+			else Native.Send("TapjoyManager", "spentTapPointsFailed", string.Empty);
+		});
+	}
+
+	/// Lowers the balance; false when not connected or the amount is not in 1..balance.
+	internal static bool Spend(int points)
+	{
+		if (!Connected || points <= 0 || points > Points)
+		{
+			Debug.Log("Tapjoy: cannot spend " + points + " of " + Points + " points");
+			return false;
+		}
+		Points -= points;
+		Debug.Log("Tapjoy: spent " + points + " points, balance " + Points);
+		return true;
+	}
+
+	public static void showOffers()
+	{
+		OffersShown++;
+		Debug.Log("Tapjoy.showOffers");
+	}
+
+	public static bool isFeaturedAppReady() { return false; }
+
+	public static void showFeaturedApp()
+	{
+		FeaturedAppShown++;
+		Debug.Log("Tapjoy.showFeaturedApp");
+	}
+
+	internal static void Reset()
+	{
+		Points = 0;
+		AppId = SecretKey = null;
+		Connected = false;
+		CompletedActions.Clear();
+		OffersShown = FeaturedAppShown = 0;
+		BannerShown = false;
+		BannerPosition = Vector2.zero;
+		Orientation = default(DeviceOrientation);
+		TapjoyAndroid.DisplayAdLoaded = TapjoyAndroid.DisplayAdShown = false;
+		TapjoyAndroid.DisplayAdPosition = Vector2.zero;
+	}
+}
+
+/// The Android side shares TapjoyBinding's balance and records.
+public class TapjoyAndroid
+{
+	public static bool DisplayAdLoaded, DisplayAdShown;
+	public static Vector2 DisplayAdPosition;
+
+	public static void init(string appId, string secretKey)
+	{
+		TapjoyBinding.AppId = appId;
+		TapjoyBinding.SecretKey = secretKey;
+		TapjoyBinding.Connected = true;
+		Debug.Log("TapjoyAndroid.init: " + appId);
+	}
+
+	public static void actionComplete(string actionId) { TapjoyBinding.actionComplete(actionId); }
+
+	public static void showOffers() { TapjoyBinding.showOffers(); }
+
+	public static void showFeaturedApp() { TapjoyBinding.showFeaturedApp(); }
+
+	public static void getTapPoints()
+	{
+		bool connected = TapjoyBinding.Connected;
+		Native.Later(() =>
+		{
+			if (connected) TapjoyAndroidManager.UpdatePoints(TapjoyBinding.Points);
+			else TapjoyAndroidManager.UpdatePointsFailed("Tapjoy is not connected");
+		});
+	}
+
+	public static void spendTapPoints(int points)
+	{
+		Debug.Log("Tapjoy.spendTapPoints: " + points);
+		Native.Later(() => TapjoyBinding.Spend(points));
+	}
+
+	public static void getDisplayAd()
+	{
+		Debug.Log("TapjoyAndroid.getDisplayAd");
+		bool connected = TapjoyBinding.Connected;
+		Native.Later(() =>
+		{
+			if (connected)
+			{
+				DisplayAdLoaded = true;
+				TapjoyAndroidManager.DisplayAdResponse();
+			}
+			else TapjoyAndroidManager.DisplayAdResponseFailed("Tapjoy is not connected");
+		});
+	}
+
+	public static void showDisplayAd(int x, int y)
+	{
+		if (!DisplayAdLoaded)
+		{
+			Debug.Log("TapjoyAndroid.showDisplayAd: no display ad loaded");
+			return;
+		}
+		DisplayAdShown = true;
+		DisplayAdPosition = new Vector2(x, y);
+		Ads.Show("Tapjoy");
+		Debug.Log("TapjoyAndroid.showDisplayAd: " + x + ", " + y);
+	}
+}
+
+public class TapjoyAndroidManager : MonoBehaviour
+{
+	public static event Action getDisplayAdResponseEvent;
+	public static event Action<string> getDisplayAdResponseFailedEvent;
+	public static event Action<int> getUpdatePointsEvent;
+	public static event Action<string> getUpdatePointsFailedEvent;
+
+	internal static void DisplayAdResponse() { if (getDisplayAdResponseEvent != null) getDisplayAdResponseEvent(); }
+	internal static void DisplayAdResponseFailed(string error) { if (getDisplayAdResponseFailedEvent != null) getDisplayAdResponseFailedEvent(error); }
+	internal static void UpdatePoints(int points) { if (getUpdatePointsEvent != null) getUpdatePointsEvent(points); }
+	internal static void UpdatePointsFailed(string error) { if (getUpdatePointsFailedEvent != null) getUpdatePointsFailedEvent(error); }
+}

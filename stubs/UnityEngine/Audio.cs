@@ -1,0 +1,24 @@
+// Stand-in for the Unity engine: audio sources and clips that keep their settings and play nothing.
+namespace UnityEngine
+{
+    public class AudioClip : Object
+    {
+    }
+
+    public class AudioSource : Behaviour
+    {
+        public AudioClip clip;
+        public float volume = 1f;
+        public bool mute;
+        public bool loop;
+        bool playing;
+
+        /// <summary>Played and not stopped or paused since.</summary>
+        public bool isPlaying { get { return playing; } }
+        public void Play() { playing = clip != null; }
+        public void Pause() { playing = false; }
+        public void Stop() { playing = false; }
+        public void PlayOneShot(AudioClip clip, float volumeScale) { }
+        public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume) { }
+    }
+}

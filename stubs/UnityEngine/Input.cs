@@ -1,0 +1,29 @@
+// Stand-in for the Unity engine: touch input, with the first touch acting as the mouse, and the back key.
+namespace UnityEngine
+{
+    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+
+    public enum KeyCode { None = 0, Escape = 27 }
+
+    public struct Touch
+    {
+        public int fingerId { get; set; }
+        public Vector2 position { get; set; }
+        public Vector2 deltaPosition { get; set; }
+        public float deltaTime { get; set; }
+        public int tapCount { get; set; }
+        public TouchPhase phase { get; set; }
+    }
+
+    public static class Input
+    {
+        public static Touch[] touches { get { return (Touch[])Engine.touches.Clone(); } }
+        public static int touchCount { get { return Engine.touches.Length; } }
+        public static Touch GetTouch(int index) { return Engine.touches[index]; }
+        public static Vector3 mousePosition { get { return Engine.mousePosition; } }
+        public static bool GetMouseButton(int button) { return button == 0 && Engine.mouseHeld; }
+        public static bool GetMouseButtonDown(int button) { return button == 0 && Engine.mouseDown; }
+        public static bool GetMouseButtonUp(int button) { return button == 0 && Engine.mouseUp; }
+        public static bool GetKeyUp(KeyCode key) { return key == KeyCode.Escape && Engine.escapeUp; }
+    }
+}

@@ -1,0 +1,37 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Starts the game as the Player does, in a fresh save folder: the engine forgotten, the scenes
+/// registered, Initialization loaded and run until the main scene stands.
+/// </summary>
+public static class GameRun
+{
+    public static string Start(string platform = "Android")
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dir);
+        return Restart(dir, platform);
+    }
+
+    /// <summary>Starts again on an existing save folder, as a second run of the game.</summary>
+    public static string Restart(string dir, string platform = "Android")
+    {
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dir);
+        Environment.SetEnvironmentVariable("UNITY_PLATFORM", platform);
+        Engine.Reset();
+        Scenes.RegisterAll();
+        Engine.LoadScene("Initialization");
+        Engine.Seconds(3f);
+        return dir;
+    }
+
+    public static T Find<T>() where T : Component
+    {
+        return (T)UnityEngine.Object.FindObjectsOfType(typeof(T))[0];
+    }
+}

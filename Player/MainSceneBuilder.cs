@@ -147,53 +147,31 @@ public static class MainSceneBuilder
         return anim;
     }
 
+    /// <summary>
+    /// The game controller and its interface. The interface is built first, so its pieces start
+    /// before the controller's scripts, whose Start reads them (the bar, the option buttons).
+    /// </summary>
     static void Controller(GameObject pet, FingerManager uiFingers, FingerManager petFingers)
     {
         GameObject root = Obj("GameController", null, 0, 0, 0);
         root.tag = "gameController";
         root.layer = UILayer;
-        GameController gc = root.AddComponent<GameController>();
-        GamePlayButtonController gpbc = root.AddComponent<GamePlayButtonController>();
-        AnimationResolver ar = root.AddComponent<AnimationResolver>();
-        root.AddComponent<InteractiveController>();
-        root.AddComponent<ItemManager>();
-        OptionsController oc = root.AddComponent<OptionsController>();
-        oc.BtnOn = (Texture)Resources.Load("UI/Generics/OptionOn");
-        oc.BtnOff = (Texture)Resources.Load("UI/Generics/OptionOff");
-        root.AddComponent<PurchaseManager>();
-        gc.interactiveFingerManager = petFingers;
-        gc.uiFingerManager = uiFingers;
-        gc.pointToMealRatio = 1;
-
-        ar.musicEff = Obj("MusicEff", pet);
-        Obj("Notes", ar.musicEff).AddComponent<ParticleEmitter>();
-        ar.lipsEff = Obj("LipsEff", pet);
-        Obj("Lips", ar.lipsEff).AddComponent<ParticleEmitter>();
-        ar.bubbleIcon = Obj("ThinkingBubble", root, 1.2f, 1.5f, 0);
-        ar.bubbleIcon.AddComponent<Renderer>();
-        ar.thinkingDisplayIcon = Obj("ThinkingIcon", ar.bubbleIcon);
-        ar.thinkingDisplayIcon.AddComponent<Renderer>();
-        ar.thinkingIcon = new Texture[] { (Texture)Resources.Load("UI/thinking/food"), (Texture)Resources.Load("UI/thinking/play") };
 
         GameObject buttons = Obj("ButtonPlace", root);
-        gpbc.buttonPlace = buttons;
         GameObject bottom = Obj("BottomBar", buttons);
         Buttons(bottom, -4.3f, ButtonType.FoodMode, ButtonType.DrinkMode, ButtonType.SpecialMode, ButtonType.Shopping, ButtonType.BubbleGame, ButtonType.RecorderControl);
         GameObject top = Obj("TopBar", buttons);
         Buttons(top, 4.4f, ButtonType.MoreGame, ButtonType.ResetEmotion, ButtonType.None, ButtonType.None, ButtonType.None, ButtonType.BuyRemoveAdBtn);
-        gc.buyAdBtn = top.transform.Find("BuyRemoveAdBtn").gameObject;
         GameObject home = Obj("HomeButton", buttons);
         Button(home, ButtonType.Home, -2.6f, 3.4f);
         GameObject cam = Obj("CamModeGroup", buttons);
         Button(cam, ButtonType.CamMode, 2.6f, 3.4f);
-        gpbc.tutorButton = Button(cam, ButtonType.HelpButton, 2.6f, 2.5f);
-        gpbc.screenDetector = Button(root, ButtonType.ScreenDetector, 0, 0);
-        gpbc.screenDetector.GetComponent<BoxCollider>().size = new Vector3(20, 20, 0.1f);
-        gpbc.screenDetector.transform.localPosition = new Vector3(0, 0, 5);
-        gpbc.screenDetector.active = false;
+        GameObject help = Button(cam, ButtonType.HelpButton, 2.6f, 2.5f);
+        GameObject screenDetector = Button(root, ButtonType.ScreenDetector, 0, 0);
+        screenDetector.GetComponent<BoxCollider>().size = new Vector3(20, 20, 0.1f);
+        screenDetector.transform.localPosition = new Vector3(0, 0, 5);
+        screenDetector.active = false;
 
-        UIDialogManager udm = Obj("UIDialogManager", root).AddComponent<UIDialogManager>();
-        udm.buttonInfo = new DialogInfo[] { Slide(bottom, 0, -3), Slide(top, 0, 3), Slide(home, -4, 0), Slide(cam, 4, 0) };
         GameObject purchase = Dialog(root, "PurchaseFoodDialog");
         int slot = 0;
         foreach (PurchaseBtnType t in new PurchaseBtnType[] { PurchaseBtnType.FirstIcon, PurchaseBtnType.SecondIcon, PurchaseBtnType.ThirdIcon, PurchaseBtnType.FourthIcon, PurchaseBtnType.FreeIcon, PurchaseBtnType.Cancel })
@@ -203,14 +181,14 @@ public static class MainSceneBuilder
         GameObject drink = Dialog(root, "DrinkDialog");
         Button(drink, ButtonType.Milk, -1, -3);
         Button(drink, ButtonType.Juice, 1, -3);
-        gpbc.juiceOwned = Text("JuiceOwned", drink, 1, -3.6f);
+        TextMesh juiceOwned = Text("JuiceOwned", drink, 1, -3.6f);
         GameObject food = Dialog(root, "FoodDialog");
         Button(food, ButtonType.Cookie, -1.5f, -3);
         Button(food, ButtonType.IceCream, 0, -3);
         Button(food, ButtonType.Lolipop, 1.5f, -3);
-        gpbc.iceCreamOwned = Text("IceCreamOwned", food, 0, -3.6f);
-        gpbc.lollipopOwned = Text("LollipopOwned", food, 1.5f, -3.6f);
-        GameObject items = ItemDialog(root, gc);
+        TextMesh iceCreamOwned = Text("IceCreamOwned", food, 0, -3.6f);
+        TextMesh lollipopOwned = Text("LollipopOwned", food, 1.5f, -3.6f);
+        GameObject items = ItemDialog(root);
         GameObject options = Dialog(root, "OptionsDialog");
         Option(options, OptionsType.Recorder, -1);
         Option(options, OptionsType.Notification, 1);
@@ -221,16 +199,54 @@ public static class MainSceneBuilder
         Button(special, ButtonType.Special1, -1, -3);
         Button(special, ButtonType.Special2, 1, -3);
         GameObject tutorAndroid = Dialog(root, "TutorPageAndroid");
+        UIDialogManager udm = Obj("UIDialogManager", root).AddComponent<UIDialogManager>();
+        udm.buttonInfo = new DialogInfo[] { Slide(bottom, 0, -3), Slide(top, 0, 3), Slide(home, -4, 0), Slide(cam, 4, 0) };
         udm.dialogInfo = new DialogInfo[] { Slide(purchase, 20, 0), Slide(drink, 20, 0), Slide(food, 20, 0), Slide(items, 20, 0), Slide(options, 20, 0), Slide(popUp, 20, 0), Slide(tutorIOS, 20, 0), Slide(special, 20, 0), Slide(tutorAndroid, 20, 0) };
-
-        gc.displayBarObj = Bar(top);
-        gc.displayGameMode = Text("GameModeText", root, 0, 3.6f);
-        gc.screenBlocker = Obj("ScreenBlocker", root, 0, 0, -1);
-        gc.screenBlocker.active = false;
+        GameObject bar = Bar(top);
+        GameObject bubble = Obj("ThinkingBubble", root, 1.2f, 1.5f, 0);
+        bubble.AddComponent<Renderer>();
+        GameObject thinking = Obj("ThinkingIcon", bubble);
+        thinking.AddComponent<Renderer>();
         GiftAnimation gift = Obj("Gift", pet, 0, 0.8f, -0.2f).AddComponent<GiftAnimation>();
         gift.giftAnimationObj = Clips(gift.gameObject, 1f, "gift_fall_idle", "gift_fall", "gift_idle", "gift_open", "gift_open_idle", "gift_exit");
         gift.giftPe = Obj("GiftSparkle", gift.gameObject).AddComponent<ParticleEmitter>();
+
+        GameController gc = root.AddComponent<GameController>();
+        gc.interactiveFingerManager = petFingers;
+        gc.uiFingerManager = uiFingers;
+        gc.pointToMealRatio = 1;
+        gc.buyAdBtn = top.transform.Find("BuyRemoveAdBtn").gameObject;
+        gc.displayBarObj = bar;
+        gc.displayGameMode = Text("GameModeText", root, 0, 3.6f);
+        gc.screenBlocker = Obj("ScreenBlocker", root, 0, 0, -1);
+        gc.screenBlocker.active = false;
         gc.giftAnimation = gift;
+        GamePlayButtonController gpbc = root.AddComponent<GamePlayButtonController>();
+        gpbc.buttonPlace = buttons;
+        gpbc.tutorButton = help;
+        gpbc.screenDetector = screenDetector;
+        gpbc.juiceOwned = juiceOwned;
+        gpbc.iceCreamOwned = iceCreamOwned;
+        gpbc.lollipopOwned = lollipopOwned;
+        AnimationResolver ar = root.AddComponent<AnimationResolver>();
+        ar.musicEff = Obj("MusicEff", pet);
+        Obj("Notes", ar.musicEff).AddComponent<ParticleEmitter>();
+        ar.lipsEff = Obj("LipsEff", pet);
+        Obj("Lips", ar.lipsEff).AddComponent<ParticleEmitter>();
+        ar.bubbleIcon = bubble;
+        ar.thinkingDisplayIcon = thinking;
+        ar.thinkingIcon = new Texture[] { (Texture)Resources.Load("UI/thinking/food"), (Texture)Resources.Load("UI/thinking/play") };
+        root.AddComponent<InteractiveController>();
+        ItemManager im = root.AddComponent<ItemManager>();
+        im.clothesIcon = items.transform.Find("ClothesPage").gameObject;
+        im.backgroundIcon = items.transform.Find("BackgroundPage").gameObject;
+        im.previousPageIcon = items.transform.Find("PreviousPage").gameObject;
+        im.nextPageIcon = items.transform.Find("NextPage").gameObject;
+        im.closeIcon = items.transform.Find("Close").gameObject;
+        OptionsController oc = root.AddComponent<OptionsController>();
+        oc.BtnOn = (Texture)Resources.Load("UI/Generics/OptionOn");
+        oc.BtnOff = (Texture)Resources.Load("UI/Generics/OptionOff");
+        root.AddComponent<PurchaseManager>();
     }
 
     static GameObject Button(GameObject parent, ButtonType type, float x, float y)
@@ -277,7 +293,7 @@ public static class MainSceneBuilder
         Text("State", go, 0, -0.5f);
     }
 
-    static GameObject ItemDialog(GameObject root, GameController gc)
+    static GameObject ItemDialog(GameObject root)
     {
         GameObject d = Dialog(root, "ItemDialog");
         d.tag = "itemDialog";
@@ -295,12 +311,11 @@ public static class MainSceneBuilder
             icon.AddComponent<ItemIconBtn>();
             collector.itemIcon[i] = icon;
         }
-        ItemManager im = gc.GetComponent<ItemManager>();
-        im.clothesIcon = Page(d, ItemPageType.ClothesPage, "ClothesPage", -2, 3);
-        im.backgroundIcon = Page(d, ItemPageType.BackgroundPage, "BackgroundPage", 2, 3);
-        im.previousPageIcon = Page(d, ItemPageType.PreviousPage, "PreviousPage", -2, -1.5f);
-        im.nextPageIcon = Page(d, ItemPageType.NextPage, "NextPage", 2, -1.5f);
-        im.closeIcon = Page(d, ItemPageType.Close, "Close", 0, -3);
+        Page(d, ItemPageType.ClothesPage, "ClothesPage", -2, 3);
+        Page(d, ItemPageType.BackgroundPage, "BackgroundPage", 2, 3);
+        Page(d, ItemPageType.PreviousPage, "PreviousPage", -2, -1.5f);
+        Page(d, ItemPageType.NextPage, "NextPage", 2, -1.5f);
+        Page(d, ItemPageType.Close, "Close", 0, -3);
         return d;
     }
 
@@ -373,6 +388,7 @@ public static class MainSceneBuilder
         panel.container_btns = Obj("Buttons", panel.panel.gameObject).transform;
         Target<AppsStatusPanelCloseButton>("ClosePanel", panel.panel.gameObject, 2.6f, 4f, 0.6f);
         GameObject button = Target("AppButton", go, 0, 0, 1f);
+        button.renderer.materials = new Material[] { new Material(), new Material() };
         AppStatusButton asb = button.AddComponent<AppStatusButton>();
         asb.tm_name = Text("Name", button, 0, -0.6f);
         panel.p_panelButton = button.transform;

@@ -30,6 +30,7 @@ public static class Ads
 		Showing.Clear();
 		AdBinding.Orientation = default(DeviceOrientation);
 		AdBinding.BannerOnBottom = false;
+		AdManager.Reset();
 	}
 }
 
@@ -58,6 +59,8 @@ public class AdManager : MonoBehaviour
 {
 	/// Raised when the iAd banner has loaded (true) or could not be shown (false).
 	public static event Action<bool> adViewDidChange;
+
+	internal static void Reset() { adViewDidChange = null; }
 
 	internal static void ViewDidChange(bool shown)
 	{

@@ -60,6 +60,8 @@ public static class Billing
 		_next = Answer.Failed;
 		_silent = false;
 		IABAndroid.Reset();
+		StoreKitManager.Reset();
+		IABAndroidManager.Reset();
 	}
 }
 
@@ -78,6 +80,8 @@ public class StoreKitManager : MonoBehaviour
 	public static event Action<string, string, int> purchaseSuccessful;
 	public static event Action<string> purchaseFailed;
 	public static event Action<string> purchaseCancelled;
+
+	internal static void Reset() { purchaseSuccessful = null; purchaseFailed = null; purchaseCancelled = null; }
 
 	internal static void Answer(Billing.Request r)
 	{
@@ -139,6 +143,14 @@ public class IABAndroidManager : MonoBehaviour
 	public static event Action<string> purchaseSucceededEvent;
 	public static event Action<string> purchaseFailedEvent;
 	public static event Action purchaseCancelledEvent;
+
+	internal static void Reset()
+	{
+		billingSupportedEvent = null;
+		purchaseSucceededEvent = null;
+		purchaseFailedEvent = null;
+		purchaseCancelledEvent = null;
+	}
 
 	internal static void BillingSupported()
 	{

@@ -121,6 +121,7 @@ public class EtceteraAndroid
 	{
 		OpenAlert = null;
 		AlertCount = 0;
+		EtceteraAndroidManager.Reset();
 	}
 }
 
@@ -144,4 +145,6 @@ public class EtceteraAndroidManager : MonoBehaviour
 		Native.Later(() => { if (alertButtonClickedEvent != null) alertButtonClickedEvent(buttonText); }, 0);
 		return true;
 	}
+
+	internal static void Reset() { alertButtonClickedEvent = null; }
 }

@@ -37,8 +37,6 @@ public class MiniJSON
 
 	public static string JsonEncode(object value) { return jsonEncode(value); }
 
-	public static object JsonDecode(string json) { return jsonDecode(json); }
-
 	static object Convert(JsonElement e)
 	{
 		switch (e.ValueKind)

@@ -56,7 +56,8 @@ public static class Native
 		return found;
 	}
 
-	/// Forgets every answer still queued and everything the stand-ins recorded.
+	/// Forgets every answer still queued, everything the stand-ins recorded and every handler
+	/// added to their events.
 	public static void ResetAll()
 	{
 		if (_runner != null) _runner.queue.Clear();

@@ -121,6 +121,7 @@ public class TapjoyBinding
 		Orientation = default(DeviceOrientation);
 		TapjoyAndroid.DisplayAdLoaded = TapjoyAndroid.DisplayAdShown = false;
 		TapjoyAndroid.DisplayAdPosition = Vector2.zero;
+		TapjoyAndroidManager.Reset();
 	}
 }
 
@@ -195,6 +196,14 @@ public class TapjoyAndroidManager : MonoBehaviour
 	public static event Action<string> getDisplayAdResponseFailedEvent;
 	public static event Action<int> getUpdatePointsEvent;
 	public static event Action<string> getUpdatePointsFailedEvent;
+
+	internal static void Reset()
+	{
+		getDisplayAdResponseEvent = null;
+		getDisplayAdResponseFailedEvent = null;
+		getUpdatePointsEvent = null;
+		getUpdatePointsFailedEvent = null;
+	}
 
 	internal static void DisplayAdResponse() { if (getDisplayAdResponseEvent != null) getDisplayAdResponseEvent(); }
 	internal static void DisplayAdResponseFailed(string error) { if (getDisplayAdResponseFailedEvent != null) getDisplayAdResponseFailedEvent(error); }

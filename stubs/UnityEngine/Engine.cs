@@ -130,7 +130,10 @@ namespace UnityEngine
                 else if (t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled) { mouseUp = true; mouseHeld = false; }
             }
 
-            foreach (MonoBehaviour mb in Behaviours())
+            // Scripts start in the order they were added, so a scene decides which Start runs first.
+            List<MonoBehaviour> starting = Behaviours();
+            starting.Sort((a, b) => a.order.CompareTo(b.order));
+            foreach (MonoBehaviour mb in starting)
             {
                 if (mb.started || !mb.awoken || mb.startFrame > frameCount || !Runs(mb)) continue;
                 mb.started = true;

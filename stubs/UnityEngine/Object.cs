@@ -77,6 +77,8 @@ namespace UnityEngine
         internal GameObject go;
         internal bool awoken, started;
         internal int startFrame;
+        internal readonly int order = ++added;
+        static int added;
 
         public GameObject gameObject { get { return go; } }
         public Transform transform { get { return go.transform; } }

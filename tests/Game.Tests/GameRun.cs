@@ -24,6 +24,7 @@ public static class GameRun
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dir);
         Environment.SetEnvironmentVariable("UNITY_PLATFORM", platform);
         Engine.Reset();
+        Native.ResetAll();
         Scenes.RegisterAll();
         Engine.LoadScene("Initialization");
         Engine.Seconds(3f);

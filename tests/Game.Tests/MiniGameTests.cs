@@ -134,7 +134,7 @@ public class MiniGameTests
     }
 
     [Fact]
-    public void MissedBubblesCountAgainstTheScoreAndKeepTheNextStageLocked()
+    public void MissesCountAgainstTheStarsOnlyTheBestIsKeptAndOnlyAFullScoreUnlocks()
     {
         string dir = Enter();
 
@@ -142,25 +142,14 @@ public class MiniGameTests
 
         Assert.Equal("4 / " + bubbles, PopUp().resultOfGameStage.text);
         Assert.Equal(1, Save(dir).stageStar[0]);
-        Assert.False(Save(dir).stageUnlock[1]);
-    }
-
-    [Fact]
-    public void StarsGoByShareOfHitsAndOnlyAFullScoreUnlocks()
-    {
-        string dir = Enter();
-        MiniGamePopUp popUp = PopUp();
-        int[][] cases = { new[] { 0, 0 }, new[] { 1, 1 }, new[] { 4, 1 }, new[] { 5, 2 }, new[] { 9, 2 } };
-
+        int[][] cases = { new[] { 0, 0 }, new[] { 1, 1 }, new[] { 49, 1 }, new[] { 50, 2 }, new[] { 99, 2 }, new[] { 100, 3 } };
         foreach (int[] c in cases)
         {
-            Assert.False(Save(dir).stageUnlock[1]);
-            popUp.gamePlayStarCounting(10, c[0], 1);
-            Assert.Equal(c[1], Save(dir).stageStar[0]);
+            PopUp().gamePlayStarCounting(100, c[0], 1);
+            Assert.Equal(c[1], Array.FindAll(PopUp().star, star => Tex(star) == "UI/minigame/star_fill").Length);
+            Assert.Equal(Math.Max(1, c[1]), Save(dir).stageStar[0]);
+            Assert.Equal(c[0] == 100, Save(dir).stageUnlock[1]);
         }
-        popUp.gamePlayStarCounting(10, 10, 1);
-        Assert.Equal(3, Save(dir).stageStar[0]);
-        Assert.True(Save(dir).stageUnlock[1]);
         Assert.False(Save(dir).stageUnlock[2]);
     }
 

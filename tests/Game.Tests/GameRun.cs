@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -25,10 +26,29 @@ public static class GameRun
         Environment.SetEnvironmentVariable("UNITY_PLATFORM", platform);
         Engine.Reset();
         Native.ResetAll();
+        ForgetStaticEvents();
         Scenes.RegisterAll();
         Engine.LoadScene("Initialization");
         Engine.Seconds(3f);
         return dir;
+    }
+
+    /// <summary>
+    /// A new process starts with no handlers on the scripts' static events; the objects of an
+    /// earlier run in this one would otherwise still be called.
+    /// </summary>
+    static void ForgetStaticEvents()
+    {
+        foreach (Type t in typeof(GameController).Assembly.GetTypes())
+        {
+            foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+            {
+                if (typeof(Delegate).IsAssignableFrom(f.FieldType) && !t.IsGenericTypeDefinition)
+                {
+                    f.SetValue(null, null);
+                }
+            }
+        }
     }
 
     public static T Find<T>() where T : Component

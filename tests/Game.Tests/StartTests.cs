@@ -1,0 +1,51 @@
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The start: Initialization hands over to the main scene, which runs from the save file.</summary>
+public class StartTests
+{
+    [Fact]
+    public void FirstStartWritesANewSaveAndThePetIdlesWithTheMoodOnTheBar()
+    {
+        string dir = GameRun.Start();
+
+        Assert.Equal("MainScene", Application.loadedLevelName);
+        SaveData save = XMLSerializer.DeserializeObject<SaveData>(Path.Combine(dir, "savedata.xml"));
+        Assert.Equal(60f, save.petEmotion);
+        Assert.Equal(3, save.currentBackground);
+        Assert.Equal("60%", GameRun.Find<DisplayBar>().displayCurrentPercertageText.text);
+
+        Animation pet = GameObject.FindWithTag("mainChar").animation;
+        HashSet<string> played = new HashSet<string>();
+        for (int i = 0; i < 600; i++)
+        {
+            Engine.Frame();
+            foreach (string clip in new string[] { "idle0", "idle1", "idle2", "idle3" })
+            {
+                if (pet.IsPlaying(clip)) played.Add(clip);
+            }
+        }
+        Assert.Contains("idle0", played);
+        Assert.True(played.Count > 1, "only " + string.Join(",", played) + " played");
+    }
+
+    [Fact]
+    public void ASecondStartReadsTheSaveBack()
+    {
+        string dir = GameRun.Start();
+        string path = Path.Combine(dir, "savedata.xml");
+        SaveData save = XMLSerializer.DeserializeObject<SaveData>(path);
+        save.petEmotion = 42;
+        save.ownIceCream = 7;
+        XMLSerializer.SerializeObject<SaveData>(save, path);
+
+        GameRun.Restart(dir);
+
+        GameController gc = GameRun.Find<GameController>();
+        Assert.Equal(42f, gc.getCurrentEmotion());
+        Assert.Equal(7, gc.ownIceCream);
+        Assert.Equal("42%", GameRun.Find<DisplayBar>().displayCurrentPercertageText.text);
+    }
+}

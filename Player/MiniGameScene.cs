@@ -9,7 +9,7 @@ using static SceneKit;
 /// </summary>
 public static class MiniGameScene
 {
-    /// <summary>The pop-up's buttons: touched through their own finger manager, so a pause can leave them alone on.</summary>
+    /// <summary>The pop-up's layer: its buttons have their own finger manager, which stays on while a pause turns the game view's off.</summary>
     public const int PopUpLayer = 10;
 
     public const string BubblePath = "prefab/minigame/bubble";

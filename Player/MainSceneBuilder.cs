@@ -222,6 +222,7 @@ public static class MainSceneBuilder
         gc.screenBlocker.active = false;
         gc.giftAnimation = gift;
         GamePlayButtonController gpbc = root.AddComponent<GamePlayButtonController>();
+        gc.gamePlayButtonController = gpbc;
         gpbc.buttonPlace = buttons;
         gpbc.tutorButton = help;
         gpbc.screenDetector = screenDetector;
@@ -366,7 +367,7 @@ public static class MainSceneBuilder
         return barGo;
     }
 
-    /// <summary>The other-apps panel, with its own finger manager and a button prefab.</summary>
+    /// <summary>The other-apps panel, with its own finger manager (on while the panel shows) and a button prefab.</summary>
     static void AppPanel(Camera uiCam)
     {
         GameObject go = Obj("AppStatusPanel", null, 0, 0, -2);
@@ -380,11 +381,12 @@ public static class MainSceneBuilder
         c.defaultThumbnail = (Texture2D)Resources.Load("UI/Generics/DefaultThumbnail");
         c.fingerManager = Fingers("AppPanelFingerManager", uiCam, UILayer);
         c.fingerManager.checkFirstHitOnly = true;
-        c.fingerManager.enabled = false;
+        c.fingerManager.transform.parent = go.transform;
+        c.fingerManager.gameObject.active = false;
         DefaultAppDataGenerator gen = go.AddComponent<DefaultAppDataGenerator>();
         gen.defaultAppDataTemplate = (TextAsset)Resources.Load("XML/defaultAppData");
         c.defaultAppDataGenerator = gen;
-        panel.panel = Obj("Panel", go, 20, 0, 0).transform;
+        panel.panel = Obj("Panel", go, 0, 0, 0).transform;
         panel.container_btns = Obj("Buttons", panel.panel.gameObject).transform;
         Target<AppsStatusPanelCloseButton>("ClosePanel", panel.panel.gameObject, 2.6f, 4f, 0.6f);
         GameObject button = Target("AppButton", go, 0, 0, 1f);

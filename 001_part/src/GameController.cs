@@ -1823,6 +1823,8 @@ public class GameController : MonoBehaviour
 
         TapjoyManager.tapPointsReceived -= tapPointsReceived;
         TapjoyManager.receiveTapPointsFailed -= receiveTapPointsFailed;
+        TapjoyAndroidManager.getUpdatePointsEvent -= tapPointsReceived_android;
+        TapjoyAndroidManager.getUpdatePointsFailedEvent -= receiveTapPointsFailed_android;
 
         removeChangeSceneListener();
 

@@ -81,6 +81,7 @@ public static class MainSceneBuilder
         {
             anim.AddClip(pad.animationName, pad.animationName.StartsWith("idle") ? 2f : 1.5f);
         }
+        anim["listen_loop"].wrapMode = WrapMode.Loop;
 
         BundledAnimationsObject bundled = pet.AddComponent<BundledAnimationsObject>();
         System.Collections.Generic.List<Animation> props = new System.Collections.Generic.List<Animation>();
@@ -290,7 +291,7 @@ public static class MainSceneBuilder
     {
         GameObject go = Target(type.ToString(), dialog, x, 0, 0.8f);
         go.AddComponent<OptionsBtn>().optionsType = type;
-        Text("State", go, 0, -0.5f);
+        Text("State", go, 0, -0.5f).gameObject.AddComponent<ShownText>();
     }
 
     static GameObject ItemDialog(GameObject root)
@@ -332,6 +333,8 @@ public static class MainSceneBuilder
         PopUpDialog p = d.AddComponent<PopUpDialog>();
         p.titleText = Text("Title", d, 0, 2);
         p.descriptionText = Text("Description", d, 0, 1.3f);
+        p.titleText.gameObject.AddComponent<ShownText>();
+        p.descriptionText.gameObject.AddComponent<ShownText>();
         p.noOfTapjoyGet = Text("TapjoyCount", d, 0.8f, 0.3f);
         p.displayIcon = Obj("Icon", d, 0, 0.3f, 0);
         p.displayIcon.AddComponent<Renderer>();
@@ -380,7 +383,8 @@ public static class MainSceneBuilder
         c.defaultThumbnail = (Texture2D)Resources.Load("UI/Generics/DefaultThumbnail");
         c.fingerManager = Fingers("AppPanelFingerManager", uiCam, UILayer);
         c.fingerManager.checkFirstHitOnly = true;
-        c.fingerManager.enabled = false;
+        c.fingerManager.transform.parent = go.transform;
+        c.fingerManager.gameObject.active = false;
         DefaultAppDataGenerator gen = go.AddComponent<DefaultAppDataGenerator>();
         gen.defaultAppDataTemplate = (TextAsset)Resources.Load("XML/defaultAppData");
         c.defaultAppDataGenerator = gen;

@@ -154,6 +154,10 @@ public static class MiniGameScene
         GameObject lv = Obj("LvText", go, 0, 0.3f, 0);
         lv.AddComponent<TextMesh>().text = "Lv " + (stage + 1);
         check.lvText = lv.AddComponent<Renderer>();
+        DynamicText level = Text("LevelName", go, 0, 0.6f).gameObject.AddComponent<DynamicText>();
+        level.textTableID = "Main";
+        level.textID = new string[] { "18_easy", "19_normal", "20_hard" }[stage];
+        level.gameObject.AddComponent<ShownText>();
         check.textMaterialWhite = Mat(check.lvText, "text_white");
         check.textMaterialDark = Mat(check.lvText, "text_dark");
         check.unlockedTips = Obj("UnlockedTips", go);
@@ -189,6 +193,7 @@ public static class MiniGameScene
         dialog.AddComponent<Renderer>();
         popUp.popUpDialog = dialog;
         popUp.titleText = Text("Title", dialog, 0, 3f);
+        popUp.titleText.gameObject.AddComponent<ShownText>();
 
         GameObject intro = Obj("BonusIntroBox", dialog);
         popUp.noOfBubbleNeedForGift = Text("NoOfBubbleNeedForGift", intro, 0.5f, 0.5f);
@@ -292,11 +297,15 @@ public class BubbleClipPath : MonoBehaviour
     }
 }
 
-/// <summary>What the screen shows of a text popping up (a tap's rating), written to the log.</summary>
+/// <summary>What the screen shows of a text (a tap's rating, a title), written to the log each time it changes.</summary>
 public class ShownText : MonoBehaviour
 {
-    void Start()
+    string shown;
+
+    void LateUpdate()
     {
-        Debug.Log("shown: " + GetComponent<TextMesh>().text);
+        string text = GetComponent<TextMesh>().text;
+        if (!string.IsNullOrEmpty(text) && text != shown) Debug.Log("shown: " + text);
+        shown = text;
     }
 }

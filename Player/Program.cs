@@ -26,6 +26,8 @@ public static class Program
                 case "escape": Engine.PressEscape(); Engine.Frame(); break;
                 case "alert": EtceteraAndroidManager.clickAlertButton(arg); Engine.Frames(2); i++; break;
                 case "gui": Engine.ClickGUI(arg); Engine.Frame(); i++; break;
+                case "rate": EtceteraBinding.rate(); Engine.Frames(2); break;
+                case "hear": MicRecorder.hear(float.Parse(arg)); Engine.Seconds(float.Parse(arg)); i++; break;
                 default: Console.WriteLine("unknown step: " + step); return 2;
             }
         }

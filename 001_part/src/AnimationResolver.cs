@@ -123,6 +123,10 @@ public class AnimationResolver : MonoBehaviour
 		registerGameModeListeners();		
 		registerGestureListeners();
 		registerPlayModeListeners();
+		registerAnimationStatesListeners();
+		registerIsNeedFinishAnimationListeners();
+		registerPlayingAnimationAudioListeners();
+		registerPlayingEnvAnimationAudioListeners();
 
 		// Without a pending gift the game mode is forced to Game at startup, which also enables
 		// the recorder and interaction through gameMode_Change.
@@ -133,7 +137,7 @@ public class AnimationResolver : MonoBehaviour
 	}
 
 	// init for micRecorder
-	public void initRecorder(){}
+	public void initRecorder(){ MicRecorder.init(Listening, listenEnd, Replay, EndRecord); }
 	
 	// init bubble
 	public void initBubble()
@@ -759,6 +763,7 @@ public class AnimationResolver : MonoBehaviour
 
 	public void StartListening()
 	{
+		if(_gameController.getCanListen()) MicRecorder.startListening();
 	}
 
 	public void EndRecord()
@@ -773,6 +778,7 @@ public class AnimationResolver : MonoBehaviour
 	public void EndListening()
 	{
 		resetReadyRecTime();
+		MicRecorder.stopListening();
 	}
 
 	//play animation
@@ -1384,5 +1390,9 @@ public class AnimationResolver : MonoBehaviour
 		removeGameModeListener();
 		removeGuestureListener();
 		removePlayModeListener();
+		removeAnimationStatesListener();
+		removeIsNeedFinishAnimationListeners();
+		removePlayingAnimationAudioListeners();
+		removePlayingEnvAnimationAudioListeners();
 	}
 }

@@ -68,6 +68,7 @@ public static class Native
 		TapjoyBinding.Reset();
 		Ads.Reset();
 		FlurryController.Reset();
+		MicRecorder.Reset();
 	}
 }
 

@@ -18,7 +18,9 @@ namespace UnityEngine
         public void Play() { playing = clip != null; }
         public void Pause() { playing = false; }
         public void Stop() { playing = false; }
-        public void PlayOneShot(AudioClip clip, float volumeScale) { }
+        /// <summary>The clips PlayOneShot sounded, in order; a disabled source sounds none, as in Unity.</summary>
+        public readonly System.Collections.Generic.List<AudioClip> OneShots = new System.Collections.Generic.List<AudioClip>();
+        public void PlayOneShot(AudioClip clip, float volumeScale) { if (enabled) OneShots.Add(clip); }
         public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume) { }
     }
 }

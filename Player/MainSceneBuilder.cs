@@ -81,6 +81,7 @@ public static class MainSceneBuilder
         {
             anim.AddClip(pad.animationName, pad.animationName.StartsWith("idle") ? 2f : 1.5f);
         }
+        anim["listen_loop"].wrapMode = WrapMode.Loop;
 
         BundledAnimationsObject bundled = pet.AddComponent<BundledAnimationsObject>();
         System.Collections.Generic.List<Animation> props = new System.Collections.Generic.List<Animation>();
@@ -291,7 +292,7 @@ public static class MainSceneBuilder
     {
         GameObject go = Target(type.ToString(), dialog, x, 0, 0.8f);
         go.AddComponent<OptionsBtn>().optionsType = type;
-        Text("State", go, 0, -0.5f);
+        Text("State", go, 0, -0.5f).gameObject.AddComponent<ShownText>();
     }
 
     static GameObject ItemDialog(GameObject root)
@@ -333,6 +334,8 @@ public static class MainSceneBuilder
         PopUpDialog p = d.AddComponent<PopUpDialog>();
         p.titleText = Text("Title", d, 0, 2);
         p.descriptionText = Text("Description", d, 0, 1.3f);
+        p.titleText.gameObject.AddComponent<ShownText>();
+        p.descriptionText.gameObject.AddComponent<ShownText>();
         p.noOfTapjoyGet = Text("TapjoyCount", d, 0.8f, 0.3f);
         p.displayIcon = Obj("Icon", d, 0, 0.3f, 0);
         p.displayIcon.AddComponent<Renderer>();

@@ -366,32 +366,60 @@ public static class MainSceneBuilder
         return barGo;
     }
 
-    /// <summary>The other-apps panel, with its own finger manager and a button prefab.</summary>
+    /// <summary>Touch layer of the other-apps panel: its own finger manager alone reads it while it is shown.</summary>
+    public const int AppPanelLayer = 11;
+    public const string AppButtonPath = "prefab/UI/appStatusButton";
+
+    /// <summary>
+    /// The other-apps panel: its own finger manager (a child, so it goes off with the panel), pages one
+    /// panel width wide of three by four buttons from a prefab, and the close button. It opens from
+    /// MoreGame, not at the start, so the game's buttons are live at start; its pieces wait hidden under
+    /// the awake controller until the first show turns them all on.
+    /// </summary>
     static void AppPanel(Camera uiCam)
     {
+        uiCam.cullingMask |= 1 << AppPanelLayer;
         GameObject go = Obj("AppStatusPanel", null, 0, 0, -2);
-        go.layer = UILayer;
+        go.layer = AppPanelLayer;
         AppStatusPanelController c = go.AddComponent<AppStatusPanelController>();
+        c.startOnWake = false;
         AppStatusPanel panel = go.AddComponent<AppStatusPanel>();
         c.appStatusPanel = panel;
         c.fetchAppDataURL = "http://" + Scenes.Server + "/apps.xml";
         c.searchItunesDataURL = "http://" + Scenes.Server + "/lookup?id=";
         c.defaultAppDataFilePath = "defaultAppData.xml";
         c.defaultThumbnail = (Texture2D)Resources.Load("UI/Generics/DefaultThumbnail");
-        c.fingerManager = Fingers("AppPanelFingerManager", uiCam, UILayer);
+        c.fingerManager = Fingers("AppPanelFingerManager", uiCam, AppPanelLayer);
         c.fingerManager.checkFirstHitOnly = true;
-        c.fingerManager.enabled = false;
+        c.fingerManager.transform.parent = go.transform;
         DefaultAppDataGenerator gen = go.AddComponent<DefaultAppDataGenerator>();
         gen.defaultAppDataTemplate = (TextAsset)Resources.Load("XML/defaultAppData");
         c.defaultAppDataGenerator = gen;
-        panel.panel = Obj("Panel", go, 20, 0, 0).transform;
-        panel.container_btns = Obj("Buttons", panel.panel.gameObject).transform;
-        Target<AppsStatusPanelCloseButton>("ClosePanel", panel.panel.gameObject, 2.6f, 4f, 0.6f);
-        GameObject button = Target("AppButton", go, 0, 0, 1f);
+        panel.panel = Obj("Panel", go, 0, 0, 0.5f).transform;
+        panel.panel.localScale = new Vector3(6.6f, 10f, 1f);
+        panel.container_btns = Obj("Buttons", go).transform;
+        panel.firstColX = -2f;
+        panel.xOffset = 2f;
+        panel.firstRowY = 2.4f;
+        panel.yOffset = -1.8f;
+        GameObject close = Target<AppsStatusPanelCloseButton>("ClosePanel", go, 2.6f, 4.2f, 0.6f).gameObject;
+        Engine.RegisterPrefab(AppButtonPath, AppButton);
+        panel.p_panelButton = ((GameObject)Resources.Load(AppButtonPath)).transform;
+        c.fingerManager.gameObject.active = false;
+        panel.panel.gameObject.active = false;
+        close.active = false;
+    }
+
+    /// <summary>An app's button: the thumbnail on the first material (the default one until a thumbnail is set), the free tag on the second, the name below.</summary>
+    static GameObject AppButton()
+    {
+        GameObject button = Target("AppButton", null, 0, 0, 1f);
+        button.layer = AppPanelLayer;
         button.renderer.materials = new Material[] { new Material(), new Material() };
+        button.renderer.sharedMaterial.mainTexture = (Texture2D)Resources.Load("UI/Generics/DefaultThumbnail");
         AppStatusButton asb = button.AddComponent<AppStatusButton>();
+        asb.t_defaultFreeTexture = (Texture)Resources.Load("UI/Generics/FreeTag");
         asb.tm_name = Text("Name", button, 0, -0.6f);
-        panel.p_panelButton = button.transform;
-        button.active = false;
+        return button;
     }
 }

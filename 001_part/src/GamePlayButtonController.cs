@@ -70,6 +70,7 @@ public class GamePlayButtonController : MonoBehaviour {
 		registerAnimationListeners();
 		registerIdleModeListeners();
 		registerAnimationStatesListeners();
+		registerAppStatusPanelCloseListeners();
 		
 		_currentGameMode = GameMode.Game;
 		
@@ -700,8 +701,7 @@ public class GamePlayButtonController : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Never called in this class, so _openedAppStatus is cleared only through this handler if
-	/// something else registers it.
+	/// Closing the panel clears _openedAppStatus, so a later pop-up does not close it again.
 	/// </summary>
 	private void registerAppStatusPanelCloseListeners(){
 		AppStatusPanelController.OnClosePanel += new AppStatusPanelController.PanelEvent(closePanel);
@@ -903,5 +903,6 @@ public class GamePlayButtonController : MonoBehaviour {
 		removeAnimationListeners();
 		removeIdleModeListeners();
 		removeAnimationStatesListener();
+		removeAppStatusPanelCloseListener();
 	}
 }

@@ -111,8 +111,8 @@ namespace UnityEngine
                 return File.ReadAllText(file).Trim();
             }
         }
-        public static string model { get { return "iPhone"; } }
-        public static string systemName { get { return "iPhone OS"; } }
+        public static string model { get { return Application.platform == RuntimePlatform.IPhonePlayer ? "iPhone" : "Android Phone"; } }
+        public static string systemName { get { return Application.platform == RuntimePlatform.IPhonePlayer ? "iPhone OS" : "Android OS"; } }
         public static iPhoneGeneration generation { get { return iPhoneGeneration.iPhone4; } }
     }
 

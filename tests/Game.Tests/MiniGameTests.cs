@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -11,15 +10,6 @@ using Xunit;
 /// </summary>
 public class MiniGameTests
 {
-    /// <summary>A test left inside the mini game leaves its scripts on these static events; the game only drops them on BackMainScene.</summary>
-    public MiniGameTests()
-    {
-        foreach (string name in new string[] { "GameReseted", "backMainScene" })
-        {
-            typeof(MiniGameController).GetField(name, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-        }
-    }
-
     static string SavePath(string dir)
     {
         return Path.Combine(dir, "savedata.xml");

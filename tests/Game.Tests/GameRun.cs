@@ -12,15 +12,18 @@ using Xunit;
 /// </summary>
 public static class GameRun
 {
-    public static string Start(string platform = "Android")
+    public static string Start(string platform = "Android", bool closePanel = true)
     {
         string dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(dir);
-        return Restart(dir, platform);
+        return Restart(dir, platform, closePanel);
     }
 
-    /// <summary>Starts again on an existing save folder, as a second run of the game.</summary>
-    public static string Restart(string dir, string platform = "Android")
+    /// <summary>
+    /// Starts again on an existing save folder, as a second run of the game. The other-apps panel
+    /// that opens at the start is closed as a player closes it, unless the test wants it.
+    /// </summary>
+    public static string Restart(string dir, string platform = "Android", bool closePanel = true)
     {
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dir);
         Environment.SetEnvironmentVariable("UNITY_PLATFORM", platform);
@@ -30,6 +33,13 @@ public static class GameRun
         Scenes.RegisterAll();
         Engine.LoadScene("Initialization");
         Engine.Seconds(3f);
+        foreach (AppsStatusPanelCloseButton close in UnityEngine.Object.FindObjectsOfType(typeof(AppsStatusPanelCloseButton)))
+        {
+            if (closePanel)
+            {
+                Touches.Tap(close.name);
+            }
+        }
         return dir;
     }
 

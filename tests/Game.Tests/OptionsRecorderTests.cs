@@ -25,7 +25,6 @@ public class OptionsRecorderTests
             }
         }
         dir = dir == null ? GameRun.Start(platform) : GameRun.Restart(dir, platform);
-        Touches.Tap("ClosePanel");
         return dir;
     }
 

@@ -64,7 +64,6 @@ public class ShopTests : IDisposable
         save.ownIceCream = 0;
         XMLSerializer.SerializeObject<SaveData>(save, Path.Combine(dir, "savedata.xml"));
         GameRun.Restart(dir, platform);
-        Touches.Tap("ClosePanel");
         Touches.Tap("FoodMode");
         Engine.Seconds(1f);
         Touches.Tap("IceCream");
@@ -123,7 +122,6 @@ public class ShopTests : IDisposable
     {
         Flags(false, false, true, false);
         string dir = GameRun.Start();
-        Touches.Tap("ClosePanel");
         Assert.Equal("AdMob", Ads.Banner);
 
         Billing.approveNextPurchase();
@@ -210,7 +208,6 @@ public class ShopTests : IDisposable
     public void AfterAMiniGameRoundTripPointsAreTurnedIntoMealsOnce()
     {
         string dir = GameRun.Start();
-        Touches.Tap("ClosePanel");
         Touches.Tap("BubbleGame");
         Engine.Seconds(3f);
         Touches.Tap("BackMainScene");

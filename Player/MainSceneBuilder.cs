@@ -366,11 +366,14 @@ public static class MainSceneBuilder
         return barGo;
     }
 
+    /// <summary>The panel's own layer, so its finger manager touches only the panel.</summary>
+    const int PanelLayer = 10;
+
     /// <summary>The other-apps panel, with its own finger manager and a button prefab.</summary>
     static void AppPanel(Camera uiCam)
     {
         GameObject go = Obj("AppStatusPanel", null, 0, 0, -2);
-        go.layer = UILayer;
+        go.layer = PanelLayer;
         AppStatusPanelController c = go.AddComponent<AppStatusPanelController>();
         AppStatusPanel panel = go.AddComponent<AppStatusPanel>();
         c.appStatusPanel = panel;
@@ -378,9 +381,8 @@ public static class MainSceneBuilder
         c.searchItunesDataURL = "http://" + Scenes.Server + "/lookup?id=";
         c.defaultAppDataFilePath = "defaultAppData.xml";
         c.defaultThumbnail = (Texture2D)Resources.Load("UI/Generics/DefaultThumbnail");
-        c.fingerManager = Fingers("AppPanelFingerManager", uiCam, UILayer);
+        c.fingerManager = Fingers("AppPanelFingerManager", uiCam, PanelLayer);
         c.fingerManager.checkFirstHitOnly = true;
-        c.fingerManager.enabled = false;
         DefaultAppDataGenerator gen = go.AddComponent<DefaultAppDataGenerator>();
         gen.defaultAppDataTemplate = (TextAsset)Resources.Load("XML/defaultAppData");
         c.defaultAppDataGenerator = gen;

@@ -26,6 +26,7 @@ public static class Program
                 case "escape": Engine.PressEscape(); Engine.Frame(); break;
                 case "alert": EtceteraAndroidManager.clickAlertButton(arg); Engine.Frames(2); i++; break;
                 case "gui": Engine.ClickGUI(arg); Engine.Frame(); i++; break;
+                case "show": Show.Print(arg); i++; break;
                 default: Console.WriteLine("unknown step: " + step); return 2;
             }
         }

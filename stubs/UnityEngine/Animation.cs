@@ -16,7 +16,7 @@ namespace UnityEngine
         public float normalizedTime { get { return length > 0 ? time / length : 0; } set { time = value * length; } }
     }
 
-    public sealed class Animation : Behaviour
+    public sealed class Animation : Behaviour, System.Collections.IEnumerable
     {
         List<AnimationState> states = new List<AnimationState>();
         List<string> queue = new List<string>();
@@ -36,6 +36,9 @@ namespace UnityEngine
         {
             get { foreach (AnimationState s in states) if (s.name == name) return s; return null; }
         }
+
+        /// <summary>Its clips' states, as foreach over an Animation gives them.</summary>
+        public System.Collections.IEnumerator GetEnumerator() { return states.GetEnumerator(); }
 
         public bool isPlaying { get { foreach (AnimationState s in states) if (s.enabled) return true; return false; } }
         public bool IsPlaying(string name) { AnimationState s = this[name]; return s != null && s.enabled; }

@@ -1,0 +1,166 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The item dialog, the backgrounds and the objects in them, as a player meets them: clothes and
+/// backgrounds chosen in the dialog, kept in the save file, and the ladybug, box and car tapped.
+/// </summary>
+public class ClothesAndBackgroundTests
+{
+    static SaveData Save(string dir)
+    {
+        return XMLSerializer.DeserializeObject<SaveData>(Path.Combine(dir, "savedata.xml"));
+    }
+
+    /// <summary>
+    /// Starts the game, changes its save file as a level-up gift would have (and starts again on it),
+    /// and closes the other-apps panel the game opens at start.
+    /// </summary>
+    static string Begin(Action<SaveData> edit = null)
+    {
+        string dir = GameRun.Start();
+        if (edit != null)
+        {
+            SaveData save = Save(dir);
+            edit(save);
+            XMLSerializer.SerializeObject<SaveData>(save, Path.Combine(dir, "savedata.xml"));
+            GameRun.Restart(dir);
+        }
+        Touches.Tap("ClosePanel");
+        return dir;
+    }
+
+    static string[] Textures(string name)
+    {
+        return Touches.Find(name).renderer.materials.Select(m => m.mainTexture.name).ToArray();
+    }
+
+    static ItemIconInfo Icon(int slot)
+    {
+        return Touches.Find("ItemIcon" + slot).GetComponent<ItemIconInfo>();
+    }
+
+    /// <summary>The clip the object's model plays, or null.</summary>
+    static AnimationState Playing(string name)
+    {
+        Animation anim = Touches.Find(name).GetComponentInChildren<Animation>();
+        return anim.Cast<AnimationState>().FirstOrDefault(s => anim.IsPlaying(s.name));
+    }
+
+    static string Background()
+    {
+        Transform spawn = Touches.Find("SpawnPoint").transform;
+        Assert.Equal(1, spawn.childCount);
+        return spawn.GetChild(0).name;
+    }
+
+    [Fact]
+    public void AnOwnedClothesIconDressesThePetAndTheSavedClothesComeBack()
+    {
+        string dir = Begin(s => s.ownedClothes[1].isOwnedClothes = true);
+        Touches.Tap("Shopping");
+        Assert.Equal("UI/clothes/clothes_1", Icon(1).itemIconTexture.renderer.material.mainTexture.name);
+        Assert.False(Icon(1).lockIcon.active);
+        Assert.True(Icon(2).lockIcon.active);
+        Assert.Equal("Lv 5", Icon(2).unlockLvText.text);
+
+        Touches.Tap("ItemIcon2");
+        Assert.Equal(GameMode.ItemShop, GameRun.Find<GameController>().gameMode);
+        Assert.Equal(0, Save(dir).currentClothes);
+
+        Touches.Tap("ItemIcon1");
+        Assert.Equal(new[] { "Textures/clothes/body_1", "Textures/clothes/head_1" }, Textures("Body"));
+        Assert.Equal(new[] { "Textures/clothes/head_1" }, Textures("Hair"));
+        Assert.True(GameObject.FindWithTag("mainChar").animation.IsPlaying("changeclothes0"));
+        Assert.Equal(GameMode.Game, GameRun.Find<GameController>().gameMode);
+        Assert.Equal(1, Save(dir).currentClothes);
+
+        GameRun.Restart(dir);
+        Assert.Equal(new[] { "Textures/clothes/body_1", "Textures/clothes/head_1" }, Textures("Body"));
+    }
+
+    [Fact]
+    public void AnOwnedBackgroundReplacesTheRoomSwitchesOnTheBallAndComesBack()
+    {
+        string dir = Begin(s =>
+        {
+            s.ownedBackground[0].isOwnedBackground = s.ownedBackground[2].isOwnedBackground = true;
+            s.currentBackground = 0;
+        });
+        Assert.Equal("background_0(Clone)", Background());
+        Assert.Throws<ArgumentException>(() => Touches.Find("Env"));
+        GameObject extra = GameObject.FindWithTag("extraProps").transform.GetChild(0).gameObject;
+        extra.active = true;
+
+        Touches.Tap("Shopping");
+        Touches.Tap("BackgroundPage");
+        Touches.Tap("ItemIcon2");
+        Engine.Frame();
+
+        Assert.Equal("background_2(Clone)", Background());
+        Assert.False(extra.active);
+        Assert.True(GameObject.FindWithTag("mainChar").animation.IsPlaying("changeroom0"));
+        Assert.Equal("ball_idle", Playing("Env").name);
+        Assert.Equal(2, Save(dir).currentBackground);
+
+        GameRun.Restart(dir);
+        Assert.Equal("background_2(Clone)", Background());
+    }
+
+    [Fact]
+    public void ATappedLadybugPlaysOneClipAtATimeThenIdlesAgain()
+    {
+        Begin(s =>
+        {
+            s.ownedBackground[0].isOwnedBackground = true;
+            s.currentBackground = 0;
+        });
+        // The car's idle clip ends, and a new one begins that outlasts the ladybug's play clip.
+        while (Playing("car") != null)
+        {
+            Engine.Frame();
+        }
+        Engine.Frame();
+
+        Touches.Tap("ladybug");
+        Assert.StartsWith("play", Playing("ladybug").name);
+        Assert.True(Touches.Find("ladybug").transform.Find("Sparkle").particleEmitter.emit);
+        Touches.Tap("car");
+        Assert.StartsWith("idle", Playing("car").name);
+
+        Engine.Seconds(1.5f);
+        Assert.StartsWith("idle", Playing("ladybug").name);
+        Assert.False(Touches.Find("ladybug").transform.Find("Sparkle").particleEmitter.emit);
+        Touches.Tap("car");
+        Assert.StartsWith("play", Playing("car").name);
+    }
+
+    [Fact]
+    public void PageButtonsTurnToEachPageAndClose()
+    {
+        string dir = Begin();
+        Touches.Tap("Shopping");
+        Assert.Equal(6, Enumerable.Range(0, 6).Count(i => Icon(i).gameObject.active));
+        Assert.Throws<ArgumentException>(() => Touches.Find("NextPage"));
+        Assert.Throws<ArgumentException>(() => Touches.Find("PreviousPage"));
+
+        Touches.Tap("BackgroundPage");
+        Assert.Equal("UI/background/background_4", Icon(4).itemIconTexture.renderer.material.mainTexture.name);
+        Assert.Throws<ArgumentException>(() => Touches.Find("ItemIcon5"));
+        Assert.Equal("UI/Generics/ButtonOn", Icon(3).renderer.material.mainTexture.name);
+
+        Touches.Tap("ClothesPage");
+        Assert.Equal("UI/clothes/clothes_5", Icon(5).itemIconTexture.renderer.material.mainTexture.name);
+        Assert.Equal("UI/Generics/ButtonOn", Icon(0).renderer.material.mainTexture.name);
+
+        Touches.Tap("Close");
+        Engine.Seconds(1f);
+        Assert.Equal(GameMode.Game, GameRun.Find<GameController>().gameMode);
+        Assert.Equal(20f, Touches.Find("ItemDialog").transform.localPosition.x);
+        Assert.Equal(0, Save(dir).currentClothes);
+        Assert.Equal(3, Save(dir).currentBackground);
+    }
+}

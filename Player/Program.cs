@@ -28,6 +28,7 @@ public static class Program
                 case "gui": Engine.ClickGUI(arg); Engine.Frame(); i++; break;
                 case "rate": EtceteraBinding.rate(); Engine.Frames(2); break;
                 case "hear": MicRecorder.hear(float.Parse(arg)); Engine.Seconds(float.Parse(arg)); i++; break;
+                case "show": Show.Print(arg); i++; break;
                 default: Console.WriteLine("unknown step: " + step); return 2;
             }
         }

@@ -132,7 +132,7 @@ public class GUI3D : MonoBehaviour
         // Landscape moves only y and never scales.
         if (!_isStand)
         {
-            float newY = localPosition.y / _heightRatio / _widthRatio * (_newHeightRatio / _newWidthRatio);
+            float newY = localPosition.y / (_heightRatio / _widthRatio) * (_newHeightRatio / _newWidthRatio);
             changedPosition = new Vector3(localPosition.x, newY, localPosition.z);
         }
         else

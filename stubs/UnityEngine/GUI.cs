@@ -1,4 +1,7 @@
-// Stand-in for the Unity engine: immediate-mode GUI that draws nothing; Button answers the clicks the loop was given.
+// Stand-in for the Unity engine: immediate-mode GUI that draws nothing; Button answers the clicks the loop was given,
+// Label keeps the texts it was given.
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
     public class GUIStyle
@@ -26,7 +29,15 @@ namespace UnityEngine
         /// <summary>True once after Engine.ClickGUI(text).</summary>
         public static bool Button(Rect position, string text) { return Engine.guiClicks.Remove(text); }
         public static void Label(Rect position, Texture image) { }
-        public static void Label(Rect position, string text, GUIStyle style) { }
+        /// <summary>The texts GUI.Label was given in the last frame that drew any.</summary>
+        public static readonly List<string> Labels = new List<string>();
+        static int labelFrame = -1;
+
+        public static void Label(Rect position, string text, GUIStyle style)
+        {
+            if (labelFrame != Time.frameCount) { Labels.Clear(); labelFrame = Time.frameCount; }
+            Labels.Add(text);
+        }
         public static void DrawTexture(Rect position, Texture image) { }
     }
 }

@@ -29,7 +29,6 @@ public class ClothesAndBackgroundTests
             XMLSerializer.SerializeObject<SaveData>(save, Path.Combine(dir, "savedata.xml"));
             GameRun.Restart(dir);
         }
-        Touches.Tap("ClosePanel");
         return dir;
     }
 

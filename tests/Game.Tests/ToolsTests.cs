@@ -11,14 +11,6 @@ using static SceneKit;
 /// </summary>
 public class ToolsTests
 {
-    /// <summary>The game started, with the promotion panel that opens over it at start closed.</summary>
-    static void StartMain()
-    {
-        GameRun.Start();
-        AppStatusPanelController.ClosePanel();
-        Engine.Frame();
-    }
-
     /// <summary>After a start, loads a scene holding what the build puts in it.</summary>
     static void Load(Action build)
     {
@@ -138,7 +130,7 @@ public class ToolsTests
     [Fact]
     public void TheCameraRotatesWithOneFingerZoomsWithTwoPansWithThreeWithinItsLimits()
     {
-        StartMain();
+        GameRun.Start();
         GameObject cam = GameObject.FindWithTag("MainCamera");
         TouchOrbit orbit = cam.GetComponent<TouchOrbit>();
         Touches.Tap("CamMode");
@@ -166,7 +158,7 @@ public class ToolsTests
     [Fact]
     public void LoadingFadesInStopsInputShowsTheLeftScenesTipLoadsAndFadesOut()
     {
-        StartMain();
+        GameRun.Start();
         // The overlay as a scene would hold it, with tips and a skin, in place of the one made in code.
         UnityEngine.Object.Destroy(LoadScene.GetInstance().gameObject);
         GameObject go = new GameObject("LoadingScreen");
@@ -302,7 +294,7 @@ public class ToolsTests
     [Fact]
     public void ThePanelSwitchesTheOtherFingerManagersOffAndBackAndTheShadowFollowsThePet()
     {
-        GameRun.Start();
+        GameRun.Start("Android", false);
         GameController gc = GameRun.Find<GameController>();
         Assert.Equal(new[] { "AppPanelFingerManager" }, Array.ConvertAll((FingerManager[])UnityEngine.Object.FindObjectsOfType(typeof(FingerManager)), f => f.name));
         AppStatusPanelController.ClosePanel();

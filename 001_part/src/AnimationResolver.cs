@@ -1379,10 +1379,6 @@ public class AnimationResolver : MonoBehaviour
 	}
 	#endregion
 
-	/// <summary>
-	/// Env, audio, states and finish listeners are never registered here, so only these five are
-	/// removed.
-	/// </summary>
 	public void endListener()
 	{
 		removeChangeSceneListener();

@@ -37,8 +37,9 @@ public static class MainSceneBuilder
         orbit.maxOffset = new Vector2(0.5f, 0.5f);
         camGo.AddComponent<TouchOrbitControl>().enabled = false;
 
+        // Every pet region under the finger gets the touch, so a stroke begun on the head also
+        // moves over the FullScreen collider behind it, where the stroke is read.
         FingerManager petFingers = Fingers("InteractiveFingerManager", mainCam, CharLayer);
-        petFingers.checkFirstHitOnly = true;
         FingerManager uiFingers = Fingers("UIFingerManager", uiCam, UILayer);
         uiFingers.checkFirstHitOnly = true;
 
@@ -209,6 +210,7 @@ public static class MainSceneBuilder
         thinking.AddComponent<Renderer>();
         GiftAnimation gift = Obj("Gift", pet, 0, 0.8f, -0.2f).AddComponent<GiftAnimation>();
         gift.giftAnimationObj = Clips(gift.gameObject, 1f, "gift_fall_idle", "gift_fall", "gift_idle", "gift_open", "gift_open_idle", "gift_exit");
+        gift.giftAnimationObj["gift_idle"].wrapMode = gift.giftAnimationObj["gift_open_idle"].wrapMode = WrapMode.Loop;
         gift.giftPe = Obj("GiftSparkle", gift.gameObject).AddComponent<ParticleEmitter>();
 
         GameController gc = root.AddComponent<GameController>();
@@ -222,6 +224,7 @@ public static class MainSceneBuilder
         gc.screenBlocker.active = false;
         gc.giftAnimation = gift;
         GamePlayButtonController gpbc = root.AddComponent<GamePlayButtonController>();
+        gc.gamePlayButtonController = gpbc;
         gpbc.buttonPlace = buttons;
         gpbc.tutorButton = help;
         gpbc.screenDetector = screenDetector;
@@ -236,7 +239,7 @@ public static class MainSceneBuilder
         ar.bubbleIcon = bubble;
         ar.thinkingDisplayIcon = thinking;
         ar.thinkingIcon = new Texture[] { (Texture)Resources.Load("UI/thinking/food"), (Texture)Resources.Load("UI/thinking/play") };
-        root.AddComponent<InteractiveController>();
+        root.AddComponent<InteractiveController>().gamePlayButtonController = gpbc;
         ItemManager im = root.AddComponent<ItemManager>();
         im.clothesIcon = items.transform.Find("ClothesPage").gameObject;
         im.backgroundIcon = items.transform.Find("BackgroundPage").gameObject;
@@ -380,11 +383,12 @@ public static class MainSceneBuilder
         c.defaultThumbnail = (Texture2D)Resources.Load("UI/Generics/DefaultThumbnail");
         c.fingerManager = Fingers("AppPanelFingerManager", uiCam, UILayer);
         c.fingerManager.checkFirstHitOnly = true;
-        c.fingerManager.enabled = false;
+        // Shown and hidden with the panel, whose close button sits on screen.
+        c.fingerManager.transform.parent = go.transform;
         DefaultAppDataGenerator gen = go.AddComponent<DefaultAppDataGenerator>();
         gen.defaultAppDataTemplate = (TextAsset)Resources.Load("XML/defaultAppData");
         c.defaultAppDataGenerator = gen;
-        panel.panel = Obj("Panel", go, 20, 0, 0).transform;
+        panel.panel = Obj("Panel", go).transform;
         panel.container_btns = Obj("Buttons", panel.panel.gameObject).transform;
         Target<AppsStatusPanelCloseButton>("ClosePanel", panel.panel.gameObject, 2.6f, 4f, 0.6f);
         GameObject button = Target("AppButton", go, 0, 0, 1f);

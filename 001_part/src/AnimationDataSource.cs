@@ -37,7 +37,7 @@ public class AnimationDataSource : MonoBehaviour {
 			pas.animationName = pad.animationName;
 			
 			//get primary audio clip
-			if(pad.animationName != string.Empty)
+			if(pad.audioName != string.Empty)
 			{
 				// Audio is loaded from Resources/Audio/CharAudio/ using the entry's audioName.
 				pas.audioClip = (AudioClip)Resources.Load("Audio/CharAudio/" + pad.audioName);

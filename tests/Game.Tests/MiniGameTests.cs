@@ -182,12 +182,15 @@ public class MiniGameTests
     {
         Enter();
         Touches.Tap("Stage1");
-        Engine.Seconds(4f);
+        Engine.Seconds(6f);
+        Assert.NotEmpty(UnityEngine.Object.FindObjectsOfType(typeof(BubbleAnimationController)));
 
         Touches.Tap("Options");
         Assert.Equal(0f, Time.timeScale);
         Assert.True(PopUp().miniGamePopUpBox[(int)MiniGamePopUpState.GamePause].active);
         Assert.False(PopUp().gameViewFingerManager.enabled);
+        Engine.Seconds(2f);
+        Assert.Empty(UnityEngine.Object.FindObjectsOfType(typeof(ClickDisplayIcon)));
         Touches.Tap("Resume");
         Assert.Equal(1f, Time.timeScale);
         Assert.True(PopUp().gameViewFingerManager.enabled);

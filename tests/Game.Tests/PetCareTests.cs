@@ -39,7 +39,6 @@ public class PetCareTests
             XMLSerializer.SerializeObject<SaveData>(save, SavePath(dir));
             GameRun.Restart(dir, platform);
         }
-        Tap("ClosePanel", 0.1f);
         return dir;
     }
 
@@ -155,7 +154,7 @@ public class PetCareTests
         string dir = Begin(s => s.petEmotion = 95);
         Tap("FoodMode", 1);
         Tap("IceCream", 3);
-        GameRun.Restart(dir);
+        GameRun.Restart(dir, "Android", false);
         Assert.True(GameRun.Find<GiftAnimation>().giftAnimationObj.IsPlaying("gift_idle"));
         Assert.Equal((true, GameMode.PopUp), (Save(dir).canGift, Mode()));
     }

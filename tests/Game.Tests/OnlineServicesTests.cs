@@ -20,16 +20,9 @@ public class OnlineServicesTests : IDisposable
     readonly string _cwd = Directory.GetCurrentDirectory();
     readonly string _work = Path.Combine(Path.GetTempPath(), "game-tests", "apps-" + Guid.NewGuid().ToString("N"));
 
-    /// <summary>The switches and the handlers on these static events outlive a run; a new start of the game begins without them.</summary>
+    /// <summary>The status switches outlive a run; a new start of the game begins without them.</summary>
     public OnlineServicesTests()
     {
-        foreach (FieldInfo f in new FieldInfo[] { typeof(ComponentController).GetField("StatusFetched", BindingFlags.Static | BindingFlags.NonPublic),
-            typeof(AppStatusPanelController).GetField("OnClosePanel", BindingFlags.Static | BindingFlags.NonPublic),
-            typeof(AppStatusPanelController).GetField("OnShowPanel", BindingFlags.Static | BindingFlags.NonPublic),
-            typeof(GameController).GetField("GameMode_Change", BindingFlags.Static | BindingFlags.NonPublic) })
-        {
-            f.SetValue(null, null);
-        }
         ComponentController.IsOn_Main = ComponentController.IsOn_OfferWall = ComponentController.IsOn_FeaturedApp = false;
         ComponentController.IsOn_BannerAd = ComponentController.IsOn_iAd = ComponentController.IsOn_AdMob = false;
         AdController.CurrentADType = AdController.ADType.None;

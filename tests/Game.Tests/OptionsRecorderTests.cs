@@ -11,21 +11,10 @@ using Xunit;
 /// </summary>
 public class OptionsRecorderTests
 {
-    /// <summary>
-    /// Starts (or starts again) with no handlers of an earlier run left on the scripts' static events,
-    /// and closes the other-apps panel that the start shows.
-    /// </summary>
+    /// <summary>Starts, or starts again on an earlier run's save.</summary>
     static string Run(string dir = null, string platform = "Android")
     {
-        foreach (Type t in typeof(GameController).Assembly.GetTypes())
-        {
-            foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-            {
-                if (typeof(Delegate).IsAssignableFrom(f.FieldType) && !t.IsGenericTypeDefinition) f.SetValue(null, null);
-            }
-        }
-        dir = dir == null ? GameRun.Start(platform) : GameRun.Restart(dir, platform);
-        return dir;
+        return dir == null ? GameRun.Start(platform) : GameRun.Restart(dir, platform);
     }
 
     static SaveData Save(string dir)

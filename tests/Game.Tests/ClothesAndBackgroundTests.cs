@@ -10,28 +10,6 @@ using Xunit;
 /// </summary>
 public class ClothesAndBackgroundTests
 {
-    static SaveData Save(string dir)
-    {
-        return XMLSerializer.DeserializeObject<SaveData>(Path.Combine(dir, "savedata.xml"));
-    }
-
-    /// <summary>
-    /// Starts the game, changes its save file as a level-up gift would have (and starts again on it),
-    /// and closes the other-apps panel the game opens at start.
-    /// </summary>
-    static string Begin(Action<SaveData> edit = null)
-    {
-        string dir = GameRun.Start();
-        if (edit != null)
-        {
-            SaveData save = Save(dir);
-            edit(save);
-            XMLSerializer.SerializeObject<SaveData>(save, Path.Combine(dir, "savedata.xml"));
-            GameRun.Restart(dir);
-        }
-        return dir;
-    }
-
     static string[] Textures(string name)
     {
         return Touches.Find(name).renderer.materials.Select(m => m.mainTexture.name).ToArray();
@@ -59,7 +37,7 @@ public class ClothesAndBackgroundTests
     [Fact]
     public void AnOwnedClothesIconDressesThePetAndTheSavedClothesComeBack()
     {
-        string dir = Begin(s => s.ownedClothes[1].isOwnedClothes = true);
+        string dir = GameRun.StartOn(s => s.ownedClothes[1].isOwnedClothes = true);
         Touches.Tap("Shopping");
         Assert.Equal("UI/clothes/clothes_1", Icon(1).itemIconTexture.renderer.material.mainTexture.name);
         Assert.False(Icon(1).lockIcon.active);
@@ -68,14 +46,14 @@ public class ClothesAndBackgroundTests
 
         Touches.Tap("ItemIcon2");
         Assert.Equal(GameMode.ItemShop, GameRun.Find<GameController>().gameMode);
-        Assert.Equal(0, Save(dir).currentClothes);
+        Assert.Equal(0, GameRun.Save(dir).currentClothes);
 
         Touches.Tap("ItemIcon1");
         Assert.Equal(new[] { "Textures/clothes/body_1", "Textures/clothes/head_1" }, Textures("Body"));
         Assert.Equal(new[] { "Textures/clothes/head_1" }, Textures("Hair"));
         Assert.True(GameObject.FindWithTag("mainChar").animation.IsPlaying("changeclothes0"));
         Assert.Equal(GameMode.Game, GameRun.Find<GameController>().gameMode);
-        Assert.Equal(1, Save(dir).currentClothes);
+        Assert.Equal(1, GameRun.Save(dir).currentClothes);
 
         GameRun.Restart(dir);
         Assert.Equal(new[] { "Textures/clothes/body_1", "Textures/clothes/head_1" }, Textures("Body"));
@@ -84,7 +62,7 @@ public class ClothesAndBackgroundTests
     [Fact]
     public void AnOwnedBackgroundReplacesTheRoomSwitchesOnTheBallAndComesBack()
     {
-        string dir = Begin(s =>
+        string dir = GameRun.StartOn(s =>
         {
             s.ownedBackground[0].isOwnedBackground = s.ownedBackground[2].isOwnedBackground = true;
             s.currentBackground = 0;
@@ -103,7 +81,7 @@ public class ClothesAndBackgroundTests
         Assert.False(extra.active);
         Assert.True(GameObject.FindWithTag("mainChar").animation.IsPlaying("changeroom0"));
         Assert.Equal("ball_idle", Playing("Env").name);
-        Assert.Equal(2, Save(dir).currentBackground);
+        Assert.Equal(2, GameRun.Save(dir).currentBackground);
 
         GameRun.Restart(dir);
         Assert.Equal("background_2(Clone)", Background());
@@ -112,7 +90,7 @@ public class ClothesAndBackgroundTests
     [Fact]
     public void ATappedLadybugPlaysOneClipAtATimeThenIdlesAgain()
     {
-        Begin(s =>
+        GameRun.StartOn(s =>
         {
             s.ownedBackground[0].isOwnedBackground = true;
             s.currentBackground = 0;
@@ -140,7 +118,7 @@ public class ClothesAndBackgroundTests
     [Fact]
     public void PageButtonsTurnToEachPageAndClose()
     {
-        string dir = Begin();
+        string dir = GameRun.StartOn();
         Touches.Tap("Shopping");
         Assert.Equal(6, Enumerable.Range(0, 6).Count(i => Icon(i).gameObject.active));
         Assert.Throws<ArgumentException>(() => Touches.Find("NextPage"));
@@ -159,7 +137,7 @@ public class ClothesAndBackgroundTests
         Engine.Seconds(1f);
         Assert.Equal(GameMode.Game, GameRun.Find<GameController>().gameMode);
         Assert.Equal(20f, Touches.Find("ItemDialog").transform.localPosition.x);
-        Assert.Equal(0, Save(dir).currentClothes);
-        Assert.Equal(3, Save(dir).currentBackground);
+        Assert.Equal(0, GameRun.Save(dir).currentClothes);
+        Assert.Equal(3, GameRun.Save(dir).currentBackground);
     }
 }

@@ -19,6 +19,25 @@ public static class GameRun
         return Restart(dir, platform, closePanel);
     }
 
+    /// <summary>Starts, changes the save file as a device might hold it, and starts again on it.</summary>
+    public static string StartOn(Action<SaveData> edit = null, string platform = "Android")
+    {
+        string dir = Start(platform);
+        if (edit != null)
+        {
+            SaveData save = Save(dir);
+            edit(save);
+            XMLSerializer.SerializeObject<SaveData>(save, Path.Combine(dir, "savedata.xml"));
+            Restart(dir, platform);
+        }
+        return dir;
+    }
+
+    public static SaveData Save(string dir)
+    {
+        return XMLSerializer.DeserializeObject<SaveData>(Path.Combine(dir, "savedata.xml"));
+    }
+
     /// <summary>
     /// Starts again on an existing save folder, as a second run of the game. The other-apps panel
     /// that opens at the start is closed as a player closes it, unless the test wants it.

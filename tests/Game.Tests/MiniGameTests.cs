@@ -10,27 +10,10 @@ using Xunit;
 /// </summary>
 public class MiniGameTests
 {
-    static string SavePath(string dir)
-    {
-        return Path.Combine(dir, "savedata.xml");
-    }
-
-    static SaveData Save(string dir)
-    {
-        return XMLSerializer.DeserializeObject<SaveData>(SavePath(dir));
-    }
-
     /// <summary>Starts the game, changes its save file if asked (and starts again on it), and taps BubbleGame.</summary>
     static string Enter(Action<SaveData> edit = null)
     {
-        string dir = GameRun.Start();
-        if (edit != null)
-        {
-            SaveData save = Save(dir);
-            edit(save);
-            XMLSerializer.SerializeObject<SaveData>(save, SavePath(dir));
-            GameRun.Restart(dir);
-        }
+        string dir = GameRun.StartOn(edit);
         Touches.Tap("BubbleGame");
         Engine.Seconds(3f);
         return dir;
@@ -117,7 +100,7 @@ public class MiniGameTests
         Assert.Equal(bubbles + " / " + bubbles, PopUp().resultOfGameStage.text);
         Assert.Equal("UI/minigame/star_fill", Tex(PopUp().star[2]));
         Assert.Equal("+10%", PopUp().addHappiness.text);
-        SaveData save = Save(dir);
+        SaveData save = GameRun.Save(dir);
         Assert.Equal(3, save.stageStar[0]);
         Assert.True(save.stageUnlock[1]);
         Assert.Equal(40f, save.petEmotion);
@@ -131,16 +114,16 @@ public class MiniGameTests
         int bubbles = Play("Stage1", 4);
 
         Assert.Equal("4 / " + bubbles, PopUp().resultOfGameStage.text);
-        Assert.Equal(1, Save(dir).stageStar[0]);
+        Assert.Equal(1, GameRun.Save(dir).stageStar[0]);
         int[][] cases = { new[] { 0, 0 }, new[] { 1, 1 }, new[] { 49, 1 }, new[] { 50, 2 }, new[] { 99, 2 }, new[] { 100, 3 } };
         foreach (int[] c in cases)
         {
             PopUp().gamePlayStarCounting(100, c[0], 1);
             Assert.Equal(c[1], Array.FindAll(PopUp().star, star => Tex(star) == "UI/minigame/star_fill").Length);
-            Assert.Equal(Math.Max(1, c[1]), Save(dir).stageStar[0]);
-            Assert.Equal(c[0] == 100, Save(dir).stageUnlock[1]);
+            Assert.Equal(Math.Max(1, c[1]), GameRun.Save(dir).stageStar[0]);
+            Assert.Equal(c[0] == 100, GameRun.Save(dir).stageUnlock[1]);
         }
-        Assert.False(Save(dir).stageUnlock[2]);
+        Assert.False(GameRun.Save(dir).stageUnlock[2]);
     }
 
     [Fact]
@@ -160,7 +143,7 @@ public class MiniGameTests
     {
         string dir = Enter();
         Play("Stage1", int.MaxValue);
-        int lollipops = Save(dir).ownLolipop;
+        int lollipops = GameRun.Save(dir).ownLolipop;
 
         Touches.Tap("OK");
         Assert.True(PopUp().miniGamePopUpBox[(int)MiniGamePopUpState.BonusIntro].active);
@@ -173,7 +156,7 @@ public class MiniGameTests
         Assert.True(gifts >= 1);
         Assert.Equal("UI/food/tpp_btn_lollipop", Tex(GameRun.Find<MiniGameController>().bonusGiftIcon.gameObject));
         Touches.Tap("OK");
-        Assert.Equal(lollipops + gifts, Save(dir).ownLolipop);
+        Assert.Equal(lollipops + gifts, GameRun.Save(dir).ownLolipop);
         Assert.True(GameRun.Find<MiniGameController>().stageMenu.active);
     }
 

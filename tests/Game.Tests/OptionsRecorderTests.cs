@@ -17,11 +17,6 @@ public class OptionsRecorderTests
         return dir == null ? GameRun.Start(platform) : GameRun.Restart(dir, platform);
     }
 
-    static SaveData Save(string dir)
-    {
-        return XMLSerializer.DeserializeObject<SaveData>(Path.Combine(dir, "savedata.xml"));
-    }
-
     static string Shown(string option)
     {
         return Touches.Find(option).GetComponentInChildren<TextMesh>().text;
@@ -57,8 +52,8 @@ public class OptionsRecorderTests
         TapAll("Recorder", "Notification");
         Assert.Equal("ON", Shown("Recorder"));
         Assert.Equal("OFF", Shown("Notification"));
-        Assert.True(Save(dir).canListen);
-        Assert.False(Save(dir).canNotes);
+        Assert.True(GameRun.Save(dir).canListen);
+        Assert.False(GameRun.Save(dir).canNotes);
         Touches.Tap("RecorderCancel");
         Assert.Equal(GameMode.Game, GameRun.Find<GameController>().gameMode);
 
@@ -153,22 +148,19 @@ public class OptionsRecorderTests
         string dir = Run(null, "IPhonePlayer");
         Assert.StartsWith("Free Ice-Cream", EtceteraBinding.LastReviewRequest.title);
         Assert.EndsWith("id=100000001", EtceteraBinding.LastReviewRequest.url);
-        int before = Save(dir).ownIceCream;
+        int before = GameRun.Save(dir).ownIceCream;
 
         Assert.True(EtceteraBinding.rate());
         Engine.Frames(2);
-        Assert.Equal(before + 1, Save(dir).ownIceCream);
+        Assert.Equal(before + 1, GameRun.Save(dir).ownIceCream);
     }
 
     [Fact]
     public void PopUpsAndTheMiniGameShowTheirTextsFromTheTableAndAnUnknownTableGivesNone()
     {
-        string dir = Run();
-        SaveData save = Save(dir);
-        save.lastGetGiftTime = DateTime.Now.AddDays(-2);
-        XMLSerializer.SerializeObject<SaveData>(save, Path.Combine(dir, "savedata.xml"));
+        Run();
         TextTable main = TextDictionary.TextTables["Main"];
-        Run(dir);
+        GameRun.StartOn(s => s.lastGetGiftTime = DateTime.Now.AddDays(-2));
         Assert.Same(main, TextDictionary.TextTables["Main"]);
         PopUpDialog popUp = GameRun.Find<PopUpDialog>();
         Assert.Equal("Daily Bonus!!", popUp.titleText.text);

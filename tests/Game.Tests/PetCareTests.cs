@@ -13,8 +13,6 @@ using Xunit;
 /// </summary>
 public class PetCareTests
 {
-    static string SavePath(string dir) => Path.Combine(dir, "savedata.xml");
-    static SaveData Save(string dir) => XMLSerializer.DeserializeObject<SaveData>(SavePath(dir));
     static GameMode Mode() => GameRun.Find<GameController>().gameMode;
     static float BubbleAlpha() => GameRun.Find<AnimationResolver>().bubbleIcon.renderer.material.color.a;
 
@@ -26,20 +24,6 @@ public class PetCareTests
     {
         Animation pet = GameObject.FindWithTag("mainChar").animation;
         return pet.IsPlaying(clip) || pet.IsPlaying(clip + "0") || pet.IsPlaying(clip + "1") || pet.IsPlaying(clip + "2");
-    }
-
-    /// <summary>Starts the game on a save edited as a device would hold it, and closes the promotion panel.</summary>
-    static string Begin(Action<SaveData> edit = null, string platform = "Android")
-    {
-        string dir = GameRun.Start(platform);
-        if (edit != null)
-        {
-            SaveData save = Save(dir);
-            edit(save);
-            XMLSerializer.SerializeObject<SaveData>(save, SavePath(dir));
-            GameRun.Restart(dir, platform);
-        }
-        return dir;
     }
 
     static void Tap(string name, float seconds)
@@ -62,7 +46,7 @@ public class PetCareTests
     [Fact]
     public void FeedingPlaysTheClipWithSoundAndPropThenTakesFromTheStockRaisesTheMoodAndSaves()
     {
-        string dir = Begin(s => s.petEmotion = 45);
+        string dir = GameRun.StartOn(s => s.petEmotion = 45);
         List<string> sounds = new List<string>();
         AnimationAudioManager.PlayingAnimationAudio += sounds.Add;
         GamePlayButtonController buttons = GameRun.Find<GamePlayButtonController>();
@@ -82,11 +66,11 @@ public class PetCareTests
             Tap(s.button, 0.2f);
             Assert.True(Plays(s.clip) && Touches.Find(s.prop).animation.IsPlaying(s.clip), s.clip);
             Engine.Seconds(3);
-            Assert.Equal(s.mood, Save(dir).petEmotion);
+            Assert.Equal(s.mood, GameRun.Save(dir).petEmotion);
             Assert.Equal(GameMode.Game, Mode());
         }
         Assert.Equal(new[] { "milk", "snack", "ice_cream", "applejuice", "lollipop" }, sounds);
-        SaveData save = Save(dir);
+        SaveData save = GameRun.Save(dir);
         Assert.Equal(new[] { 3, 3, 3 }, new[] { save.ownIceCream, save.ownJuice, save.ownLolipop });
         Assert.Equal("75%", GameRun.Find<DisplayBar>().displayCurrentPercertageText.text);
     }
@@ -95,7 +79,7 @@ public class PetCareTests
     [Fact]
     public void WhatThePetRefusesMakesItThinkCostsNothingAndFreesTheButtonsAndAnEmptyPaidFoodOpensTheShop()
     {
-        string dir = Begin(s => s.ownIceCream = 0);
+        string dir = GameRun.StartOn(s => s.ownIceCream = 0);
         foreach (var b in new[] { ("FoodMode", "Cookie"), ("DrinkMode", "Milk"), ("SpecialMode", "Special1"), ("SpecialMode", "Special2") })
         {
             Tap(b.Item1, 1);
@@ -109,15 +93,15 @@ public class PetCareTests
         Tap("IceCream", 1);
         Assert.True(Shown("PurchaseFoodDialog") && !Plays("ice_cream"));
         Assert.Equal(GameMode.PurchaseFood, Mode());
-        Assert.Equal((60f, 0), (Save(dir).petEmotion, Save(dir).ownIceCream));
+        Assert.Equal((60f, 0), (GameRun.Save(dir).petEmotion, GameRun.Save(dir).ownIceCream));
     }
 
     [Fact]
     public void TheMoodFallsWithTimeAndASadPetLooksTiredAndOnlyThinksWhenTouched()
     {
-        string dir = Begin(s => { s.petEmotion = 32; s.startCountTime = DateTime.Now.AddSeconds(-2 * 1728 - 60); });
+        string dir = GameRun.StartOn(s => { s.petEmotion = 32; s.startCountTime = DateTime.Now.AddSeconds(-2 * 1728 - 60); });
         DisplayBar bar = GameRun.Find<DisplayBar>();
-        Assert.Equal((30f, "30%", "0", 0.3f), (Save(dir).petEmotion, bar.displayCurrentPercertageText.text, bar.displayHappyLvText.text, bar.displayBarObj.transform.localScale.x));
+        Assert.Equal((30f, "30%", "0", 0.3f), (GameRun.Save(dir).petEmotion, bar.displayCurrentPercertageText.text, bar.displayHappyLvText.text, bar.displayBarObj.transform.localScale.x));
         Assert.All(bar.starPercertage, star => Assert.Equal("UI/Generics/StarEmpty", star.renderer.material.mainTexture.name));
         Assert.True(Plays("tired_idle_start"));
 
@@ -125,20 +109,20 @@ public class PetCareTests
         Assert.True(Plays("thinking") && !Plays("L_hand") && BubbleAlpha() == 1);
         Engine.Seconds(3);
         Assert.True(Plays("tired_idle") && BubbleAlpha() == 0);
-        Assert.Equal(30f, Save(dir).petEmotion);
+        Assert.Equal(30f, GameRun.Save(dir).petEmotion);
     }
 
     [Fact]
     public void ReachingAHundredDropsTheGiftAndATapGrantsTheLevelsRewards()
     {
-        string dir = Begin(s => { s.petEmotion = 95; s.happyLV = 7; s.tempHappyLv = 7; });
+        string dir = GameRun.StartOn(s => { s.petEmotion = 95; s.happyLV = 7; s.tempHappyLv = 7; });
         Tap("FoodMode", 1);
         Tap("IceCream", 3);
         Assert.True(GameRun.Find<GiftAnimation>().giftAnimationObj.IsPlaying("gift_idle"));
-        Assert.Equal((true, 8, GameMode.PopUp), (Save(dir).canGift, Save(dir).tempHappyLv, Mode()));
+        Assert.Equal((true, 8, GameMode.PopUp), (GameRun.Save(dir).canGift, GameRun.Save(dir).tempHappyLv, Mode()));
 
         Tap("FullScreen", 1);
-        SaveData save = Save(dir);
+        SaveData save = GameRun.Save(dir);
         Assert.Equal((false, 8, 80f), (save.canGift, save.happyLV, save.petEmotion));
         Assert.Equal((true, 3, 9), (save.ownedClothes[3].isOwnedClothes, save.currentClothes, save.ownLolipop));
         Assert.Equal((true, "Level Up!!"), (Shown("PopUpDialog"), GameRun.Find<PopUpDialog>().titleText.text));
@@ -151,18 +135,18 @@ public class PetCareTests
     [Fact]
     public void AGiftNotOpenedPopsAgainOnTheNextStart()
     {
-        string dir = Begin(s => s.petEmotion = 95);
+        string dir = GameRun.StartOn(s => s.petEmotion = 95);
         Tap("FoodMode", 1);
         Tap("IceCream", 3);
         GameRun.Restart(dir, "Android", false);
         Assert.True(GameRun.Find<GiftAnimation>().giftAnimationObj.IsPlaying("gift_idle"));
-        Assert.Equal((true, GameMode.PopUp), (Save(dir).canGift, Mode()));
+        Assert.Equal((true, GameMode.PopUp), (GameRun.Save(dir).canGift, Mode()));
     }
 
     [Fact]
     public void SpecialsAtTheirLinePlayWithEffectsAndCostTwo()
     {
-        string dir = Begin(s => { s.petEmotion = 95; s.reachEighty = true; s.reachNinty = true; });
+        string dir = GameRun.StartOn(s => { s.petEmotion = 95; s.reachEighty = true; s.reachNinty = true; });
         Assert.Equal("UI/Generics/StarFill", GameRun.Find<DisplayBar>().starPercertage[1].renderer.material.mainTexture.name);
         ParticleEmitter notes = GameRun.Find<AnimationResolver>().musicEff.GetComponentInChildren<ParticleEmitter>();
         Tap("SpecialMode", 1);
@@ -170,23 +154,23 @@ public class PetCareTests
         Tap("Special1", 0.2f);
         Assert.True(Plays("special"));
         Engine.Seconds(3);
-        Assert.Equal(93f, Save(dir).petEmotion);
+        Assert.Equal(93f, GameRun.Save(dir).petEmotion);
 
         Tap("SpecialMode", 1);
         Tap("Special2", 0.2f);
         Assert.True(Plays("music") && notes.emit);
         Engine.Seconds(3);
-        Assert.Equal((false, 91f), (notes.emit, Save(dir).petEmotion));
+        Assert.Equal((false, 91f), (notes.emit, GameRun.Save(dir).petEmotion));
         Assert.Equal(new[] { "ppa-special80", "ppa-special90" }, TapjoyBinding.CompletedActions);
     }
 
     [Fact]
     public void TouchesPlayTheirReactionsAndAHeadStrokeMakesThePetHappyOnce()
     {
-        string dir = Begin(s => s.petEmotion = 40);
+        string dir = GameRun.StartOn(s => s.petEmotion = 40);
         Stroke(Touches.ScreenPoint("Head"), Enumerable.Range(0, 30).Select(i => new Vector2(0, i % 10 < 5 ? 4 : -4)).ToArray());
         Assert.True(Plays("happy"));
-        Assert.Equal(42f, Save(dir).petEmotion);
+        Assert.Equal(42f, GameRun.Save(dir).petEmotion);
 
         Engine.Seconds(3);
         foreach (var r in new[] { ("LeftHand", "L_hand"), ("RightHand", "R_hand"), ("LeftFoot", "L_foot"), ("RightFoot", "R_foot"), ("Tummy", "tummy") })
@@ -200,27 +184,27 @@ public class PetCareTests
     [Fact]
     public void AnIdlePetHidesAndIsFoundOnlyAtItsTreeOrComesOutByItself()
     {
-        string dir = Begin(s => s.petEmotion = 50);
+        string dir = GameRun.StartOn(s => s.petEmotion = 50);
         AnimationResolver ar = GameRun.Find<AnimationResolver>();
         Engine.Seconds(17);
         Assert.Equal(IdleType.hideIdle, ar.currentIdleType);
         Tap("PeekabooTree" + (1 - ar.peekabooPlace()), 1);
         Assert.Equal(IdleType.hideIdle, ar.currentIdleType);
         Tap("PeekabooTree" + ar.peekabooPlace(), 0.2f);
-        Assert.Equal((true, 55f), (Plays("peekaboo_surprised"), Save(dir).petEmotion));
+        Assert.Equal((true, 55f), (Plays("peekaboo_surprised"), GameRun.Save(dir).petEmotion));
         Engine.Seconds(4);
         Assert.Equal(IdleType.idle, ar.currentIdleType);
 
         Engine.Seconds(17);
         Assert.Equal(IdleType.hideIdle, ar.currentIdleType);
         Engine.Seconds(17);
-        Assert.Equal((IdleType.idle, 55f), (ar.currentIdleType, Save(dir).petEmotion));
+        Assert.Equal((IdleType.idle, 55f), (ar.currentIdleType, GameRun.Save(dir).petEmotion));
     }
 
     [Fact]
     public void TheBallEntersPlayingModeEachOneMoveSwipePlaysItsClipAndHomeLeaves()
     {
-        string dir = Begin(s => s.petEmotion = 40);
+        string dir = GameRun.StartOn(s => s.petEmotion = 40);
         Tap("Env", 2);
         Assert.Equal(GameMode.PlayingGameMode, Mode());
         float mood = 40;
@@ -228,7 +212,7 @@ public class PetCareTests
         {
             Stroke(Touches.ScreenPoint("Env"), new Vector2(s.Item1, 150));
             Assert.True(Plays(s.Item2), s.Item2);
-            Assert.Equal(mood += 3, Save(dir).petEmotion);
+            Assert.Equal(mood += 3, GameRun.Save(dir).petEmotion);
             Engine.Seconds(2);
         }
         Tap("Home", 1);
@@ -238,14 +222,14 @@ public class PetCareTests
     [Fact]
     public void ADayAfterTheLastBonusALollipopIsAddedWithItsPopUpAndNotBefore()
     {
-        string dir = Begin(s => s.lastGetGiftTime = DateTime.Now.AddHours(-25));
-        Assert.True((DateTime.Now - Save(dir).lastGetGiftTime).TotalMinutes < 1);
-        Assert.Equal((5, true, "Daily Bonus!!"), (Save(dir).ownLolipop, Shown("PopUpDialog"), GameRun.Find<PopUpDialog>().titleText.text));
+        string dir = GameRun.StartOn(s => s.lastGetGiftTime = DateTime.Now.AddHours(-25));
+        Assert.True((DateTime.Now - GameRun.Save(dir).lastGetGiftTime).TotalMinutes < 1);
+        Assert.Equal((5, true, "Daily Bonus!!"), (GameRun.Save(dir).ownLolipop, Shown("PopUpDialog"), GameRun.Find<PopUpDialog>().titleText.text));
         Tap("OK", 1);
         Assert.False(Shown("PopUpDialog"));
 
-        dir = Begin(s => s.lastGetGiftTime = DateTime.Now.AddHours(-23));
-        Assert.Equal((4, false), (Save(dir).ownLolipop, Shown("PopUpDialog")));
+        dir = GameRun.StartOn(s => s.lastGetGiftTime = DateTime.Now.AddHours(-23));
+        Assert.Equal((4, false), (GameRun.Save(dir).ownLolipop, Shown("PopUpDialog")));
     }
 
     [Fact]
@@ -253,7 +237,7 @@ public class PetCareTests
     {
         foreach (var platform in new[] { ("Android", "TutorPageAndroid"), ("IPhonePlayer", "TutorPageIOS") })
         {
-            Begin(null, platform.Item1);
+            GameRun.StartOn(null, platform.Item1);
             Transform cam = Camera.main.transform;
             Tap("CamMode", 1);
             Stroke(new Vector2(100, 300), new Vector2(10, 0), new Vector2(10, 0), new Vector2(10, 0), new Vector2(10, 0));
@@ -272,7 +256,7 @@ public class PetCareTests
     [Fact]
     public void TheBackKeyAsksToQuitCancelGoesOnAndQuitSavesAndEndsThePlayer()
     {
-        string dir = Begin();
+        string dir = GameRun.StartOn();
         Engine.PressEscape();
         Engine.Frames(3);
         Assert.Equal("Quit", EtceteraAndroid.OpenAlert.title);
@@ -295,14 +279,14 @@ public class PetCareTests
             Assert.Contains("Flurry: session ended", log);
             Assert.DoesNotContain("save file:", log);
         }
-        Assert.Equal(3, Save(dir).ownIceCream);
+        Assert.Equal(3, GameRun.Save(dir).ownIceCream);
     }
 
     [Fact]
     public void ResetEmotionAddsTheOfferWallPackTwiceAndLeavesTheMood()
     {
-        string dir = Begin();
+        string dir = GameRun.StartOn();
         Tap("ResetEmotion", 1);
-        Assert.Equal((6, 60f), (Save(dir).ownIceCream, Save(dir).petEmotion));
+        Assert.Equal((6, 60f), (GameRun.Save(dir).ownIceCream, GameRun.Save(dir).petEmotion));
     }
 }

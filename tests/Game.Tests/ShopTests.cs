@@ -36,11 +36,6 @@ public class ShopTests : IDisposable
         ComponentController.IsOn_BannerAd = tapjoyBanner;
     }
 
-    static SaveData Save(string dir)
-    {
-        return XMLSerializer.DeserializeObject<SaveData>(Path.Combine(dir, "savedata.xml"));
-    }
-
     static GameController Game()
     {
         return GameRun.Find<GameController>();
@@ -59,11 +54,7 @@ public class ShopTests : IDisposable
     /// <summary>Starts with no ice cream, closes the promotion panel and taps IceCream: the purchase dialog.</summary>
     static string OpenShop(string platform = "Android")
     {
-        string dir = GameRun.Start(platform);
-        SaveData save = Save(dir);
-        save.ownIceCream = 0;
-        XMLSerializer.SerializeObject<SaveData>(save, Path.Combine(dir, "savedata.xml"));
-        GameRun.Restart(dir, platform);
+        string dir = GameRun.StartOn(s => s.ownIceCream = 0, platform);
         Touches.Tap("FoodMode");
         Engine.Seconds(1f);
         Touches.Tap("IceCream");
@@ -87,7 +78,7 @@ public class ShopTests : IDisposable
         Billing.Request r = Billing.Requests.Single();
         Assert.Equal("IABAndroid", r.store);
         Assert.Equal("food.pack.medium", r.productId);
-        SaveData save = Save(dir);
+        SaveData save = GameRun.Save(dir);
         Assert.Equal(new int[] { 12, 16, 16 }, new int[] { save.ownIceCream, save.ownLolipop, save.ownJuice });
         Assert.True(save.boughtAdRemove[0]);
         Assert.Equal(GameMode.Game, Game().gameMode);
@@ -104,7 +95,7 @@ public class ShopTests : IDisposable
         Touches.Tap("FourthIcon");
         Engine.Frames(2);
         Assert.Equal("StoreKit food.unlimited", Billing.Requests[0].store + " " + Billing.Requests[0].productId);
-        Assert.True(Save(dir).boughtUnlimit[0]);
+        Assert.True(GameRun.Save(dir).boughtUnlimit[0]);
 
         Touches.Tap("FoodMode");
         Engine.Seconds(1f);
@@ -112,7 +103,7 @@ public class ShopTests : IDisposable
         Touches.Tap("IceCream");
         Assert.True(GameObject.FindWithTag("mainChar").animation.IsPlaying("ice_cream"));
         Engine.Seconds(4f);
-        SaveData save = Save(dir);
+        SaveData save = GameRun.Save(dir);
         Assert.Equal(0, save.ownIceCream);
         Assert.True(save.petEmotion > 60);
     }
@@ -128,7 +119,7 @@ public class ShopTests : IDisposable
         Touches.Tap("BuyRemoveAdBtn");
         Engine.Frames(2);
         Assert.Equal("ads.remove", Billing.Requests.Single().productId);
-        Assert.True(Save(dir).boughtAdRemove[0]);
+        Assert.True(GameRun.Save(dir).boughtAdRemove[0]);
         Assert.False(Shown("BuyRemoveAdBtn"));
         Assert.Null(Ads.Banner);
 
@@ -158,7 +149,7 @@ public class ShopTests : IDisposable
         Assert.True(InputOn());
         Assert.Equal(GameMode.PopUp, Game().gameMode);
         Assert.Equal(TextDictionary.GetText("Main", "36_connectionFail") + "!", Game().popUpDialog.descriptionText.text);
-        Assert.Equal(0, Save(dir).ownIceCream);
+        Assert.Equal(0, GameRun.Save(dir).ownIceCream);
     }
 
     [Fact]
@@ -198,7 +189,7 @@ public class ShopTests : IDisposable
 
         TapjoyBinding.addPointsForTest(3);
         Engine.Seconds(11f);
-        Assert.Equal(3, Save(dir).ownIceCream);
+        Assert.Equal(3, GameRun.Save(dir).ownIceCream);
         Assert.Equal("x3", Game().popUpDialog.noOfTapjoyGet.text);
         Assert.Equal(0, TapjoyBinding.Points);
     }
@@ -216,7 +207,7 @@ public class ShopTests : IDisposable
         TapjoyBinding.addPointsForTest(3);
         Engine.Seconds(11f);
         Assert.Equal(7, Game().ownIceCream);
-        Assert.Equal(7, Save(dir).ownIceCream);
+        Assert.Equal(7, GameRun.Save(dir).ownIceCream);
         Assert.Equal(0, TapjoyBinding.Points);
     }
 

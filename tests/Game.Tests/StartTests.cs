@@ -12,7 +12,7 @@ public class StartTests
         string dir = GameRun.Start();
 
         Assert.Equal("MainScene", Application.loadedLevelName);
-        SaveData save = XMLSerializer.DeserializeObject<SaveData>(Path.Combine(dir, "savedata.xml"));
+        SaveData save = GameRun.Save(dir);
         Assert.Equal(60f, save.petEmotion);
         Assert.Equal(3, save.currentBackground);
         Assert.Equal("60%", GameRun.Find<DisplayBar>().displayCurrentPercertageText.text);
@@ -34,14 +34,7 @@ public class StartTests
     [Fact]
     public void ASecondStartReadsTheSaveBack()
     {
-        string dir = GameRun.Start();
-        string path = Path.Combine(dir, "savedata.xml");
-        SaveData save = XMLSerializer.DeserializeObject<SaveData>(path);
-        save.petEmotion = 42;
-        save.ownIceCream = 7;
-        XMLSerializer.SerializeObject<SaveData>(save, path);
-
-        GameRun.Restart(dir);
+        GameRun.StartOn(s => { s.petEmotion = 42; s.ownIceCream = 7; });
 
         GameController gc = GameRun.Find<GameController>();
         Assert.Equal(42f, gc.getCurrentEmotion());

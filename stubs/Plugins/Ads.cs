@@ -28,20 +28,14 @@ public static class Ads
 	internal static void Reset()
 	{
 		Showing.Clear();
-		AdBinding.Orientation = default(DeviceOrientation);
-		AdBinding.BannerOnBottom = false;
 		AdManager.Reset();
 	}
 }
 
 public class AdBinding
 {
-	public static DeviceOrientation Orientation;
-	public static bool BannerOnBottom;
-
 	public static void createAdBanner(bool bannerOnBottom)
 	{
-		BannerOnBottom = bannerOnBottom;
 		Ads.Show("iAd");
 		Native.Later(() => AdManager.ViewDidChange(Ads.Showing.Contains("iAd")));
 	}
@@ -50,7 +44,6 @@ public class AdBinding
 
 	public static void rotateToOrientation(DeviceOrientation orientation)
 	{
-		Orientation = orientation;
 		Debug.Log("AdBinding.rotateToOrientation: " + orientation);
 	}
 }

@@ -1,6 +1,7 @@
 // Stand-in for the Prime31 in-app billing plug-ins: StoreKit (iOS) and IAB (Android). No payment is
 // ever taken: a purchase ends failed, unless a test's own call (Billing.approveNextPurchase,
-// cancelNextPurchase, stopAnswering) says otherwise.
+// cancelNextPurchase, stopAnswering) says otherwise. IAB reports billing supported only after init
+// with a key.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -29,10 +30,11 @@ public static class Billing
 	/// Test only: the user cancels the next purchase.
 	public static void cancelNextPurchase() { _next = Answer.Cancelled; }
 
-	/// Test only: the stores leave every purchase unanswered until resumeAnswering.
+	/// Test only: the stores leave every purchase unanswered (until the next reset).
 	public static void stopAnswering() { _silent = true; }
 
-	public static void resumeAnswering() { _silent = false; }
+	/// The failure text both stores give when a purchase fails.
+	internal const string FailureText = "Cannot connect to the store: no payment was made";
 
 	internal static void Ask(string store, string productId, int quantity, Action<Request> answer)
 	{
@@ -94,7 +96,7 @@ public class StoreKitManager : MonoBehaviour
 				if (purchaseCancelled != null) purchaseCancelled("Payment cancelled by the user");
 				break;
 			default:
-				if (purchaseFailed != null) purchaseFailed("Cannot connect to the store: no payment was made");
+				if (purchaseFailed != null) purchaseFailed(Billing.FailureText);
 				break;
 		}
 	}
@@ -103,8 +105,8 @@ public class StoreKitManager : MonoBehaviour
 public class IABAndroid
 {
 	/// The public key given to init, and whether the billing service runs.
-	public static string Key;
-	public static bool ServiceStarted;
+	internal static string Key;
+	internal static bool ServiceStarted;
 
 	public static void init(string key)
 	{
@@ -154,7 +156,7 @@ public class IABAndroidManager : MonoBehaviour
 
 	internal static void BillingSupported()
 	{
-		if (billingSupportedEvent != null) billingSupportedEvent(true);
+		if (billingSupportedEvent != null) billingSupportedEvent(IABAndroid.ServiceStarted && !string.IsNullOrEmpty(IABAndroid.Key));
 	}
 
 	internal static void Answer(Billing.Request r)
@@ -168,7 +170,7 @@ public class IABAndroidManager : MonoBehaviour
 				if (purchaseCancelledEvent != null) purchaseCancelledEvent();
 				break;
 			default:
-				if (purchaseFailedEvent != null) purchaseFailedEvent("Cannot connect to the store: no payment was made");
+				if (purchaseFailedEvent != null) purchaseFailedEvent(Billing.FailureText);
 				break;
 		}
 	}

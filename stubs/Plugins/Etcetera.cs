@@ -9,18 +9,15 @@ public class EtceteraBinding
 {
 	public class ReviewRequest
 	{
-		public int launchesUntilPrompt, hoursUntilPrompt;
-		public string title, message, url;
+		public string title, url;
 	}
 
 	/// The last review prompt asked for; null until askForReview is called.
 	public static ReviewRequest LastReviewRequest;
-	public static int ReviewRequestCount;
 
 	public static void askForReview(int launchesUntilPrompt, int hoursUntilPrompt, string title, string message, string url)
 	{
-		LastReviewRequest = new ReviewRequest { launchesUntilPrompt = launchesUntilPrompt, hoursUntilPrompt = hoursUntilPrompt, title = title, message = message, url = url };
-		ReviewRequestCount++;
+		LastReviewRequest = new ReviewRequest { title = title, url = url };
 		Debug.Log("EtceteraBinding.askForReview: " + launchesUntilPrompt + " launches, " + hoursUntilPrompt + " hours, \"" + title + "\" " + url);
 	}
 
@@ -41,7 +38,6 @@ public class EtceteraBinding
 	internal static void Reset()
 	{
 		LastReviewRequest = null;
-		ReviewRequestCount = 0;
 	}
 }
 
@@ -50,9 +46,7 @@ public class EtceteraTwoBinding
 	public class LocalNotification
 	{
 		public int secondsFromNow;
-		public string text, action;
-		public int badgeCount;
-		public string sound, launchImage;
+		public string text;
 	}
 
 	/// The local notifications scheduled and not cancelled, in order.
@@ -66,14 +60,9 @@ public class EtceteraTwoBinding
 		Notifications.Clear();
 	}
 
-	public static void scheduleLocalNotification(int secondsFromNow, string text, string action)
+	public static void scheduleLocalNotification(int secondsFromNow, string text, string action, int badgeCount = 0, string sound = "", string launchImage = "")
 	{
-		scheduleLocalNotification(secondsFromNow, text, action, 0, string.Empty, string.Empty);
-	}
-
-	public static void scheduleLocalNotification(int secondsFromNow, string text, string action, int badgeCount, string sound, string launchImage)
-	{
-		Notifications.Add(new LocalNotification { secondsFromNow = secondsFromNow, text = text, action = action, badgeCount = badgeCount, sound = sound, launchImage = launchImage });
+		Notifications.Add(new LocalNotification { secondsFromNow = secondsFromNow, text = text });
 		Debug.Log("EtceteraTwoBinding.scheduleLocalNotification: in " + secondsFromNow + " s, \"" + text + "\"");
 	}
 
@@ -103,24 +92,21 @@ public class EtceteraAndroid
 {
 	public class Alert
 	{
-		public string title, message, positiveButton, negativeButton;
+		public string title, positiveButton, negativeButton;
 	}
 
 	/// The alert on screen, or null.
 	public static Alert OpenAlert;
-	public static int AlertCount;
 
 	public static void showAlert(string title, string message, string positiveButton, string negativeButton)
 	{
-		OpenAlert = new Alert { title = title, message = message, positiveButton = positiveButton, negativeButton = negativeButton };
-		AlertCount++;
+		OpenAlert = new Alert { title = title, positiveButton = positiveButton, negativeButton = negativeButton };
 		Debug.Log("EtceteraAndroid.showAlert: \"" + title + "\" \"" + message + "\" [" + positiveButton + "] [" + negativeButton + "]");
 	}
 
 	internal static void Reset()
 	{
 		OpenAlert = null;
-		AlertCount = 0;
 		EtceteraAndroidManager.Reset();
 	}
 }

@@ -1,8 +1,7 @@
-// Stand-in for the MiniJSON script: JSON text to and from Hashtable / ArrayList / double / string /
-// bool / null, through System.Text.Json.
-using System;
+// Stand-in for the MiniJSON script, through System.Text.Json: JSON text to Hashtable / ArrayList /
+// double / string / bool / null, and a Hashtable or other dictionary (of strings, bools, nulls and
+// nested dictionaries) to JSON text.
 using System.Collections;
-using System.Globalization;
 using System.IO;
 using System.Text;
 using System.Text.Encodings.Web;
@@ -57,17 +56,14 @@ public class MiniJSON
 		}
 	}
 
+	/// Anything else than null, a string, a bool or a dictionary is written as its ToString text.
 	static void Write(Utf8JsonWriter w, object value)
 	{
 		switch (value)
 		{
 			case null: w.WriteNullValue(); return;
 			case string s: w.WriteStringValue(s); return;
-			case char c: w.WriteStringValue(c.ToString()); return;
 			case bool b: w.WriteBooleanValue(b); return;
-			case float f: WriteNumber(w, f, f.ToString("R", CultureInfo.InvariantCulture)); return;
-			case double d: WriteNumber(w, d, d.ToString("R", CultureInfo.InvariantCulture)); return;
-			case decimal m: w.WriteNumberValue(m); return;
 			case IDictionary dict:
 				w.WriteStartObject();
 				foreach (DictionaryEntry entry in dict)
@@ -77,23 +73,7 @@ public class MiniJSON
 				}
 				w.WriteEndObject();
 				return;
-			case IEnumerable items:
-				w.WriteStartArray();
-				foreach (object item in items) Write(w, item);
-				w.WriteEndArray();
-				return;
+			default: w.WriteStringValue(value.ToString()); return;
 		}
-		if (value is int || value is long || value is short || value is byte || value is sbyte || value is uint || value is ulong || value is ushort)
-		{
-			w.WriteRawValue(System.Convert.ToString(value, CultureInfo.InvariantCulture));
-			return;
-		}
-		w.WriteStringValue(value.ToString());
-	}
-
-	static void WriteNumber(Utf8JsonWriter w, double d, string text)
-	{
-		if (double.IsNaN(d) || double.IsInfinity(d)) w.WriteNullValue();
-		else w.WriteRawValue(text);
 	}
 }

@@ -12,7 +12,7 @@ public static class Native
 	/// Runs the action in the Update of a hidden object kept across loads, in frame
 	/// Time.frameCount + frames: with 1 (a script's call during a frame) the next frame, with 0 (a
 	/// call made between frames) the coming frame.
-	public static void Later(Action action, int frames = 1)
+	internal static void Later(Action action, int frames = 1)
 	{
 		if (_runner == null)
 		{
@@ -25,7 +25,7 @@ public static class Native
 
 	/// Sends a message, with a text argument, to every object that holds a component of the named
 	/// type, the way the native code reaches a script. Returns the number of objects reached.
-	public static int Send(string componentType, string method, string arg)
+	internal static int Send(string componentType, string method, string arg)
 	{
 		int reached = 0;
 		List<GameObject> done = new List<GameObject>();
@@ -73,7 +73,7 @@ public static class Native
 }
 
 /// The hidden object that runs the queued answers when their frame comes.
-public class NativeAnswers : MonoBehaviour
+internal class NativeAnswers : MonoBehaviour
 {
 	internal readonly List<KeyValuePair<int, Action>> queue = new List<KeyValuePair<int, Action>>();
 

@@ -1,5 +1,6 @@
 // Stand-in for the Tapjoy plug-ins (iOS TapjoyBinding, Android TapjoyAndroid): an offer-wall point
-// balance that starts at 0 and grows only by a test's own call, and records of what was shown.
+// balance that starts at 0 and grows only by a test's own call, the pay-per-action ids reported and
+// the offer walls shown.
 // Answers come on the next frame: on iOS as messages to the TapjoyManager object, on Android as
 // TapjoyAndroidManager events.
 using System;
@@ -10,15 +11,11 @@ public class TapjoyBinding
 {
 	/// The user's point balance on the Tapjoy server.
 	public static int Points;
-	/// init's arguments; getTapPoints and spendTapPoints fail until init was called.
-	public static string AppId, SecretKey;
-	public static bool Connected;
+	/// Set by init; getTapPoints and spendTapPoints fail until init was called.
+	internal static bool Connected;
 	/// Pay-per-action ids reported done, in order.
 	public static readonly List<string> CompletedActions = new List<string>();
-	public static int OffersShown, FeaturedAppShown;
-	public static bool BannerShown;
-	public static Vector2 BannerPosition;
-	public static DeviceOrientation Orientation;
+	public static int OffersShown;
 
 	/// Test only: the user earns points on the offer wall.
 	public static void addPointsForTest(int points)
@@ -29,10 +26,8 @@ public class TapjoyBinding
 
 	public static void init(string appId, string secretKey)
 	{
-		AppId = appId;
-		SecretKey = secretKey;
 		Connected = true;
-		Debug.Log("TapjoyBinding.init: " + appId);
+		Debug.Log("Tapjoy.init: " + appId);
 	}
 
 	public static void actionComplete(string actionId)
@@ -43,22 +38,18 @@ public class TapjoyBinding
 
 	public static void createBanner(float x, float y)
 	{
-		BannerShown = true;
-		BannerPosition = new Vector2(x, y);
 		Ads.Show("Tapjoy");
 		Debug.Log("TapjoyBinding.createBanner: " + x + ", " + y);
 	}
 
 	public static void destroyBanner()
 	{
-		BannerShown = false;
 		Ads.Hide("Tapjoy");
 		Debug.Log("TapjoyBinding.destroyBanner");
 	}
 
 	public static void rotateToOrientation(DeviceOrientation orientation)
 	{
-		Orientation = orientation;
 		Debug.Log("TapjoyBinding.rotateToOrientation: " + orientation);
 	}
 
@@ -101,26 +92,18 @@ public class TapjoyBinding
 		Debug.Log("Tapjoy.showOffers");
 	}
 
+	/// No featured app is ever loaded: the stand-in has no featured-app record to answer with.
 	public static bool isFeaturedAppReady() { return false; }
 
-	public static void showFeaturedApp()
-	{
-		FeaturedAppShown++;
-		Debug.Log("Tapjoy.showFeaturedApp");
-	}
+	public static void showFeaturedApp() { Debug.Log("Tapjoy.showFeaturedApp"); }
 
 	internal static void Reset()
 	{
 		Points = 0;
-		AppId = SecretKey = null;
 		Connected = false;
 		CompletedActions.Clear();
-		OffersShown = FeaturedAppShown = 0;
-		BannerShown = false;
-		BannerPosition = Vector2.zero;
-		Orientation = default(DeviceOrientation);
-		TapjoyAndroid.DisplayAdLoaded = TapjoyAndroid.DisplayAdShown = false;
-		TapjoyAndroid.DisplayAdPosition = Vector2.zero;
+		OffersShown = 0;
+		TapjoyAndroid.DisplayAdLoaded = false;
 		TapjoyAndroidManager.Reset();
 	}
 }
@@ -128,16 +111,9 @@ public class TapjoyBinding
 /// The Android side shares TapjoyBinding's balance and records.
 public class TapjoyAndroid
 {
-	public static bool DisplayAdLoaded, DisplayAdShown;
-	public static Vector2 DisplayAdPosition;
+	internal static bool DisplayAdLoaded;
 
-	public static void init(string appId, string secretKey)
-	{
-		TapjoyBinding.AppId = appId;
-		TapjoyBinding.SecretKey = secretKey;
-		TapjoyBinding.Connected = true;
-		Debug.Log("TapjoyAndroid.init: " + appId);
-	}
+	public static void init(string appId, string secretKey) { TapjoyBinding.init(appId, secretKey); }
 
 	public static void actionComplete(string actionId) { TapjoyBinding.actionComplete(actionId); }
 
@@ -183,8 +159,6 @@ public class TapjoyAndroid
 			Debug.Log("TapjoyAndroid.showDisplayAd: no display ad loaded");
 			return;
 		}
-		DisplayAdShown = true;
-		DisplayAdPosition = new Vector2(x, y);
 		Ads.Show("Tapjoy");
 		Debug.Log("TapjoyAndroid.showDisplayAd: " + x + ", " + y);
 	}

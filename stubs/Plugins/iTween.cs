@@ -1,30 +1,16 @@
-// Stand-in for the iTween script: tweens an object's position, scale or colour, or a plain value,
+// Stand-in for the iTween script: tweens an object's position, scale or colour, or a float value,
 // over the frame clock, and calls the onstart / onupdate / oncomplete methods by name. Each tween is
 // an iTween component on the tweened object, advanced in its Update.
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Globalization;
 using UnityEngine;
 
 public class iTween : MonoBehaviour
 {
-	public enum EaseType
-	{
-		easeInQuad, easeOutQuad, easeInOutQuad,
-		easeInCubic, easeOutCubic, easeInOutCubic,
-		easeInQuart, easeOutQuart, easeInOutQuart,
-		easeInQuint, easeOutQuint, easeInOutQuint,
-		easeInSine, easeOutSine, easeInOutSine,
-		easeInExpo, easeOutExpo, easeInOutExpo,
-		easeInCirc, easeOutCirc, easeInOutCirc,
-		linear,
-		easeInBounce, easeOutBounce, easeInOutBounce,
-		easeInBack, easeOutBack, easeInOutBack,
-		easeInElastic, easeOutElastic, easeInOutElastic,
-	}
+	public enum EaseType { easeOutExpo, easeInCubic, easeInBounce, easeOutBack }
 
-	public enum LoopType { none, loop, pingPong }
+	public enum LoopType { none, pingPong }
 
 	enum Kind { Move, Scale, Color, Value }
 
@@ -43,32 +29,28 @@ public class iTween : MonoBehaviour
 		return hash;
 	}
 
-	/// Moves to x, y, z (or "position"); the axes not given stay. "islocal" moves localPosition.
+	/// Moves to x, y, z; the axes not given stay. "islocal" moves localPosition.
 	public static void MoveTo(GameObject target, Hashtable args) { Launch(target, Kind.Move, args); }
 
-	/// Scales localScale to x, y, z (or "scale"); the axes not given stay.
+	/// Scales localScale to x, y, z; the axes not given stay.
 	public static void ScaleTo(GameObject target, Hashtable args) { Launch(target, Kind.Scale, args); }
 
-	/// Fades the material colour of the object's renderers (and its children's, unless
-	/// "includechildren" is false) to r, g, b, a (or "color"); the channels not given stay.
+	/// Fades the material colour of the object's and its children's renderers to r, g, b, a; the
+	/// channels not given stay.
 	public static void ColorTo(GameObject target, Hashtable args) { Launch(target, Kind.Color, args); }
 
-	/// Runs a value (float, Vector2, Vector3 or Color) from "from" to "to", handing each step to the
-	/// "onupdate" method.
+	/// Runs a float from "from" to "to", handing each step to the "onupdate" method.
 	public static void ValueTo(GameObject target, Hashtable args) { Launch(target, Kind.Value, args); }
 
 	/// Stops every tween on the object.
 	public static void Stop(GameObject target) { Stop(target, null); }
 
-	/// Stops the tweens of one kind on the object: "MoveTo", "ScaleTo", "ColorTo", "ValueTo" (or
-	/// "move", "scale", ...).
+	/// Stops the tweens of one kind on the object: "MoveTo", "ScaleTo", "ColorTo" or "ValueTo".
 	public static void Stop(GameObject target, string type)
 	{
 		if (target == null) return;
-		string kind = type == null ? null : type.ToLowerInvariant();
-		if (kind != null && kind.EndsWith("to")) kind = kind.Substring(0, kind.Length - 2);
 		foreach (iTween t in Running())
-			if (t.target == target && (kind == null || t.kind.ToString().ToLowerInvariant() == kind)) t.Halt();
+			if (t.target == target && (type == null || t.kind + "To" == type)) t.Halt();
 	}
 
 	static List<iTween> Running()
@@ -109,7 +91,7 @@ public class iTween : MonoBehaviour
 	Renderer[] renderers;
 	Color[] fromColors;
 	float?[] toChannels;
-	object fromValue, toValue;
+	float fromValue, toValue;
 
 	void Setup(GameObject target, Kind kind, Hashtable args)
 	{
@@ -118,10 +100,10 @@ public class iTween : MonoBehaviour
 		this.args = args;
 		time = Number(args["time"], 1f);
 		delay = Number(args["delay"], 0f);
-		ease = ParseEnum(args["easetype"], EaseType.easeOutExpo);
-		loop = ParseEnum(args["looptype"], LoopType.none);
-		isLocal = Flag(args["islocal"], false);
-		ignoreTimeScale = Flag(args["ignoretimescale"], false);
+		ease = args["easetype"] is EaseType ? (EaseType)args["easetype"] : EaseType.easeOutExpo;
+		loop = args["looptype"] is LoopType ? (LoopType)args["looptype"] : LoopType.none;
+		isLocal = args["islocal"] is bool && (bool)args["islocal"];
+		ignoreTimeScale = args["ignoretimescale"] is bool && (bool)args["ignoretimescale"];
 	}
 
 	void Update()
@@ -155,7 +137,7 @@ public class iTween : MonoBehaviour
 			return;
 		}
 		elapsed %= time;
-		if (loop == LoopType.pingPong) forward = !forward;
+		forward = !forward;
 		Apply(elapsed / time);
 	}
 
@@ -168,40 +150,33 @@ public class iTween : MonoBehaviour
 		{
 			case Kind.Move:
 				fromVector = isLocal ? target.transform.localPosition : target.transform.position;
-				toVector = Axes(fromVector, args["position"]);
+				toVector = Axes(fromVector);
 				break;
 			case Kind.Scale:
 				fromVector = target.transform.localScale;
-				toVector = Axes(fromVector, args["scale"]);
+				toVector = Axes(fromVector);
 				break;
 			case Kind.Color:
-				renderers = Flag(args["includechildren"], true)
-					? target.GetComponentsInChildren<Renderer>(true)
-					: (target.renderer == null ? new Renderer[0] : new[] { target.renderer });
+				renderers = target.GetComponentsInChildren<Renderer>(true);
 				fromColors = new Color[renderers.Length];
 				for (int i = 0; i < renderers.Length; i++) fromColors[i] = renderers[i].material.color;
 				toChannels = new float?[4];
-				if (args["color"] is Color)
-				{
-					Color c = (Color)args["color"];
-					toChannels = new float?[] { c.r, c.g, c.b, c.a };
-				}
 				string[] names = { "r", "g", "b", "a" };
 				for (int i = 0; i < 4; i++)
 					if (args.ContainsKey(names[i])) toChannels[i] = Number(args[names[i]], 0f);
 				break;
 			case Kind.Value:
-				fromValue = args["from"];
-				toValue = args["to"];
-				if (Mix(0f) == null)
+				if (!IsNumber(args["from"]) || !IsNumber(args["to"]))
 				{
-					Debug.LogError("iTween.ValueTo: \"from\" and \"to\" must both be numbers, Vector2, Vector3 or Color");
+					Debug.LogError("iTween.ValueTo: \"from\" and \"to\" must both be numbers");
 					Halt();
 					return;
 				}
+				fromValue = Number(args["from"], 0f);
+				toValue = Number(args["to"], 0f);
 				break;
 		}
-		Call("onstart", null, false);
+		Call("onstart", null);
 		if (stopped) return;
 		if (time <= 0)
 		{
@@ -210,18 +185,17 @@ public class iTween : MonoBehaviour
 		}
 	}
 
-	Vector3 Axes(Vector3 current, object whole)
+	Vector3 Axes(Vector3 current)
 	{
 		Vector3 v = current;
-		if (whole is Vector3) v = (Vector3)whole;
-		else if (whole is Transform) v = kind == Kind.Scale ? ((Transform)whole).localScale : ((Transform)whole).position;
 		if (args.ContainsKey("x")) v.x = Number(args["x"], v.x);
 		if (args.ContainsKey("y")) v.y = Number(args["y"], v.y);
 		if (args.ContainsKey("z")) v.z = Number(args["z"], v.z);
 		return v;
 	}
 
-	/// Sets the values for a point of the tween (0 start, 1 end), eased, and calls onupdate.
+	/// Sets the values for a point of the tween (0 start, 1 end), eased; a value tween hands its
+	/// value to onupdate.
 	void Apply(float percentage)
 	{
 		if (target == null) { Halt(); return; }
@@ -246,39 +220,15 @@ public class iTween : MonoBehaviour
 				}
 				break;
 			case Kind.Value:
-				Call("onupdate", Mix(f), true);
-				return;
+				Call("onupdate", fromValue + (toValue - fromValue) * f);
+				break;
 		}
-		Call("onupdate", null, false);
-	}
-
-	object Mix(float f)
-	{
-		float a, b;
-		if (IsNumber(fromValue) && IsNumber(toValue))
-		{
-			a = Number(fromValue, 0f);
-			b = Number(toValue, 0f);
-			return a + (b - a) * f;
-		}
-		if (fromValue is Color && toValue is Color)
-		{
-			Color c0 = (Color)fromValue, c1 = (Color)toValue;
-			return new Color(c0.r + (c1.r - c0.r) * f, c0.g + (c1.g - c0.g) * f, c0.b + (c1.b - c0.b) * f, c0.a + (c1.a - c0.a) * f);
-		}
-		if (fromValue is Vector3 && toValue is Vector3) return Lerp((Vector3)fromValue, (Vector3)toValue, f);
-		if (fromValue is Vector2 && toValue is Vector2)
-		{
-			Vector2 v0 = (Vector2)fromValue, v1 = (Vector2)toValue;
-			return new Vector2(v0.x + (v1.x - v0.x) * f, v0.y + (v1.y - v0.y) * f);
-		}
-		return null;
 	}
 
 	void Finish()
 	{
 		Halt();
-		Call("oncomplete", null, false);
+		Call("oncomplete", args["oncompleteparams"]);
 	}
 
 	void Halt()
@@ -289,22 +239,14 @@ public class iTween : MonoBehaviour
 		Destroy(this);
 	}
 
-	/// Calls the method named under the key (onstart, onupdate, oncomplete) on its target object
-	/// (the key + "target", else the tweened object), with the key + "params" value if given.
-	void Call(string key, object value, bool hasValue)
+	/// Calls the method named under the key (onstart, onupdate, oncomplete) on the tweened object,
+	/// with the value if there is one.
+	void Call(string key, object value)
 	{
 		string method = args[key] as string;
-		if (string.IsNullOrEmpty(method)) return;
-		GameObject to = args[key + "target"] as GameObject;
-		if (to == null) to = target;
-		if (to == null) return;
-		if (!hasValue && args.ContainsKey(key + "params"))
-		{
-			value = args[key + "params"];
-			hasValue = true;
-		}
-		if (hasValue) to.SendMessage(method, value);
-		else to.SendMessage(method);
+		if (string.IsNullOrEmpty(method) || target == null) return;
+		if (value != null) target.SendMessage(method, value);
+		else target.SendMessage(method);
 	}
 
 	static Vector3 Lerp(Vector3 a, Vector3 b, float f)
@@ -314,98 +256,21 @@ public class iTween : MonoBehaviour
 
 	static float Channel(float from, float? to, float f) { return to.HasValue ? from + (to.Value - from) * f : from; }
 
-	static bool IsNumber(object o)
-	{
-		return o is int || o is float || o is double || o is long || o is short || o is byte || o is decimal || o is uint;
-	}
+	static bool IsNumber(object o) { return o is int || o is float || o is double; }
 
-	static float Number(object o, float fallback)
-	{
-		if (IsNumber(o)) return Convert.ToSingle(o, CultureInfo.InvariantCulture);
-		float f;
-		if (o is string && float.TryParse((string)o, NumberStyles.Float, CultureInfo.InvariantCulture, out f)) return f;
-		return fallback;
-	}
-
-	static bool Flag(object o, bool fallback)
-	{
-		if (o is bool) return (bool)o;
-		bool b;
-		if (o is string && bool.TryParse((string)o, out b)) return b;
-		return fallback;
-	}
-
-	static T ParseEnum<T>(object o, T fallback) where T : struct
-	{
-		if (o is T) return (T)o;
-		T parsed;
-		if (o is string && Enum.TryParse((string)o, true, out parsed)) return parsed;
-		return fallback;
-	}
+	static float Number(object o, float fallback) { return IsNumber(o) ? Convert.ToSingle(o) : fallback; }
 
 	/// The eased fraction, for t from 0 to 1 (the usual Penner curves).
 	static float Ease(EaseType type, float t)
 	{
-		const float pi = (float)Math.PI;
 		const float back = 1.70158f;
 		switch (type)
 		{
-			case EaseType.linear: return t;
-			case EaseType.easeInQuad: return PowIn(t, 2);
-			case EaseType.easeOutQuad: return PowOut(t, 2);
-			case EaseType.easeInOutQuad: return PowInOut(t, 2);
-			case EaseType.easeInCubic: return PowIn(t, 3);
-			case EaseType.easeOutCubic: return PowOut(t, 3);
-			case EaseType.easeInOutCubic: return PowInOut(t, 3);
-			case EaseType.easeInQuart: return PowIn(t, 4);
-			case EaseType.easeOutQuart: return PowOut(t, 4);
-			case EaseType.easeInOutQuart: return PowInOut(t, 4);
-			case EaseType.easeInQuint: return PowIn(t, 5);
-			case EaseType.easeOutQuint: return PowOut(t, 5);
-			case EaseType.easeInOutQuint: return PowInOut(t, 5);
-			case EaseType.easeInSine: return 1f - (float)Math.Cos(t * pi / 2f);
-			case EaseType.easeOutSine: return (float)Math.Sin(t * pi / 2f);
-			case EaseType.easeInOutSine: return -((float)Math.Cos(pi * t) - 1f) / 2f;
-			case EaseType.easeInExpo: return t <= 0f ? 0f : (float)Math.Pow(2, 10 * t - 10);
-			case EaseType.easeOutExpo: return t >= 1f ? 1f : 1f - (float)Math.Pow(2, -10 * t);
-			case EaseType.easeInOutExpo:
-				if (t <= 0f || t >= 1f) return t <= 0f ? 0f : 1f;
-				return t < 0.5f ? (float)Math.Pow(2, 20 * t - 10) / 2f : (2f - (float)Math.Pow(2, -20 * t + 10)) / 2f;
-			case EaseType.easeInCirc: return 1f - (float)Math.Sqrt(1 - t * t);
-			case EaseType.easeOutCirc: return (float)Math.Sqrt(1 - (t - 1) * (t - 1));
-			case EaseType.easeInOutCirc:
-				return t < 0.5f ? (1f - (float)Math.Sqrt(1 - 4 * t * t)) / 2f
-					: ((float)Math.Sqrt(1 - (-2 * t + 2) * (-2 * t + 2)) + 1f) / 2f;
+			case EaseType.easeInCubic: return (float)Math.Pow(t, 3);
 			case EaseType.easeInBounce: return 1f - BounceOut(1f - t);
-			case EaseType.easeOutBounce: return BounceOut(t);
-			case EaseType.easeInOutBounce: return t < 0.5f ? (1f - BounceOut(1f - 2 * t)) / 2f : (1f + BounceOut(2 * t - 1)) / 2f;
-			case EaseType.easeInBack: return (back + 1) * t * t * t - back * t * t;
 			case EaseType.easeOutBack: return 1f + (back + 1) * (t - 1) * (t - 1) * (t - 1) + back * (t - 1) * (t - 1);
-			case EaseType.easeInOutBack:
-			{
-				float c = back * 1.525f;
-				return t < 0.5f ? (2 * t) * (2 * t) * ((c + 1) * 2 * t - c) / 2f
-					: ((2 * t - 2) * (2 * t - 2) * ((c + 1) * (2 * t - 2) + c) + 2) / 2f;
-			}
-			case EaseType.easeInElastic:
-				if (t <= 0f || t >= 1f) return t <= 0f ? 0f : 1f;
-				return -(float)(Math.Pow(2, 10 * t - 10) * Math.Sin((10 * t - 10.75) * 2 * Math.PI / 3));
-			case EaseType.easeOutElastic:
-				if (t <= 0f || t >= 1f) return t <= 0f ? 0f : 1f;
-				return (float)(Math.Pow(2, -10 * t) * Math.Sin((10 * t - 0.75) * 2 * Math.PI / 3)) + 1f;
-			case EaseType.easeInOutElastic:
-				if (t <= 0f || t >= 1f) return t <= 0f ? 0f : 1f;
-				double s = Math.Sin((20 * t - 11.125) * 2 * Math.PI / 4.5);
-				return t < 0.5f ? -(float)(Math.Pow(2, 20 * t - 10) * s) / 2f : (float)(Math.Pow(2, -20 * t + 10) * s) / 2f + 1f;
+			default: return t >= 1f ? 1f : 1f - (float)Math.Pow(2, -10 * t); // easeOutExpo
 		}
-		return t;
-	}
-
-	static float PowIn(float t, int p) { return (float)Math.Pow(t, p); }
-	static float PowOut(float t, int p) { return 1f - (float)Math.Pow(1 - t, p); }
-	static float PowInOut(float t, int p)
-	{
-		return t < 0.5f ? (float)(Math.Pow(2, p - 1) * Math.Pow(t, p)) : 1f - (float)Math.Pow(-2 * t + 2, p) / 2f;
 	}
 
 	static float BounceOut(float t)

@@ -30,12 +30,12 @@ public class ReceivedRequest
     public int Status;
 }
 
-public class StandInServer : IDisposable
+public class StandInServer
 {
-    public const int DefaultPort = 8765;
+    const int DefaultPort = 8765;
 
     /// <summary>The answer for a thumbnail that is not there (AppStatusPanelController.thumbnailNotFoundMsg).</summary>
-    public const string ThumbnailNotFound = "<!--Thumbnail Not Found-->";
+    const string ThumbnailNotFound = "<!--Thumbnail Not Found-->";
 
     static readonly string[] StatusKeys = { "main", "offerwall", "featuredapp", "bannerad", "iad", "admob" };
     static readonly string[] DeviceKeys = { "lang", "osVer", "osName", "model" };
@@ -45,11 +45,10 @@ public class StandInServer : IDisposable
 
     readonly HttpListener _listener = new HttpListener();
     readonly List<ReceivedRequest> _requests = new List<ReceivedRequest>();
-    readonly HashSet<string> _installs = new HashSet<string>();
 
     public int Port { get; private set; }
     public string DataDirectory { get; private set; }
-    public string BaseUrl { get { return "http://127.0.0.1:" + Port; } }
+    string BaseUrl { get { return "http://127.0.0.1:" + Port; } }
 
     /// <summary>Raised after each answer, on the listener's thread.</summary>
     public event Action<ReceivedRequest> RequestHandled;
@@ -60,19 +59,13 @@ public class StandInServer : IDisposable
         get { lock (_requests) { return _requests.ToArray(); } }
     }
 
-    public static StandInServer Start(int port)
-    {
-        return Start(port, null);
-    }
-
     /// <summary>Port 0 takes a free port. dataDirectory defaults to data/ beside this assembly.</summary>
-    public static StandInServer Start(int port, string dataDirectory)
+    public static StandInServer Start(int port, string dataDirectory = null)
     {
         StandInServer server = new StandInServer();
         server.Port = port != 0 ? port : FreePort();
         server.DataDirectory = dataDirectory ?? Path.Combine(AppContext.BaseDirectory, "data");
         server._listener.Prefixes.Add(server.BaseUrl + "/");
-        server._listener.Prefixes.Add("http://localhost:" + server.Port + "/");
         server._listener.Start();
         Task.Run(server.Listen);
         return server;
@@ -84,11 +77,6 @@ public class StandInServer : IDisposable
             _listener.Stop();
         }
         _listener.Close();
-    }
-
-    public void Dispose()
-    {
-        Stop();
     }
 
     public void ClearRequests()
@@ -167,11 +155,9 @@ public class StandInServer : IDisposable
             case "/apps.xml":
                 return r.Method == "GET" ? AppList() : NotAllowed();
             case "/lookup":
-            case "/WebObjects/MZStoreServices.woa/wa/wsLookup": // the path of the script's default look-up URL
                 return r.Method == "GET" ? Lookup(query["id"]) : NotAllowed();
             case "/api/partner/newInstallations":
-            case "/api/test/newInstallations":
-                return r.Method == "POST" ? InstallReport(r, path.StartsWith("/api/test/")) : NotAllowed();
+                return r.Method == "POST" ? InstallReport(r) : NotAllowed();
         }
         if (path.StartsWith("/thumbnails/")) {
             return r.Method == "GET" ? Thumbnail(path.Substring("/thumbnails/".Length)) : NotAllowed();
@@ -181,7 +167,8 @@ public class StandInServer : IDisposable
 
     /// <summary>
     /// ComponentController: a form post with method=tjcomponents and data={"appid","ver","udid"};
-    /// answers the six switches as "1"/"0", the default ones overridden by the app id's entry.
+    /// answers the six switches as "1"/"0", the default ones overridden by the app id's entry under
+    /// "apps", if any.
     /// </summary>
     Answer ComponentStatus(ReceivedRequest r)
     {
@@ -192,38 +179,26 @@ public class StandInServer : IDisposable
         if (form["method"] != "tjcomponents") {
             return Answer.Json(400, Error("unknown method: " + form["method"]));
         }
-        string appId;
+        JsonObject data;
         try {
-            using (JsonDocument data = JsonDocument.Parse(form["data"] ?? "")) {
-                appId = StringField(data.RootElement, "appid");
-                if (appId == null || StringField(data.RootElement, "ver") == null || StringField(data.RootElement, "udid") == null) {
-                    return Answer.Json(400, Error("data needs appid, ver and udid"));
-                }
-            }
+            data = JsonNode.Parse(form["data"] ?? "") as JsonObject;
         }
         catch (JsonException) {
             return Answer.Json(400, Error("data is not JSON"));
         }
-
-        using (JsonDocument config = JsonDocument.Parse(File.ReadAllText(DataFile("status.json")), ReadOptions)) {
-            JsonElement defaults = config.RootElement.GetProperty("default");
-            JsonElement apps;
-            JsonElement own = defaults;
-            if (config.RootElement.TryGetProperty("apps", out apps)) {
-                apps.TryGetProperty(appId, out own);
-            }
-            JsonObject status = new JsonObject();
-            foreach (string key in StatusKeys) {
-                JsonElement value;
-                if ((own.ValueKind != JsonValueKind.Object || !own.TryGetProperty(key, out value)) && !defaults.TryGetProperty(key, out value)) {
-                    status[key] = "0";
-                }
-                else {
-                    status[key] = value.GetString() == "1" ? "1" : "0";
-                }
-            }
-            return Answer.Json(200, status);
+        if (data == null || !IsString(data["appid"]) || !IsString(data["ver"]) || !IsString(data["udid"])) {
+            return Answer.Json(400, Error("data needs appid, ver and udid"));
         }
+
+        JsonObject config = JsonNode.Parse(File.ReadAllText(DataFile("status.json")), null, ReadOptions).AsObject();
+        JsonObject defaults = config["default"].AsObject();
+        JsonObject own = config["apps"] is JsonObject apps ? apps[(string)data["appid"]] as JsonObject : null;
+        JsonObject status = new JsonObject();
+        foreach (string key in StatusKeys) {
+            JsonNode value = (own == null ? null : own[key]) ?? defaults[key];
+            status[key] = IsString(value) && (string)value == "1" ? "1" : "0";
+        }
+        return Answer.Json(200, status);
     }
 
     /// <summary>AppStatusPanelController.fetchAppDataURL: the AppData[] XML, thumbnail paths made absolute.</summary>
@@ -238,20 +213,17 @@ public class StandInServer : IDisposable
     }
 
     /// <summary>
-    /// The store look-up by id (one id or several, comma-separated): {"resultCount":n,"results":[...]}
-    /// with the record of each known id, on one line so that the script's cut-to-next-comma parsing holds.
+    /// The store look-up of one id: {"resultCount":n,"results":[...]} with the id's record if it is
+    /// known, on one line so that the script's cut-to-next-comma parsing holds.
     /// </summary>
-    Answer Lookup(string ids)
+    Answer Lookup(string id)
     {
-        if (string.IsNullOrEmpty(ids)) {
+        if (string.IsNullOrEmpty(id)) {
             return Answer.Json(400, new JsonObject { ["errorMessage"] = "id is required" });
         }
         JsonArray results = new JsonArray();
-        foreach (string id in ids.Split(',')) {
-            string file = Path.Combine(DataDirectory, "lookup", id.Trim() + ".json");
-            if (!Digits.IsMatch(id.Trim()) || !File.Exists(file)) {
-                continue;
-            }
+        string file = Path.Combine(DataDirectory, "lookup", id + ".json");
+        if (Digits.IsMatch(id) && File.Exists(file)) {
             JsonObject record = JsonNode.Parse(File.ReadAllText(file), null, ReadOptions).AsObject();
             if (record["artworkUrl60"] != null) {
                 record["artworkUrl60"] = OnThisServer((string)record["artworkUrl60"]);
@@ -274,9 +246,9 @@ public class StandInServer : IDisposable
     /// <summary>
     /// CallHome: a JSON record {"device":{lang,osVer,osName,model},"appId":"and:packageName:X" or
     /// "ios:bundleId:X","user":{"and:deviceId" or "ios:deviceId": id}}, the platform prefixes agreeing
-    /// with osName. A device already reported is accepted again with "new":false.
+    /// with osName. Answers {"status":"ok"}.
     /// </summary>
-    Answer InstallReport(ReceivedRequest r, bool test)
+    Answer InstallReport(ReceivedRequest r)
     {
         if (r.ContentType == null || !r.ContentType.StartsWith("application/json")) {
             return Answer.Json(415, Error("expected application/json"));
@@ -309,11 +281,7 @@ public class StandInServer : IDisposable
         if (user.Count != 1 || !IsString(user[userKey]) || ((string)user[userKey]).Length == 0) {
             return Answer.Json(400, Error("user must hold only " + userKey));
         }
-        bool isNew;
-        lock (_installs) {
-            isNew = _installs.Add((test ? "test|" : "") + appId + "|" + (string)user[userKey]);
-        }
-        return Answer.Json(200, new JsonObject { ["status"] = "ok", ["test"] = test, ["new"] = isNew });
+        return Answer.Json(200, new JsonObject { ["status"] = "ok" });
     }
 
     string DataFile(string name)
@@ -324,15 +292,6 @@ public class StandInServer : IDisposable
     string OnThisServer(string pathOrUrl)
     {
         return pathOrUrl.StartsWith("/") ? BaseUrl + pathOrUrl : pathOrUrl;
-    }
-
-    static string StringField(JsonElement element, string name)
-    {
-        JsonElement value;
-        if (element.ValueKind == JsonValueKind.Object && element.TryGetProperty(name, out value) && value.ValueKind == JsonValueKind.String) {
-            return value.GetString();
-        }
-        return null;
     }
 
     static bool IsString(JsonNode node)

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using static SceneKit;
 
@@ -8,13 +9,18 @@ using static SceneKit;
 /// </summary>
 public static class MainSceneBuilder
 {
-    public static void Build()
+    public static void Register()
+    {
+        Engine.RegisterScene("MainScene", Build);
+        Engine.RegisterPrefab(AppButtonPath, AppButton);
+    }
+
+    static void Build()
     {
         Camera uiCam = UICamera("UICamera");
         GameObject camGo = new GameObject("Main Camera");
         camGo.tag = "MainCamera";
         Camera mainCam = camGo.AddComponent<Camera>();
-        mainCam.cullingMask = 1 << CharLayer;
 
         GameObject pet = Pet();
         TouchOrbit orbit = camGo.AddComponent<TouchOrbit>();
@@ -24,7 +30,6 @@ public static class MainSceneBuilder
         orbit.maxDistance = 3f;
         orbit.rotateSpeed = 10f;
         orbit.zoomSpeed = 10f;
-        orbit.translateSpeed = 10f;
         orbit.xSensitivity = 0.5f;
         orbit.ySensitivity = 0.5f;
         orbit.xMinLimit = -360f;
@@ -45,7 +50,6 @@ public static class MainSceneBuilder
 
         GameObject bgManager = Obj("BackgroundManager", null, 0, 0, 1f);
         bgManager.tag = "backgroundManager";
-        bgManager.layer = CharLayer;
         bgManager.AddComponent<BackgroundManager>().spwanTran = Obj("SpawnPoint", bgManager).transform;
 
         GameObject extra = Obj("ExtraProps", null, 0, 0, 0.5f);
@@ -63,7 +67,6 @@ public static class MainSceneBuilder
         gc.definitionFile = (TextAsset)Resources.Load("XML/gestureDefinition");
         gc.useDefinitionFile = true;
         gc.autoStart = true;
-        gc.gestureDefinitions = new GestureDefinition[0];
 
         new GameObject("AnimationAudioManager").AddComponent<AnimationAudioManager>();
         Controller(pet, uiFingers, petFingers);
@@ -85,7 +88,7 @@ public static class MainSceneBuilder
         anim["listen_loop"].wrapMode = WrapMode.Loop;
 
         BundledAnimationsObject bundled = pet.AddComponent<BundledAnimationsObject>();
-        System.Collections.Generic.List<Animation> props = new System.Collections.Generic.List<Animation>();
+        List<Animation> props = new List<Animation>();
         foreach (PrimaryAnimationData pad in data.primaryAnimationData)
         {
             foreach (BundledAnimationDataInfo b in pad.bundledAnimationDataInfo)
@@ -217,7 +220,6 @@ public static class MainSceneBuilder
         GameController gc = root.AddComponent<GameController>();
         gc.interactiveFingerManager = petFingers;
         gc.uiFingerManager = uiFingers;
-        gc.pointToMealRatio = 1;
         gc.buyAdBtn = top.transform.Find("BuyRemoveAdBtn").gameObject;
         gc.displayBarObj = bar;
         gc.displayGameMode = Text("GameModeText", root, 0, 3.6f);
@@ -246,7 +248,6 @@ public static class MainSceneBuilder
         im.backgroundIcon = items.transform.Find("BackgroundPage").gameObject;
         im.previousPageIcon = items.transform.Find("PreviousPage").gameObject;
         im.nextPageIcon = items.transform.Find("NextPage").gameObject;
-        im.closeIcon = items.transform.Find("Close").gameObject;
         OptionsController oc = root.AddComponent<OptionsController>();
         oc.BtnOn = (Texture)Resources.Load("UI/Generics/OptionOn");
         oc.BtnOff = (Texture)Resources.Load("UI/Generics/OptionOff");
@@ -315,19 +316,17 @@ public static class MainSceneBuilder
             icon.AddComponent<ItemIconBtn>();
             collector.itemIcon[i] = icon;
         }
-        Page(d, ItemPageType.ClothesPage, "ClothesPage", -2, 3);
-        Page(d, ItemPageType.BackgroundPage, "BackgroundPage", 2, 3);
-        Page(d, ItemPageType.PreviousPage, "PreviousPage", -2, -1.5f);
-        Page(d, ItemPageType.NextPage, "NextPage", 2, -1.5f);
-        Page(d, ItemPageType.Close, "Close", 0, -3);
+        Page(d, ItemPageType.ClothesPage, -2, 3);
+        Page(d, ItemPageType.BackgroundPage, 2, 3);
+        Page(d, ItemPageType.PreviousPage, -2, -1.5f);
+        Page(d, ItemPageType.NextPage, 2, -1.5f);
+        Page(d, ItemPageType.Close, 0, -3);
         return d;
     }
 
-    static GameObject Page(GameObject dialog, ItemPageType type, string name, float x, float y)
+    static void Page(GameObject dialog, ItemPageType type, float x, float y)
     {
-        ItemPageBtn b = Target<ItemPageBtn>(name, dialog, x, y, 0.8f);
-        b.itemPageType = type;
-        return b.gameObject;
+        Target<ItemPageBtn>(type.ToString(), dialog, x, y, 0.8f).itemPageType = type;
     }
 
     static GameObject PopUp(GameObject root)
@@ -373,8 +372,8 @@ public static class MainSceneBuilder
     }
 
     /// <summary>Touch layer of the other-apps panel: its own finger manager alone reads it while it is shown.</summary>
-    public const int AppPanelLayer = 11;
-    public const string AppButtonPath = "prefab/UI/appStatusButton";
+    const int AppPanelLayer = 11;
+    const string AppButtonPath = "prefab/UI/appStatusButton";
 
     /// <summary>
     /// The other-apps panel: its own finger manager (a child, so it goes off with the panel), pages one
@@ -383,7 +382,6 @@ public static class MainSceneBuilder
     /// </summary>
     static void AppPanel(Camera uiCam)
     {
-        uiCam.cullingMask |= 1 << AppPanelLayer;
         GameObject go = Obj("AppStatusPanel", null, 0, 0, -2);
         go.layer = AppPanelLayer;
         AppStatusPanelController c = go.AddComponent<AppStatusPanelController>();
@@ -407,7 +405,6 @@ public static class MainSceneBuilder
         panel.firstRowY = 2.4f;
         panel.yOffset = -1.8f;
         GameObject close = Target<AppsStatusPanelCloseButton>("ClosePanel", go, 2.6f, 4.2f, 0.6f).gameObject;
-        Engine.RegisterPrefab(AppButtonPath, AppButton);
         panel.p_panelButton = ((GameObject)Resources.Load(AppButtonPath)).transform;
         c.fingerManager.gameObject.active = false;
         panel.panel.gameObject.active = false;

@@ -10,14 +10,14 @@ using static SceneKit;
 public static class MiniGameScene
 {
     /// <summary>The pop-up's layer: its buttons have their own finger manager, which stays on while a pause turns the game view's off.</summary>
-    public const int PopUpLayer = 10;
+    const int PopUpLayer = 10;
 
-    public const string BubblePath = "prefab/minigame/bubble";
-    public const string ClickDisplayPath = "prefab/minigame/clickDisplay";
-    public const string RatingPath = "prefab/minigame/rating_";
+    const string BubblePath = "prefab/minigame/bubble";
+    const string ClickDisplayPath = "prefab/minigame/clickDisplay";
+    const string RatingPath = "prefab/minigame/rating_";
 
     /// <summary>Seconds of a bubble clip: the 105 frames at 30 per second BubbleAnimationController counts on.</summary>
-    public const float BubbleClipLength = 3.5f;
+    const float BubbleClipLength = 3.5f;
 
     public static void Register()
     {
@@ -34,10 +34,9 @@ public static class MiniGameScene
     static void Build()
     {
         Camera uiCam = UICamera("UICamera");
-        uiCam.cullingMask |= 1 << PopUpLayer;
         GameObject camGo = Obj("Main Camera", null, 0, 0, -10);
         camGo.tag = "MainCamera";
-        camGo.AddComponent<Camera>().cullingMask = 1 << CharLayer;
+        camGo.AddComponent<Camera>();
         FingerManager gameView = Fingers("GameViewFingerManager", uiCam, UILayer);
         Fingers("PopUpFingerManager", uiCam, PopUpLayer);
 
@@ -98,8 +97,7 @@ public static class MiniGameScene
         BlowerClips(pet);
         CharClothes clothes = pet.AddComponent<CharClothes>();
         clothes.charBodyTexture = Obj("Body", pet);
-        Renderer body = clothes.charBodyTexture.AddComponent<Renderer>();
-        body.materials = new Material[] { body.sharedMaterial, new Material(body.sharedMaterial) };
+        clothes.charBodyTexture.AddComponent<Renderer>().materials = new Material[] { new Material(), new Material() };
         clothes.charHairTexture = Obj("Hair", pet);
         clothes.charHairTexture.AddComponent<Renderer>();
 
@@ -112,14 +110,13 @@ public static class MiniGameScene
         mgac.countDownOne = Obj("CountDown1", countDown);
         countDown.SetActiveRecursively(false);
         mgac.bubbleObj = (GameObject)Resources.Load(BubblePath);
-        mgac.bubbleColor = new Material[] { Mat(body, "bubble_pink"), Mat(body, "bubble_blue"), Mat(body, "bubble_yellow") };
+        mgac.bubbleColor = new Material[] { Mat("bubble_pink"), Mat("bubble_blue"), Mat("bubble_yellow") };
         return mgac;
     }
 
-    /// <summary>A named material, copied from a renderer's default one.</summary>
-    static Material Mat(Renderer from, string name)
+    static Material Mat(string name)
     {
-        Material m = new Material(from.sharedMaterial);
+        Material m = new Material();
         m.name = name;
         return m;
     }
@@ -158,8 +155,8 @@ public static class MiniGameScene
         level.textTableID = "Main";
         level.textID = new string[] { "18_easy", "19_normal", "20_hard" }[stage];
         level.gameObject.AddComponent<ShownText>();
-        check.textMaterialWhite = Mat(check.lvText, "text_white");
-        check.textMaterialDark = Mat(check.lvText, "text_dark");
+        check.textMaterialWhite = Mat("text_white");
+        check.textMaterialDark = Mat("text_dark");
         check.unlockedTips = Obj("UnlockedTips", go);
         check.lockedTips = Obj("LockedTips", go);
         check.lockIcon = Obj("Lock", go, 0.6f, 0.5f, 0);
@@ -197,7 +194,6 @@ public static class MiniGameScene
 
         GameObject intro = Obj("BonusIntroBox", dialog);
         popUp.noOfBubbleNeedForGift = Text("NoOfBubbleNeedForGift", intro, 0.5f, 0.5f);
-        popUp.noOfBubbleToLollipop = Text("NoOfBubbleToLollipop", intro, 0, -0.5f);
         popUp.giftIntroIcon = Obj("GiftIntroIcon", intro, -0.5f, 0.5f, 0).AddComponent<Renderer>();
 
         GameObject bonusFinish = Obj("BonusFinishBox", dialog);

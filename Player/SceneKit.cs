@@ -73,7 +73,6 @@ public static class SceneKit
         Camera cam = go.AddComponent<Camera>();
         cam.orthographic = true;
         cam.orthographicSize = 5;
-        cam.cullingMask = 1 << UILayer;
         return cam;
     }
 }

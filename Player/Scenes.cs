@@ -1,6 +1,4 @@
-using System.Collections.Generic;
 using UnityEngine;
-using static SceneKit;
 
 /// <summary>
 /// The scenes Unity would load, as code: each creates the objects the scripts expect, with their
@@ -17,17 +15,9 @@ public static class Scenes
     public static void RegisterAll()
     {
         Engine.RegisterScene("Initialization", Initialization);
-        Engine.RegisterScene("MainScene", MainScene);
-        Engine.RegisterPrefab(FingerManager.DefaultResourcesPath, FingerManagerPrefab);
+        MainSceneBuilder.Register();
         MainScenePrefabs.Register();
         MiniGameScene.Register();
-    }
-
-    static GameObject FingerManagerPrefab()
-    {
-        GameObject go = new GameObject("fingerManager");
-        go.AddComponent<FingerManager>().onlyAllowOneManager = false;
-        return go;
     }
 
     /// <summary>The start scene: platform settings, services, and the managers kept for the game.</summary>
@@ -36,7 +26,7 @@ public static class Scenes
         GameObject init = new GameObject("Initialization");
         CurrentPlatformSetting cps = init.AddComponent<CurrentPlatformSetting>();
         cps.platform = Application.platform == RuntimePlatform.IPhonePlayer ? Platform.IOS_Iphone : Platform.Android;
-        cps.switchPlatform = new SwitchPlatform[] { PlatformEntry(Platform.IOS_Iphone, "ios"), PlatformEntry(Platform.IOS_Ipad, "ipad"), PlatformEntry(Platform.Android, "android") };
+        cps.switchPlatform = new SwitchPlatform[] { PlatformEntry(Platform.IOS_Iphone, "ios"), PlatformEntry(Platform.Android, "android") };
 
         GameObject tapjoy = new GameObject("TapjoyManager");
         GameObject storeKit = new GameObject("StoreKitManager");
@@ -52,8 +42,8 @@ public static class Scenes
 
         GameObject audio = new GameObject("AudioController");
         AudioController ac = audio.AddComponent<AudioController>();
-        ac.BGMs = Clips("Audio/BGM/bgm", 1);
-        ac.SFXs = Clips("Audio/SFX/sfx", 6);
+        ac.BGMs = AudioClips("Audio/BGM/bgm", 1);
+        ac.SFXs = AudioClips("Audio/SFX/sfx", 6);
 
         TextDictionary td = new GameObject("TextDictionary").AddComponent<TextDictionary>();
         TextTable main = new TextTable();
@@ -71,15 +61,11 @@ public static class Scenes
         sp.productsIds = new string[] { "food.pack.small", "food.pack.medium", "food.pack.large", "food.unlimited", "ads.remove" };
         sp.tapjoyID = name + "-tapjoy-app";
         sp.tapjoySKey = name + "-tapjoy-secret";
-        sp.flurryID = name + "-flurry";
-        sp.admobID = name + "-admob";
         sp.tapjoyPlayPerAction = new string[] { "ppa-special80", "ppa-special90", "ppa-levelup", "ppa-stage1", "ppa-stage2", "ppa-stage3" };
-        sp.screenOrientation = ScreenOrientation.Portrait;
-        sp.localizationVersion = LocalizationVersion.Default;
         return sp;
     }
 
-    static AudioClip[] Clips(string path, int count)
+    static AudioClip[] AudioClips(string path, int count)
     {
         AudioClip[] clips = new AudioClip[count];
         for (int i = 0; i < count; i++)
@@ -87,10 +73,5 @@ public static class Scenes
             clips[i] = (AudioClip)Resources.Load(path + i);
         }
         return clips;
-    }
-
-    static void MainScene()
-    {
-        MainSceneBuilder.Build();
     }
 }

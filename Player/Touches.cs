@@ -61,7 +61,7 @@ public static class Touches
     {
         foreach (Transform t in (Transform[])UnityEngine.Object.FindObjectsOfType(typeof(Transform)))
         {
-            if (t.gameObject.name == name && t.gameObject.active)
+            if (t.gameObject.name == name)
             {
                 return t.gameObject;
             }

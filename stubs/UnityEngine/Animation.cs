@@ -3,7 +3,8 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+    /// <summary>Default plays a clip once; Loop repeats it until stopped.</summary>
+    public enum WrapMode { Default = 0, Loop = 2 }
 
     public sealed class AnimationState
     {
@@ -13,15 +14,12 @@ namespace UnityEngine
         public float time;
         public bool enabled;
         public WrapMode wrapMode;
-        public float normalizedTime { get { return length > 0 ? time / length : 0; } set { time = value * length; } }
     }
 
     public sealed class Animation : Behaviour, System.Collections.IEnumerable
     {
         List<AnimationState> states = new List<AnimationState>();
         List<string> queue = new List<string>();
-        /// <summary>Wrap mode of clips whose own is Default (Once).</summary>
-        public WrapMode wrapMode;
 
         /// <summary>Gives the object a clip of that length in seconds (the scene code's way of giving it its clips).</summary>
         public AnimationState AddClip(string name, float length)
@@ -43,9 +41,6 @@ namespace UnityEngine
         public bool isPlaying { get { foreach (AnimationState s in states) if (s.enabled) return true; return false; } }
         public bool IsPlaying(string name) { AnimationState s = this[name]; return s != null && s.enabled; }
 
-        /// <summary>Plays the first clip.</summary>
-        public bool Play() { return states.Count > 0 && Play(states[0].name); }
-
         /// <summary>Stops the other clips and plays this one; a clip already playing goes on.</summary>
         public bool Play(string name)
         {
@@ -59,7 +54,6 @@ namespace UnityEngine
 
         /// <summary>As Play: the new clip counts as playing at once.</summary>
         public void CrossFade(string name) { Play(name); }
-        public void CrossFade(string name, float fadeLength) { Play(name); }
 
         /// <summary>Plays the clip once every other clip has stopped (at once if none plays).</summary>
         public void CrossFadeQueued(string name) { PlayQueued(name); }
@@ -104,9 +98,7 @@ namespace UnityEngine
             {
                 if (!s.enabled) continue;
                 s.time += dt * s.speed;
-                WrapMode w = s.wrapMode == WrapMode.Default ? wrapMode : s.wrapMode;
-                if (w == WrapMode.ClampForever) { if (s.time > s.length) s.time = s.length; }
-                else if (w != WrapMode.Loop && w != WrapMode.PingPong && (s.time >= s.length || s.time < 0)) Halt(s);
+                if (s.wrapMode != WrapMode.Loop && (s.time >= s.length || s.time < 0)) Halt(s);
             }
             StartQueued();
         }

@@ -6,15 +6,15 @@ using System.IO;
 
 namespace UnityEngine
 {
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11 }
+    public enum RuntimePlatform { IPhonePlayer = 8, Android = 11 }
     public enum SystemLanguage { English = 10 }
-    public enum DeviceOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, FaceUp, FaceDown }
-    public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
-    public enum iPhoneGeneration { Unknown, iPhone, iPhone3G, iPhone3GS, iPodTouch1Gen, iPodTouch2Gen, iPodTouch3Gen, iPad1Gen, iPhone4 }
+    public enum DeviceOrientation { Portrait = 1 }
+    public enum ScreenOrientation { Portrait = 1 }
+    public enum iPhoneGeneration { Unknown = 0, iPhone4 = 8 }
 
     public static class Application
     {
-        /// <summary>UNITY_PLATFORM (a RuntimePlatform name), Android by default.</summary>
+        /// <summary>UNITY_PLATFORM (Android or IPhonePlayer), Android by default.</summary>
         public static RuntimePlatform platform
         {
             get
@@ -34,16 +34,11 @@ namespace UnityEngine
         }
         public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
         public static string loadedLevelName { get; internal set; }
-        internal static int loadedLevel = -1;
 
         /// <summary>Loads the scene at the end of this frame.</summary>
         public static void LoadLevel(string name) { Engine.pendingLevel = name; }
 
-        public static void OpenURL(string url)
-        {
-            Engine.OpenedURLs.Add(url);
-            Debug.Log("OpenURL: " + url);
-        }
+        public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); }
 
         static string Setting(string variable, string folder)
         {
@@ -113,7 +108,7 @@ namespace UnityEngine
         }
         public static string model { get { return Application.platform == RuntimePlatform.IPhonePlayer ? "iPhone" : "Android Phone"; } }
         public static string systemName { get { return Application.platform == RuntimePlatform.IPhonePlayer ? "iPhone OS" : "Android OS"; } }
-        public static iPhoneGeneration generation { get { return iPhoneGeneration.iPhone4; } }
+        public static iPhoneGeneration generation { get { return Application.platform == RuntimePlatform.IPhonePlayer ? iPhoneGeneration.iPhone4 : iPhoneGeneration.Unknown; } }
     }
 
     public static class iPhoneKeyboard

@@ -13,8 +13,6 @@ namespace UnityEngine
     {
         /// <summary>Game seconds per frame.</summary>
         public static float FrameTime = 1f / 30f;
-        /// <summary>What Application.OpenURL was given.</summary>
-        public static List<string> OpenedURLs = new List<string>();
 
         internal sealed class Invocation { public MonoBehaviour owner; public string name; public float due, rate; }
 
@@ -39,10 +37,9 @@ namespace UnityEngine
         // input
         internal static Touch[] touches = new Touch[0];
         static Touch[] nextTouches;
-        internal static bool mouseDown, mouseUp, mouseHeld, escapeUp;
+        internal static bool mouseDown, mouseUp, escapeUp;
         static bool nextEscape;
         internal static Vector3 mousePosition;
-        static GameObject mouseTarget;
         internal static List<string> guiClicks = new List<string>();
         static List<string> nextClicks = new List<string>();
 
@@ -59,9 +56,6 @@ namespace UnityEngine
             prefabBuilders[path] = build;
             prefabs.Remove(path);
         }
-
-        /// <summary>Loads a scene at once, as Application.LoadLevel does at the end of a frame.</summary>
-        public static void LoadScene(string name) { LoadLevelNow(name); }
 
         public static void Frames(int n) { for (int i = 0; i < n; i++) Frame(); }
 
@@ -93,11 +87,10 @@ namespace UnityEngine
             pendingLevel = null; inFrame = false;
             frameCount = 0; time = realtime = frameDelta = 0; timeScale = 1f; FrameTime = 1f / 30f;
             touches = new Touch[0]; nextTouches = null;
-            mouseDown = mouseUp = mouseHeld = escapeUp = nextEscape = false;
-            mousePosition = Vector3.zero; mouseTarget = null;
+            mouseDown = mouseUp = escapeUp = nextEscape = false;
+            mousePosition = Vector3.zero;
             guiClicks.Clear(); nextClicks.Clear();
-            OpenedURLs = new List<string>();
-            Application.loadedLevelName = null; Application.loadedLevel = -1;
+            Application.loadedLevelName = null;
             GUI.color = Color.white; GUI.skin = null;
             iPhoneKeyboard.autorotateToPortrait = iPhoneKeyboard.autorotateToPortraitUpsideDown = true;
             iPhoneKeyboard.autorotateToLandscapeLeft = iPhoneKeyboard.autorotateToLandscapeRight = true;
@@ -126,8 +119,8 @@ namespace UnityEngine
             {
                 Touch t = touches[0];
                 mousePosition = new Vector3(t.position.x, t.position.y, 0);
-                if (t.phase == TouchPhase.Began) { mouseDown = true; mouseHeld = true; }
-                else if (t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled) { mouseUp = true; mouseHeld = false; }
+                mouseDown = t.phase == TouchPhase.Began;
+                mouseUp = t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled;
             }
 
             // Scripts start in the order they were added, so a scene decides which Start runs first.
@@ -142,7 +135,6 @@ namespace UnityEngine
                 if (r is IEnumerator) StartCoroutine(mb, (IEnumerator)r, "Start");
             }
 
-            MouseMessages();
             Each("Update");
             RunInvokes();
             RunCoroutines();
@@ -156,7 +148,7 @@ namespace UnityEngine
                 Camera cam = g.GetComponent<Camera>();
                 if (cam == null || !cam.enabled || !g.active) continue;
                 foreach (Component c in g.components.ToArray())
-                    if (c is MonoBehaviour && ((MonoBehaviour)c).started && Runs((MonoBehaviour)c)) Invoke((MonoBehaviour)c, "OnPreRender");
+                    if (c is MonoBehaviour && ((MonoBehaviour)c).started && Runs((MonoBehaviour)c)) Message((MonoBehaviour)c, "OnPreRender");
             }
             Each("OnGUI");
             guiClicks.Clear();
@@ -171,7 +163,7 @@ namespace UnityEngine
             {
                 string level = pendingLevel;
                 pendingLevel = null;
-                LoadLevelNow(level);
+                LoadScene(level);
             }
             time += frameDelta;
             realtime += FrameTime;
@@ -193,36 +185,13 @@ namespace UnityEngine
         static void Each(string message)
         {
             foreach (MonoBehaviour mb in Behaviours())
-                if (mb.started && Runs(mb)) Invoke(mb, message);
+                if (mb.started && Runs(mb)) Message(mb, message);
         }
 
-        static void Invoke(MonoBehaviour mb, string message)
+        static void Message(MonoBehaviour mb, string message)
         {
             bool found;
             Call(mb, message, null, false, out found);
-        }
-
-        // A phone's first touch acts as the mouse: OnMouseDown to the collider under it, OnMouseUp on release.
-        static void MouseMessages()
-        {
-            if (touches.Length == 0) return;
-            Touch t = touches[0];
-            if (t.phase == TouchPhase.Began)
-            {
-                Camera cam = Camera.main;
-                RaycastHit hit;
-                if (cam != null && Physics.Raycast(cam.ScreenPointToRay(mousePosition), out hit, float.PositiveInfinity, -1))
-                {
-                    mouseTarget = hit.collider.gameObject;
-                    Send(mouseTarget, "OnMouseDown", null, false, SendMessageOptions.DontRequireReceiver);
-                }
-            }
-            else if ((t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled) && mouseTarget != null)
-            {
-                GameObject target = mouseTarget;
-                mouseTarget = null;
-                Send(target, "OnMouseUp", null, false, SendMessageOptions.DontRequireReceiver);
-            }
         }
 
         // ---- objects ----
@@ -265,10 +234,15 @@ namespace UnityEngine
         static bool IsCollection(Type t) { return t.IsArray || IsList(t); }
         static bool IsSerializableClass(Type t)
         {
-            return t.IsClass && !t.IsAbstract && (t.Attributes & TypeAttributes.Serializable) != 0
+            return t.IsClass && !t.IsAbstract && IsUserSerializable(t)
                 && !typeof(Object).IsAssignableFrom(t) && !typeof(Delegate).IsAssignableFrom(t)
-                && t.Assembly != typeof(object).Assembly && t.Assembly != typeof(Engine).Assembly
                 && t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null;
+        }
+
+        // Marked [Serializable] and declared outside the runtime library and this stand-in.
+        static bool IsUserSerializable(Type t)
+        {
+            return (t.Attributes & TypeAttributes.Serializable) != 0 && t.Assembly != typeof(object).Assembly && t.Assembly != typeof(Engine).Assembly;
         }
 
         static void Awake(Component c)
@@ -276,7 +250,7 @@ namespace UnityEngine
             if (c.awoken || c.destroyed) return;
             c.awoken = true;
             c.startFrame = inFrame ? frameCount + 1 : frameCount;
-            if (c is MonoBehaviour) Invoke((MonoBehaviour)c, "Awake");
+            if (c is MonoBehaviour) Message((MonoBehaviour)c, "Awake");
             else c.OnAwake();
         }
 
@@ -299,7 +273,7 @@ namespace UnityEngine
 
         internal static void Deactivated(GameObject g)
         {
-            foreach (Coroutine c in coroutines.ToArray()) if (c.owner.go == g) StopCoroutine(c);
+            StopCoroutines(c => c.owner.go == g);
         }
 
         internal static void DestroyNow(Object o)
@@ -328,7 +302,7 @@ namespace UnityEngine
         {
             c.destroyed = true;
             if (!(c is Transform)) c.go.components.Remove(c);
-            foreach (Coroutine k in coroutines.ToArray()) if (k.owner == c) StopCoroutine(k);
+            StopCoroutines(k => k.owner == c);
             invokes.RemoveAll(i => i.owner == c);
         }
 
@@ -380,9 +354,13 @@ namespace UnityEngine
         static readonly object Skip = new object();
         const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
-        // Every field of the script and its base classes, public or private. References into the copied
-        // tree point to the copies; arrays, lists and [Serializable] classes are copied; delegates and
-        // other collections keep the copy's own initial value, as Unity serialises neither.
+        // Copies every field, public or private, declared by the component's class and its bases below
+        // Component, Behaviour and MonoBehaviour, then a Behaviour's `enabled`. Each value: strings and structs
+        // as they are; an object of the copied tree (GameObject or component) becomes its copy, any other Object
+        // stays shared; arrays, List<T> and [Serializable] classes declared outside .NET and this stand-in are
+        // copied once each, their elements and fields (private ones too) likewise. Delegates and every other
+        // reference (dictionaries, plain classes) are not copied: a field of the component keeps the copy's own
+        // initial value, an element or a field inside a copied array, list or class stays shared with the original.
         static void CopyFields(Component src, Component dst, Dictionary<object, object> map)
         {
             for (Type t = src.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
@@ -424,7 +402,7 @@ namespace UnityEngine
                 }
                 return n;
             }
-            if ((t.Attributes & TypeAttributes.Serializable) != 0 && t.Assembly != typeof(object).Assembly && t.Assembly != typeof(Engine).Assembly)
+            if (IsUserSerializable(t))
             {
                 object n = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(v, null);
                 map[v] = n;
@@ -529,6 +507,11 @@ namespace UnityEngine
             coroutines.Remove(c);
         }
 
+        internal static void StopCoroutines(Predicate<Coroutine> which)
+        {
+            foreach (Coroutine c in coroutines.ToArray()) if (which(c)) StopCoroutine(c);
+        }
+
         static void Step(Coroutine c)
         {
             bool more;
@@ -566,7 +549,7 @@ namespace UnityEngine
                 if (!invokes.Contains(i)) continue;
                 if (i.owner.destroyed) { invokes.Remove(i); continue; }
                 if (time < i.due - 1e-4f) continue;
-                if (i.rate < 0) invokes.Remove(i); else i.due += i.rate;
+                i.due += i.rate;
                 bool found;
                 Call(i.owner, i.name, null, false, out found);
                 if (!found) Debug.LogError("Trying to Invoke method: " + i.owner.GetType().Name + "." + i.name + " couldn't be called.");
@@ -575,7 +558,8 @@ namespace UnityEngine
 
         // ---- scenes and prefabs ----
 
-        internal static void LoadLevelNow(string name)
+        /// <summary>Loads a scene at once, as Application.LoadLevel does at the end of a frame.</summary>
+        public static void LoadScene(string name)
         {
             Action build;
             if (!scenes.TryGetValue(name, out build))
@@ -592,7 +576,6 @@ namespace UnityEngine
             AwakePending();
             int level = sceneOrder.IndexOf(name);
             Application.loadedLevelName = name;
-            Application.loadedLevel = level;
             SendAll("OnLevelWasLoaded", level, true);
         }
 

@@ -11,14 +11,8 @@ namespace UnityEngine
 
     public class GUISkin : Object
     {
-        public GUIStyle[] customStyles = new GUIStyle[0];
-
-        /// <summary>The custom style of that name, or a plain new style.</summary>
-        public GUIStyle GetStyle(string styleName)
-        {
-            foreach (GUIStyle s in customStyles) if (s != null && s.name == styleName) return s;
-            return new GUIStyle { name = styleName };
-        }
+        /// <summary>A plain new style of that name.</summary>
+        public GUIStyle GetStyle(string styleName) { return new GUIStyle { name = styleName }; }
     }
 
     public static class GUI

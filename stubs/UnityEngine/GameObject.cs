@@ -51,16 +51,9 @@ namespace UnityEngine
         public ParticleEmitter particleEmitter { get { return GetComponent<ParticleEmitter>(); } }
 
         public T GetComponent<T>() where T : Component { return (T)GetComponent(typeof(T)); }
-        public Component GetComponent(Type type)
+        internal Component GetComponent(Type type)
         {
             foreach (Component c in components) if (!c.destroyed && type.IsInstanceOfType(c)) return c;
-            return null;
-        }
-        public Component GetComponent(string type)
-        {
-            foreach (Component c in components)
-                for (Type t = c.GetType(); t != null; t = t.BaseType)
-                    if (!c.destroyed && t.Name == type) return c;
             return null;
         }
 
@@ -76,16 +69,14 @@ namespace UnityEngine
             foreach (Component c in GetComponentsInChildren(typeof(T), includeInactive)) found.Add((T)c);
             return found.ToArray();
         }
-        public Component[] GetComponentsInChildren(Type type) { return GetComponentsInChildren(type, false); }
+        internal Component[] GetComponentsInChildren(Type type) { return GetComponentsInChildren(type, false); }
 
         /// <summary>Depth first, this object first, in an array of that type; objects that are not active are skipped unless asked for.</summary>
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive)
+        internal Component[] GetComponentsInChildren(Type type, bool includeInactive)
         {
             List<Component> found = new List<Component>();
             Collect(this, type, includeInactive, found);
-            Array typed = Array.CreateInstance(type, found.Count);
-            for (int i = 0; i < found.Count; i++) typed.SetValue(found[i], i);
-            return (Component[])typed;
+            return (Component[])Typed(type, found);
         }
         static void Collect(GameObject g, Type type, bool includeInactive, List<Component> found)
         {

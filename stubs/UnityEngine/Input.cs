@@ -19,9 +19,7 @@ namespace UnityEngine
     {
         public static Touch[] touches { get { return (Touch[])Engine.touches.Clone(); } }
         public static int touchCount { get { return Engine.touches.Length; } }
-        public static Touch GetTouch(int index) { return Engine.touches[index]; }
         public static Vector3 mousePosition { get { return Engine.mousePosition; } }
-        public static bool GetMouseButton(int button) { return button == 0 && Engine.mouseHeld; }
         public static bool GetMouseButtonDown(int button) { return button == 0 && Engine.mouseDown; }
         public static bool GetMouseButtonUp(int button) { return button == 0 && Engine.mouseUp; }
         public static bool GetKeyUp(KeyCode key) { return key == KeyCode.Escape && Engine.escapeUp; }

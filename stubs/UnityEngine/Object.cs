@@ -51,9 +51,15 @@ namespace UnityEngine
                 foreach (Component c in g.components)
                     if (!c.destroyed && type.IsInstanceOfType(c)) found.Add(c);
             }
-            Array typed = Array.CreateInstance(type, found.Count);
-            for (int i = 0; i < found.Count; i++) typed.SetValue(found[i], i);
-            return (Object[])typed;
+            return (Object[])Typed(type, found);
+        }
+
+        /// <summary>The items in an array whose element type is the given type, as Unity returns them.</summary>
+        internal static Array Typed<T>(Type type, List<T> items)
+        {
+            Array typed = Array.CreateInstance(type, items.Count);
+            for (int i = 0; i < items.Count; i++) typed.SetValue(items[i], i);
+            return typed;
         }
 
         /// <summary>A live copy; a component's copy is taken with its GameObject and the copied component is returned.</summary>
@@ -93,17 +99,10 @@ namespace UnityEngine
         public ParticleEmitter particleEmitter { get { return go.particleEmitter; } }
 
         public T GetComponent<T>() where T : Component { return go.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return go.GetComponent(type); }
-        public Component GetComponent(string type) { return go.GetComponent(type); }
         public T GetComponentInChildren<T>() where T : Component { return go.GetComponentInChildren<T>(); }
         public T[] GetComponentsInChildren<T>() where T : Component { return go.GetComponentsInChildren<T>(); }
-        public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component { return go.GetComponentsInChildren<T>(includeInactive); }
         public Component[] GetComponentsInChildren(Type type) { return go.GetComponentsInChildren(type); }
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive) { return go.GetComponentsInChildren(type, includeInactive); }
 
-        public void SendMessage(string methodName) { go.SendMessage(methodName); }
-        public void SendMessage(string methodName, object value) { go.SendMessage(methodName, value); }
-        public void SendMessage(string methodName, SendMessageOptions options) { go.SendMessage(methodName, options); }
         public void SendMessage(string methodName, object value, SendMessageOptions options) { go.SendMessage(methodName, value, options); }
 
         internal virtual void OnCloned() { }
@@ -131,28 +130,14 @@ namespace UnityEngine
         }
 
         /// <summary>Stops the coroutines of this behaviour started by that method name.</summary>
-        public void StopCoroutine(string methodName)
-        {
-            foreach (Coroutine c in Engine.coroutines.ToArray())
-                if (c.owner == this && c.methodName == methodName) Engine.StopCoroutine(c);
-        }
+        public void StopCoroutine(string methodName) { Engine.StopCoroutines(c => c.owner == this && c.methodName == methodName); }
 
-        public void StopAllCoroutines()
-        {
-            foreach (Coroutine c in Engine.coroutines.ToArray())
-                if (c.owner == this) Engine.StopCoroutine(c);
-        }
-
-        public void Invoke(string methodName, float time) { Engine.invokes.Add(new Engine.Invocation { owner = this, name = methodName, due = Time.time + time, rate = -1 }); }
         public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.invokes.Add(new Engine.Invocation { owner = this, name = methodName, due = Time.time + time, rate = repeatRate }); }
-        public void CancelInvoke() { Engine.invokes.RemoveAll(i => i.owner == this); }
         public void CancelInvoke(string methodName) { Engine.invokes.RemoveAll(i => i.owner == this && i.name == methodName); }
     }
 
-    public class YieldInstruction { }
-
     /// <summary>A running coroutine; a coroutine yielding it waits until it is done.</summary>
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal MonoBehaviour owner;
         internal IEnumerator routine;
@@ -163,7 +148,7 @@ namespace UnityEngine
         internal float resumeTime;
     }
 
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: cameras, rays, box colliders and ray casts.
+// Stand-in for the Unity engine: cameras, rays, box colliders, ray casts and rigidbodies.
 using System;
 using System.Collections.Generic;
 
@@ -8,10 +8,9 @@ namespace UnityEngine
     {
         Vector3 _origin, _direction;
         public Ray(Vector3 origin, Vector3 direction) { _origin = origin; _direction = direction.normalized; }
-        public Vector3 origin { get { return _origin; } }
-        public Vector3 direction { get { return _direction; } }
+        internal Vector3 origin { get { return _origin; } }
+        internal Vector3 direction { get { return _direction; } }
         internal Vector3 GetPoint(float distance) { return _origin + _direction * distance; }
-        public override string ToString() { return "Origin: " + _origin + ", Dir: " + _direction; }
     }
 
     public struct RaycastHit
@@ -21,8 +20,6 @@ namespace UnityEngine
         internal float _distance;
         public Collider collider { get { return _collider; } }
         public Vector3 point { get { return _point; } }
-        public float distance { get { return _distance; } }
-        public Transform transform { get { return _collider == null ? null : _collider.transform; } }
     }
 
     public struct LayerMask
@@ -32,49 +29,34 @@ namespace UnityEngine
         public static implicit operator LayerMask(int value) { return new LayerMask { value = value }; }
     }
 
-    /// <summary>An axis-aligned box in world space.</summary>
+    /// <summary>The world box around a collider; only its center is kept.</summary>
     public struct Bounds
     {
-        public Vector3 center, size;
-        public Bounds(Vector3 center, Vector3 size) { this.center = center; this.size = size; }
+        public Vector3 center;
     }
 
     public class Collider : Component
     {
-        bool _enabled = true;
-        public bool enabled { get { return _enabled; } set { _enabled = value; } }
-        /// <summary>The world box around the collider.</summary>
-        public Bounds bounds { get { return WorldBounds(); } }
-        internal virtual Bounds WorldBounds() { return new Bounds(transform.position, Vector3.zero); }
+        /// <summary>
+        /// The world box around the collider. A box collider is centred on its object's origin, and a box's
+        /// corners map symmetrically about it, so the center is the object's world position.
+        /// </summary>
+        public Bounds bounds { get { return new Bounds { center = transform.position }; } }
         /// <summary>Distance along the ray to where it enters the collider, if it does.</summary>
         internal virtual bool Intersect(Ray ray, out float distance) { distance = 0; return false; }
     }
 
-    /// <summary>A box in the object's local space (center, size), placed by its world position, rotation and scale.</summary>
+    /// <summary>A box of that size centred on the object's origin, placed by its world position, rotation and scale.</summary>
     public class BoxCollider : Collider
     {
-        public Vector3 center = Vector3.zero;
         public Vector3 size = new Vector3(1, 1, 1);
-
-        internal override Bounds WorldBounds()
-        {
-            Vector3 lo = new Vector3(float.MaxValue, float.MaxValue, float.MaxValue), hi = -lo;
-            for (int i = 0; i < 8; i++)
-            {
-                Vector3 c = center + Vector3.Scale(size / 2, new Vector3((i & 1) == 0 ? -1 : 1, (i & 2) == 0 ? -1 : 1, (i & 4) == 0 ? -1 : 1));
-                Vector3 w = transform.TransformPoint(c);
-                lo = new Vector3(Math.Min(lo.x, w.x), Math.Min(lo.y, w.y), Math.Min(lo.z, w.z));
-                hi = new Vector3(Math.Max(hi.x, w.x), Math.Max(hi.y, w.y), Math.Max(hi.z, w.z));
-            }
-            return new Bounds((lo + hi) / 2, hi - lo);
-        }
 
         internal override bool Intersect(Ray ray, out float distance)
         {
             // In local space the ray stays a straight line with the same parameter, so t is the world distance.
             Vector3 o = transform.InverseTransformPoint(ray.origin);
             Vector3 d = transform.InverseTransformPoint(ray.origin + ray.direction) - o;
-            Vector3 min = center - size / 2, max = center + size / 2;
+            Vector3 max = size / 2, min = -max;
             double tmin = double.NegativeInfinity, tmax = double.PositiveInfinity;
             distance = 0;
             for (int i = 0; i < 3; i++)
@@ -97,7 +79,7 @@ namespace UnityEngine
 
     public static class Physics
     {
-        /// <summary>Nearest hit against enabled colliders of live, active objects on the layers in the mask.</summary>
+        /// <summary>Nearest hit against colliders of live, active objects on the layers in the mask.</summary>
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask)
         {
             RaycastHit[] all = RaycastAll(ray, distance, layerMask);
@@ -118,7 +100,7 @@ namespace UnityEngine
                 {
                     Collider col = c as Collider;
                     float d;
-                    if (col == null || col.destroyed || !col.enabled || !col.Intersect(ray, out d) || d > distance) continue;
+                    if (col == null || col.destroyed || !col.Intersect(ray, out d) || d > distance) continue;
                     hits.Add(new RaycastHit { _collider = col, _point = ray.GetPoint(d), _distance = d });
                 }
             }
@@ -134,10 +116,10 @@ namespace UnityEngine
         public bool orthographic;
         public float orthographicSize = 5f;
         public float nearClipPlane = 0.3f;
-        public float farClipPlane = 1000f;
-        public int cullingMask = -1;
 
         public float aspect { get { return (float)Screen.width / Screen.height; } }
+        // Half the view's height at distance 1 for a perspective camera.
+        float HalfHeight { get { return (float)Math.Tan(fieldOfView * Mathf.Deg2Rad / 2); } }
 
         /// <summary>The enabled camera on an active object tagged "MainCamera".</summary>
         public static Camera main
@@ -161,7 +143,7 @@ namespace UnityEngine
             Vector3 p = transform.position;
             if (orthographic)
                 return new Ray(p + r * new Vector3(nx * orthographicSize * aspect, ny * orthographicSize, nearClipPlane), r * Vector3.forward);
-            float h = (float)Math.Tan(fieldOfView * Mathf.Deg2Rad / 2);
+            float h = HalfHeight;
             Vector3 dir = r * new Vector3(nx * h * aspect, ny * h, 1);
             return new Ray(p + dir * nearClipPlane, dir);
         }
@@ -174,10 +156,15 @@ namespace UnityEngine
             if (orthographic) { sx = v.x / (orthographicSize * aspect); sy = v.y / orthographicSize; }
             else
             {
-                float h = (float)Math.Tan(fieldOfView * Mathf.Deg2Rad / 2);
+                float h = HalfHeight;
                 sx = v.x / (v.z * h * aspect); sy = v.y / (v.z * h);
             }
             return new Vector3((sx + 1) / 2 * Screen.width, (sy + 1) / 2 * Screen.height, v.z);
         }
+    }
+
+    public class Rigidbody : Component
+    {
+        public bool freezeRotation;
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: renderers, materials, textures, text meshes, particles and rigidbodies.
+// Stand-in for the Unity engine: renderers, materials, textures, text meshes and particles.
 // Nothing is drawn; each keeps what was set.
 using System;
 using System.Collections.Generic;
@@ -38,9 +38,6 @@ namespace UnityEngine
     {
         Material[] mats = new Material[] { new Material() };
         bool[] own = new bool[] { false };
-        bool _enabled = true;
-
-        public bool enabled { get { return _enabled; } set { _enabled = value; } }
 
         public Material sharedMaterial
         {
@@ -83,23 +80,30 @@ namespace UnityEngine
         public Texture2D(int width, int height) { w = width; h = height; }
         public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { }
 
-        /// <summary>Takes the size from a PNG header; other data leaves an 8x8 texture and returns false.</summary>
+        static readonly byte[] PngSignature = { 137, 80, 78, 71, 13, 10, 26, 10 };
+        byte[] loaded;
+
+        /// <summary>
+        /// Keeps a PNG's bytes and takes the size from its header; other data leaves an 8x8 texture
+        /// without an image and returns false.
+        /// </summary>
         public bool LoadImage(byte[] data)
         {
-            byte[] sig = { 137, 80, 78, 71, 13, 10, 26, 10 };
-            bool png = data != null && data.Length >= 24;
-            for (int i = 0; png && i < 8; i++) png = data[i] == sig[i];
-            if (!png) { w = h = 8; return false; }
+            bool isPng = data != null && data.Length >= 24;
+            for (int i = 0; isPng && i < PngSignature.Length; i++) isPng = data[i] == PngSignature[i];
+            if (!isPng) { w = h = 8; loaded = null; return false; }
             w = (data[16] << 24) | (data[17] << 16) | (data[18] << 8) | data[19];
             h = (data[20] << 24) | (data[21] << 16) | (data[22] << 8) | data[23];
+            loaded = (byte[])data.Clone();
             return true;
         }
 
-        /// <summary>A valid PNG of this size (transparent RGBA pixels).</summary>
+        /// <summary>The PNG it loaded, or else a valid PNG of this size (transparent RGBA pixels).</summary>
         public byte[] EncodeToPNG()
         {
+            if (loaded != null) return (byte[])loaded.Clone();
             MemoryStream png = new MemoryStream();
-            png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 }, 0, 8);
+            png.Write(PngSignature, 0, PngSignature.Length);
             byte[] ihdr = new byte[13];
             BigEndian(ihdr, 0, (uint)w);
             BigEndian(ihdr, 4, (uint)h);
@@ -145,12 +149,5 @@ namespace UnityEngine
     public class ParticleEmitter : Component
     {
         public bool emit = true;
-        /// <summary>Nothing is drawn.</summary>
-        public void Emit() { }
-    }
-
-    public class Rigidbody : Component
-    {
-        public bool freezeRotation;
     }
 }

@@ -11,9 +11,11 @@ namespace UnityEngine
     {
         readonly byte[] _bytes;
         internal TextAsset(string name, byte[] bytes) { this.name = name; _bytes = bytes; }
-        public byte[] bytes { get { return (byte[])_bytes.Clone(); } }
         /// <summary>The file as UTF-8 text, without a byte-order mark.</summary>
-        public string text { get { return new UTF8Encoding(false).GetString(_bytes).TrimStart('\uFEFF'); } }
+        public string text { get { return Decode(_bytes); } }
+
+        /// <summary>UTF-8 text without a leading byte-order mark (also WWW.text).</summary>
+        internal static string Decode(byte[] bytes) { return new UTF8Encoding(false).GetString(bytes).TrimStart('\uFEFF'); }
     }
 
     public static class Resources

@@ -18,9 +18,12 @@ namespace UnityEngine
         string _error;
 
         public WWW(string url) : this(url, null, null) { }
-        public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
+        public WWW(string url, WWWForm form) : this(url, form.data, null) { }
 
-        /// <summary>Starts the request at once: GET, or POST of postData with the given headers.</summary>
+        /// <summary>
+        /// Starts the request at once: GET, or POST of postData as application/x-www-form-urlencoded
+        /// unless the headers give another Content-Type.
+        /// </summary>
         public WWW(string url, byte[] postData, Hashtable headers)
         {
             string target = Route(url);
@@ -69,11 +72,11 @@ namespace UnityEngine
             try { task.Wait(); } catch (AggregateException) { }
         }
 
-        public bool isDone { get { return task.IsCompleted; } }
+        internal bool isDone { get { return task.IsCompleted; } }
         /// <summary>Null on success (and while running); the status or the failure otherwise.</summary>
         public string error { get { return isDone ? _error : null; } }
-        public byte[] bytes { get { return isDone ? _bytes : new byte[0]; } }
-        public string text { get { return new UTF8Encoding(false).GetString(bytes).TrimStart('\uFEFF'); } }
+        internal byte[] bytes { get { return isDone ? _bytes : new byte[0]; } }
+        public string text { get { return TextAsset.Decode(bytes); } }
         /// <summary>A new texture from the downloaded bytes.</summary>
         public Texture2D texture
         {
@@ -91,7 +94,6 @@ namespace UnityEngine
             fields.Append(Uri.EscapeDataString(fieldName)).Append('=').Append(Uri.EscapeDataString(value ?? ""));
         }
 
-        public byte[] data { get { return Encoding.UTF8.GetBytes(fields.ToString()); } }
-        public Hashtable headers { get { Hashtable h = new Hashtable(); h["Content-Type"] = "application/x-www-form-urlencoded"; return h; } }
+        internal byte[] data { get { return Encoding.UTF8.GetBytes(fields.ToString()); } }
     }
 }

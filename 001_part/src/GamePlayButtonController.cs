@@ -382,7 +382,7 @@ public class GamePlayButtonController : MonoBehaviour {
 		case ButtonType.HelpButton:
 			// On a platform that is neither iPhone nor Android no tutor page is shown, yet the
 			// mode still becomes Tutor.
-			if(CurrentPlatformSetting.getCurrentPlatform() == Platform.IOS_Iphone || CurrentPlatformSetting.getCurrentPlatform() == Platform.IOS_Iphone){
+			if(CurrentPlatformSetting.getCurrentPlatform() == Platform.IOS_Iphone){
 				_uiDialogManager.dialogDisplay(DialogType.TutorPageIOS);
 			}
 			else if(CurrentPlatformSetting.getCurrentPlatform() == Platform.Android){

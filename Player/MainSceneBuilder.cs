@@ -387,8 +387,8 @@ public static class MainSceneBuilder
         AppStatusPanelController c = go.AddComponent<AppStatusPanelController>();
         AppStatusPanel panel = go.AddComponent<AppStatusPanel>();
         c.appStatusPanel = panel;
-        c.fetchAppDataURL = "http://" + Scenes.Server + "/apps.xml";
-        c.searchItunesDataURL = "http://" + Scenes.Server + "/lookup?id=";
+        c.fetchAppDataURL = "http://apps.example/apps.xml";
+        c.searchItunesDataURL = "http://apps.example/lookup?id=";
         c.defaultAppDataFilePath = "defaultAppData.xml";
         c.defaultThumbnail = (Texture2D)Resources.Load("UI/Generics/DefaultThumbnail");
         c.fingerManager = Fingers("AppPanelFingerManager", uiCam, AppPanelLayer);

@@ -6,12 +6,6 @@ using UnityEngine;
 /// </summary>
 public static class Scenes
 {
-    /// <summary>Where the stand-in server listens; the URL fields of the scenes point at it.</summary>
-    public static string Server
-    {
-        get { return System.Environment.GetEnvironmentVariable("GAME_SERVER") ?? "127.0.0.1:8765"; }
-    }
-
     public static void RegisterAll()
     {
         Engine.RegisterScene("Initialization", Initialization);
@@ -38,7 +32,7 @@ public static class Scenes
         new GameObject("RatingAgent").AddComponent<RatingAgent>();
         new GameObject("AdController").AddComponent<AdController>();
         new GameObject("CallHome").AddComponent<CallHome>()._bundle_ID = "com.example.cuby";
-        new GameObject("ComponentController").AddComponent<ComponentController>().componentAPIURL = "http://" + Server + "/api.php";
+        new GameObject("ComponentController").AddComponent<ComponentController>();
 
         GameObject audio = new GameObject("AudioController");
         AudioController ac = audio.AddComponent<AudioController>();

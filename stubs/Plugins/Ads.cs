@@ -7,10 +7,10 @@ using UnityEngine;
 
 public static class Ads
 {
-	/// The banners on screen ("iAd", "AdMob", "Tapjoy"), oldest first.
+	/// <summary>The banners on screen ("iAd", "AdMob", "Tapjoy"), oldest first.</summary>
 	public static readonly List<string> Showing = new List<string>();
 
-	/// The banner shown last that is still on screen, or null.
+	/// <summary>The banner shown last that is still on screen, or null.</summary>
 	public static string Banner { get { return Showing.Count == 0 ? null : Showing[Showing.Count - 1]; } }
 
 	internal static void Show(string banner)
@@ -50,7 +50,7 @@ public class AdBinding
 
 public class AdManager : MonoBehaviour
 {
-	/// Raised when the iAd banner has loaded (true) or could not be shown (false).
+	/// <summary>Raised when the iAd banner has loaded (true) or could not be shown (false).</summary>
 	public static event Action<bool> adViewDidChange;
 
 	internal static void Reset() { adViewDidChange = null; }

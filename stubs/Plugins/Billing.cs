@@ -14,26 +14,26 @@ public static class Billing
 	{
 		public string store, productId;
 		public int quantity;
-		/// How the store answered; null while unanswered.
+		/// <summary>How the store answered; null while unanswered.</summary>
 		public Answer? answer;
 	}
 
-	/// Every purchase asked of either store, in order.
+	/// <summary>Every purchase asked of either store, in order.</summary>
 	public static readonly List<Request> Requests = new List<Request>();
 
 	static Answer _next = Answer.Failed;
 	static bool _silent;
 
-	/// Test only: the next purchase asked for succeeds.
+	/// <summary>Test only: the next purchase asked for succeeds.</summary>
 	public static void approveNextPurchase() { _next = Answer.Succeeded; }
 
-	/// Test only: the user cancels the next purchase.
+	/// <summary>Test only: the user cancels the next purchase.</summary>
 	public static void cancelNextPurchase() { _next = Answer.Cancelled; }
 
-	/// Test only: the stores leave every purchase unanswered (until the next reset).
+	/// <summary>Test only: the stores leave every purchase unanswered (until the next reset).</summary>
 	public static void stopAnswering() { _silent = true; }
 
-	/// The failure text both stores give when a purchase fails.
+	/// <summary>The failure text both stores give when a purchase fails.</summary>
 	internal const string FailureText = "Cannot connect to the store: no payment was made";
 
 	internal static void Ask(string store, string productId, int quantity, Action<Request> answer)
@@ -104,7 +104,7 @@ public class StoreKitManager : MonoBehaviour
 
 public class IABAndroid
 {
-	/// The public key given to init, and whether the billing service runs.
+	/// <summary>The public key given to init, and whether the billing service runs.</summary>
 	internal static string Key;
 	internal static bool ServiceStarted;
 

@@ -12,7 +12,7 @@ public class EtceteraBinding
 		public string title, url;
 	}
 
-	/// The last review prompt asked for; null until askForReview is called.
+	/// <summary>The last review prompt asked for; null until askForReview is called.</summary>
 	public static ReviewRequest LastReviewRequest;
 
 	public static void askForReview(int launchesUntilPrompt, int hoursUntilPrompt, string title, string message, string url)
@@ -21,8 +21,10 @@ public class EtceteraBinding
 		Debug.Log("EtceteraBinding.askForReview: " + launchesUntilPrompt + " launches, " + hoursUntilPrompt + " hours, \"" + title + "\" " + url);
 	}
 
+	/// <summary>
 	/// The user taps "Rate" on the review prompt (a call made between frames): in the coming frame
 	/// every RatingAgent gets clickedRating. Returns false (and sends nothing) when no prompt was asked for.
+	/// </summary>
 	public static bool rate()
 	{
 		if (LastReviewRequest == null)
@@ -49,9 +51,9 @@ public class EtceteraTwoBinding
 		public string text;
 	}
 
-	/// The local notifications scheduled and not cancelled, in order.
+	/// <summary>The local notifications scheduled and not cancelled, in order.</summary>
 	public static readonly List<LocalNotification> Notifications = new List<LocalNotification>();
-	/// The demo-only calls (external screen, movie), one line each.
+	/// <summary>The demo-only calls (external screen, movie), one line each.</summary>
 	public static readonly List<string> Calls = new List<string>();
 
 	public static void cancelAllLocalNotifications()
@@ -95,7 +97,7 @@ public class EtceteraAndroid
 		public string title, positiveButton, negativeButton;
 	}
 
-	/// The alert on screen, or null.
+	/// <summary>The alert on screen, or null.</summary>
 	public static Alert OpenAlert;
 
 	public static void showAlert(string title, string message, string positiveButton, string negativeButton)
@@ -115,9 +117,11 @@ public class EtceteraAndroidManager : MonoBehaviour
 {
 	public static event Action<string> alertButtonClickedEvent;
 
+	/// <summary>
 	/// The user taps a button of the open alert (a call made between frames): the alert closes and,
 	/// in the coming frame, alertButtonClickedEvent is raised with the button's text. Returns false
 	/// when no alert is open or it has no such button.
+	/// </summary>
 	public static bool clickAlertButton(string buttonText)
 	{
 		EtceteraAndroid.Alert alert = EtceteraAndroid.OpenAlert;

@@ -21,7 +21,7 @@ public static class FlurryController
 
 	public static void setContinueSessionMillis(int millis) { Debug.Log("Flurry: sessions continue within " + millis + " ms"); }
 
-	/// The names of the events logged, in order.
+	/// <summary>The names of the events logged, in order.</summary>
 	public static List<string> EventNames() { return new List<string>(_names); }
 
 	internal static void Reset() { _names.Clear(); }

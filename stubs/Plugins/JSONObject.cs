@@ -7,7 +7,7 @@ public class JSONObject
 {
 	readonly Dictionary<string, string> _fields;
 
-	/// Text that is not a JSON object leaves it empty, and ToDictionary then gives null.
+	/// <summary>Text that is not a JSON object leaves it empty, and ToDictionary then gives null.</summary>
 	public JSONObject(string json)
 	{
 		if (string.IsNullOrEmpty(json)) return;
@@ -27,8 +27,10 @@ public class JSONObject
 		}
 	}
 
+	/// <summary>
 	/// Each field as text: a string as it is, a number or true/false as written, null as null, a nested
 	/// object or array as its JSON text.
+	/// </summary>
 	public Dictionary<string, string> ToDictionary()
 	{
 		return _fields == null ? null : new Dictionary<string, string>(_fields);

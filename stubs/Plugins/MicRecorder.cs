@@ -15,8 +15,10 @@ public static class MicRecorder
 	// Bumped by each stop, so the answers of a stopped recording are dropped.
 	static int _session;
 
+	/// <summary>
 	/// The game's handlers, replacing any given before: a voice begins, the voice ends, its
 	/// recording starts playing back, and the recording is over (played back, or stopped before).
+	/// </summary>
 	public static void init(Action voiceBegan, Action voiceEnded, Action playbackBegan, Action finished)
 	{
 		_voiceBegan = voiceBegan;
@@ -32,7 +34,9 @@ public static class MicRecorder
 		Debug.Log("MicRecorder.startListening");
 	}
 
+	/// <summary>
 	/// Stops listening; a recording under way is dropped and reported over on the next frame.
+	/// </summary>
 	public static void stopListening()
 	{
 		if (State == MicState.Off) return;
@@ -43,10 +47,12 @@ public static class MicRecorder
 		if (recorded) Native.Later(() => Call(_finished));
 	}
 
+	/// <summary>
 	/// The microphone hears a voice of that many seconds (a call made between frames). While
 	/// listening: the voice begins in the coming frame and ends after its length, then the recording
 	/// plays back for as long, and the microphone is off until the game listens again. Returns false
 	/// (and nothing follows) when the game is not listening.
+	/// </summary>
 	public static bool hear(float seconds)
 	{
 		if (State != MicState.Listening)

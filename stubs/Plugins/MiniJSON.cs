@@ -9,7 +9,9 @@ using System.Text.Json;
 
 public class MiniJSON
 {
+	/// <summary>
 	/// An object becomes a Hashtable, an array an ArrayList, a number a double. Invalid text gives null.
+	/// </summary>
 	public static object jsonDecode(string json)
 	{
 		if (string.IsNullOrEmpty(json)) return null;
@@ -56,7 +58,9 @@ public class MiniJSON
 		}
 	}
 
+	/// <summary>
 	/// Anything else than null, a string, a bool or a dictionary is written as its ToString text.
+	/// </summary>
 	static void Write(Utf8JsonWriter w, object value)
 	{
 		switch (value)

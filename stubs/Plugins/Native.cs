@@ -9,9 +9,11 @@ public static class Native
 {
 	static NativeAnswers _runner;
 
+	/// <summary>
 	/// Runs the action in the Update of a hidden object kept across loads, in frame
 	/// Time.frameCount + frames: with 1 (a script's call during a frame) the next frame, with 0 (a
 	/// call made between frames) the coming frame.
+	/// </summary>
 	internal static void Later(Action action, int frames = 1)
 	{
 		if (_runner == null)
@@ -23,8 +25,10 @@ public static class Native
 		_runner.queue.Add(new KeyValuePair<int, Action>(Time.frameCount + frames, action));
 	}
 
+	/// <summary>
 	/// Sends a message, with a text argument, to every object that holds a component of the named
 	/// type, the way the native code reaches a script. Returns the number of objects reached.
+	/// </summary>
 	internal static int Send(string componentType, string method, string arg)
 	{
 		int reached = 0;
@@ -56,8 +60,10 @@ public static class Native
 		return found;
 	}
 
+	/// <summary>
 	/// Forgets every answer still queued, everything the stand-ins recorded and every handler
 	/// added to their events.
+	/// </summary>
 	public static void ResetAll()
 	{
 		if (_runner != null) _runner.queue.Clear();
@@ -72,7 +78,7 @@ public static class Native
 	}
 }
 
-/// The hidden object that runs the queued answers when their frame comes.
+/// <summary>The hidden object that runs the queued answers when their frame comes.</summary>
 internal class NativeAnswers : MonoBehaviour
 {
 	internal readonly List<KeyValuePair<int, Action>> queue = new List<KeyValuePair<int, Action>>();

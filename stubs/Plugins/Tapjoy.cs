@@ -9,15 +9,15 @@ using UnityEngine;
 
 public class TapjoyBinding
 {
-	/// The user's point balance on the Tapjoy server.
+	/// <summary>The user's point balance on the Tapjoy server.</summary>
 	public static int Points;
-	/// Set by init; getTapPoints and spendTapPoints fail until init was called.
+	/// <summary>Set by init; getTapPoints and spendTapPoints fail until init was called.</summary>
 	internal static bool Connected;
-	/// Pay-per-action ids reported done, in order.
+	/// <summary>Pay-per-action ids reported done, in order.</summary>
 	public static readonly List<string> CompletedActions = new List<string>();
 	public static int OffersShown;
 
-	/// Test only: the user earns points on the offer wall.
+	/// <summary>Test only: the user earns points on the offer wall.</summary>
 	public static void addPointsForTest(int points)
 	{
 		Points += points;
@@ -73,7 +73,7 @@ public class TapjoyBinding
 		});
 	}
 
-	/// Lowers the balance; false when not connected or the amount is not in 1..balance.
+	/// <summary>Lowers the balance; false when not connected or the amount is not in 1..balance.</summary>
 	internal static bool Spend(int points)
 	{
 		if (!Connected || points <= 0 || points > Points)
@@ -92,7 +92,9 @@ public class TapjoyBinding
 		Debug.Log("Tapjoy.showOffers");
 	}
 
+	/// <summary>
 	/// No featured app is ever loaded: the stand-in has no featured-app record to answer with.
+	/// </summary>
 	public static bool isFeaturedAppReady() { return false; }
 
 	public static void showFeaturedApp() { Debug.Log("Tapjoy.showFeaturedApp"); }
@@ -108,7 +110,7 @@ public class TapjoyBinding
 	}
 }
 
-/// The Android side shares TapjoyBinding's balance and records.
+/// <summary>The Android side shares TapjoyBinding's balance and records.</summary>
 public class TapjoyAndroid
 {
 	internal static bool DisplayAdLoaded;

@@ -16,7 +16,7 @@ public class iTween : MonoBehaviour
 
 	static readonly List<iTween> running = new List<iTween>();
 
-	/// Key/value pairs into a Hashtable: Hash("x", 1, "time", 0.5f).
+	/// <summary>Key/value pairs into a Hashtable: Hash("x", 1, "time", 0.5f).</summary>
 	public static Hashtable Hash(params object[] args)
 	{
 		Hashtable hash = new Hashtable();
@@ -29,23 +29,27 @@ public class iTween : MonoBehaviour
 		return hash;
 	}
 
-	/// Moves to x, y, z; the axes not given stay. "islocal" moves localPosition.
+	/// <summary>Moves to x, y, z; the axes not given stay. "islocal" moves localPosition.</summary>
 	public static void MoveTo(GameObject target, Hashtable args) { Launch(target, Kind.Move, args); }
 
-	/// Scales localScale to x, y, z; the axes not given stay.
+	/// <summary>Scales localScale to x, y, z; the axes not given stay.</summary>
 	public static void ScaleTo(GameObject target, Hashtable args) { Launch(target, Kind.Scale, args); }
 
+	/// <summary>
 	/// Fades the material colour of the object's and its children's renderers to r, g, b, a; the
 	/// channels not given stay.
+	/// </summary>
 	public static void ColorTo(GameObject target, Hashtable args) { Launch(target, Kind.Color, args); }
 
-	/// Runs a float from "from" to "to", handing each step to the "onupdate" method.
+	/// <summary>Runs a float from "from" to "to", handing each step to the "onupdate" method.</summary>
 	public static void ValueTo(GameObject target, Hashtable args) { Launch(target, Kind.Value, args); }
 
-	/// Stops every tween on the object.
+	/// <summary>Stops every tween on the object.</summary>
 	public static void Stop(GameObject target) { Stop(target, null); }
 
+	/// <summary>
 	/// Stops the tweens of one kind on the object: "MoveTo", "ScaleTo", "ColorTo" or "ValueTo".
+	/// </summary>
 	public static void Stop(GameObject target, string type)
 	{
 		if (target == null) return;
@@ -141,8 +145,10 @@ public class iTween : MonoBehaviour
 		Apply(elapsed / time);
 	}
 
+	/// <summary>
 	/// The tween starts: the starting values are read, onstart is called, and a tween with no time
 	/// ends at once.
+	/// </summary>
 	void Begin()
 	{
 		started = true;
@@ -194,8 +200,10 @@ public class iTween : MonoBehaviour
 		return v;
 	}
 
+	/// <summary>
 	/// Sets the values for a point of the tween (0 start, 1 end), eased; a value tween hands its
 	/// value to onupdate.
+	/// </summary>
 	void Apply(float percentage)
 	{
 		if (target == null) { Halt(); return; }
@@ -239,8 +247,10 @@ public class iTween : MonoBehaviour
 		Destroy(this);
 	}
 
+	/// <summary>
 	/// Calls the method named under the key (onstart, onupdate, oncomplete) on the tweened object,
 	/// with the value if there is one.
+	/// </summary>
 	void Call(string key, object value)
 	{
 		string method = args[key] as string;
@@ -260,7 +270,7 @@ public class iTween : MonoBehaviour
 
 	static float Number(object o, float fallback) { return IsNumber(o) ? Convert.ToSingle(o) : fallback; }
 
-	/// The eased fraction, for t from 0 to 1 (the usual Penner curves).
+	/// <summary>The eased fraction, for t from 0 to 1 (the usual Penner curves).</summary>
 	static float Ease(EaseType type, float t)
 	{
 		const float back = 1.70158f;

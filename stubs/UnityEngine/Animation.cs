@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace UnityEngine
 {
     /// <summary>Default plays a clip once; Loop repeats it until stopped.</summary>
-    public enum WrapMode { Default = 0, Loop = 2 }
+    public enum WrapMode { Default, Loop }
 
     public sealed class AnimationState
     {
@@ -77,7 +77,7 @@ namespace UnityEngine
         AnimationState Find(string name)
         {
             AnimationState s = this[name];
-            if (s == null) Debug.LogWarning("The animation state " + name + " could not be played because it couldn't be found!\nPlease attach an animation clip with the name '" + name + "' or call this function only for existing animations.");
+            if (s == null) Debug.LogWarning("Animation: no clip named " + name + " on " + gameObject.name + ".");
             return s;
         }
 

@@ -6,11 +6,11 @@ using System.IO;
 
 namespace UnityEngine
 {
-    public enum RuntimePlatform { IPhonePlayer = 8, Android = 11 }
-    public enum SystemLanguage { English = 10 }
-    public enum DeviceOrientation { Portrait = 1 }
-    public enum ScreenOrientation { Portrait = 1 }
-    public enum iPhoneGeneration { Unknown = 0, iPhone4 = 8 }
+    public enum RuntimePlatform { IPhonePlayer, Android }
+    public enum SystemLanguage { English }
+    public enum DeviceOrientation { Portrait }
+    public enum ScreenOrientation { Portrait }
+    public enum iPhoneGeneration { Unknown, iPhone4 }
 
     public static class Application
     {

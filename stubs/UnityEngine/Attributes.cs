@@ -13,8 +13,8 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
     public sealed class RequireComponent : Attribute
     {
-        public Type m_Type0;
-        public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
+        public Type required;
+        public RequireComponent(Type requiredComponent) { required = requiredComponent; }
     }
 
     [AttributeUsage(AttributeTargets.Class)]

@@ -9,8 +9,6 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public float volume = 1f;
-        public bool mute;
-        public bool loop;
         bool playing;
 
         /// <summary>Played and not stopped or paused since.</summary>

@@ -281,10 +281,10 @@ namespace UnityEngine
             if (Object.IsNull(o)) return;
             if ((o as GameObject ?? (o is Component ? ((Component)o).go : null))?.isPrefab == true)
             {
-                Debug.LogError("Destroying assets is not permitted to avoid data loss.");
+                Debug.LogError("Destroy: " + o.name + " is a prefab; it is not destroyed.");
                 return;
             }
-            if (o is Transform) { Debug.LogError("Destroying the transform component is not permitted. Destroy the GameObject instead."); return; }
+            if (o is Transform) { Debug.LogError("Destroy: a Transform goes only with its object (" + o.name + ")."); return; }
             if (o is GameObject)
             {
                 GameObject g = (GameObject)o;
@@ -447,7 +447,7 @@ namespace UnityEngine
             if (m == null) m = ms.Find(x => x.GetParameters().Length == 0);
             if (m == null)
             {
-                Debug.LogError("Failed to call function " + name + " of class " + mb.GetType().Name + ": the parameter does not match.");
+                Debug.LogError(mb.GetType().Name + "." + name + " does not take that argument.");
                 return null;
             }
             try { return m.Invoke(mb, args); }
@@ -472,7 +472,7 @@ namespace UnityEngine
                     any |= found;
                 }
             if (!any && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("SendMessage " + name + " has no receiver!");
+                Debug.LogError("SendMessage: nothing on " + g.name + " receives " + name + ".");
         }
 
         static void SendAll(string name, object arg, bool hasArg)
@@ -492,7 +492,7 @@ namespace UnityEngine
             if (routine == null) throw new ArgumentNullException("routine");
             if (!mb.go.active || mb.go.destroyed)
             {
-                Debug.LogError("Coroutine couldn't be started because the the game object '" + mb.name + "' is inactive!");
+                Debug.LogError("StartCoroutine: " + mb.name + " is inactive; the coroutine does not start.");
                 return null;
             }
             Coroutine c = new Coroutine { owner = mb, routine = routine, methodName = name };
@@ -552,7 +552,7 @@ namespace UnityEngine
                 i.due += i.rate;
                 bool found;
                 Call(i.owner, i.name, null, false, out found);
-                if (!found) Debug.LogError("Trying to Invoke method: " + i.owner.GetType().Name + "." + i.name + " couldn't be called.");
+                if (!found) Debug.LogError("Invoke: " + i.owner.GetType().Name + " has no method " + i.name + ".");
             }
         }
 
@@ -564,7 +564,7 @@ namespace UnityEngine
             Action build;
             if (!scenes.TryGetValue(name, out build))
             {
-                Debug.LogError("Level '" + name + "' (-1) couldn't be loaded because it has not been added to the build settings.");
+                Debug.LogError("LoadLevel: no scene named " + name + " is registered.");
                 return;
             }
             foreach (GameObject g in live.ToArray())

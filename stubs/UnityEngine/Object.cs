@@ -65,7 +65,7 @@ namespace UnityEngine
         /// <summary>A live copy; a component's copy is taken with its GameObject and the copied component is returned.</summary>
         public static Object Instantiate(Object original)
         {
-            if (IsNull(original)) throw new ArgumentException("The thing you want to instantiate is null.");
+            if (IsNull(original)) throw new ArgumentException("Instantiate: the original is null.");
             if (original is GameObject) return Engine.CloneTree((GameObject)original);
             if (original is Component)
             {
@@ -95,7 +95,6 @@ namespace UnityEngine
         public Renderer renderer { get { return go.renderer; } }
         public Animation animation { get { return go.animation; } }
         public Rigidbody rigidbody { get { return go.rigidbody; } }
-        public Collider collider { get { return go.collider; } }
         public ParticleEmitter particleEmitter { get { return go.particleEmitter; } }
 
         public T GetComponent<T>() where T : Component { return go.GetComponent<T>(); }
@@ -125,7 +124,7 @@ namespace UnityEngine
         {
             bool found;
             object r = Engine.Call(this, methodName, value, hasArg, out found);
-            if (!found) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
+            if (!found) { Debug.LogError("StartCoroutine: " + GetType().Name + " has no method " + methodName + "."); return null; }
             return r is IEnumerator ? Engine.StartCoroutine(this, (IEnumerator)r, methodName) : null;
         }
 

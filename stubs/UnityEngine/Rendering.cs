@@ -7,7 +7,7 @@ using System.IO.Compression;
 
 namespace UnityEngine
 {
-    public enum TextureFormat { ARGB32 = 5 }
+    public enum TextureFormat { ARGB32 }
 
     /// <summary>Holds colour and texture properties by name; a new one has "_Color" (white) and "_MainTex".</summary>
     public class Material : Object

@@ -305,3 +305,20 @@ public class ShownText : MonoBehaviour
         shown = text;
     }
 }
+
+/// <summary>What the screen shows of the GUI labels (the loading overlay's tip and text), written to the log as each appears or changes.</summary>
+public class ShownLabels : MonoBehaviour
+{
+    string[] shown = new string[0];
+
+    void LateUpdate()
+    {
+        // The labels the last frame drew; none when it drew none.
+        string[] labels = GUI.LabelFrame == Time.frameCount - 1 ? GUI.Labels.ToArray() : new string[0];
+        foreach (string text in labels)
+        {
+            if (!string.IsNullOrEmpty(text) && System.Array.IndexOf(shown, text) < 0) Debug.Log("shown: " + text);
+        }
+        shown = labels;
+    }
+}

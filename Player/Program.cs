@@ -23,6 +23,7 @@ public static class Program
                 case "swipe": Touches.Swipe(arg, float.Parse(args[i + 2]), float.Parse(args[i + 3])); i += 3; break;
                 case "wait": Engine.Seconds(float.Parse(arg)); i++; break;
                 case "frames": Engine.Frames(int.Parse(arg)); i++; break;
+                case "load": Application.LoadLevel(arg); Engine.Frames(2); i++; break;
                 case "escape": Engine.PressEscape(); Engine.Frame(); break;
                 case "alert": EtceteraAndroidManager.clickAlertButton(arg); Engine.Frames(2); i++; break;
                 case "gui": Engine.ClickGUI(arg); Engine.Frame(); i++; break;

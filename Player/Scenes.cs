@@ -18,6 +18,7 @@ public static class Scenes
         MainSceneBuilder.Register();
         MainScenePrefabs.Register();
         MiniGameScene.Register();
+        ToolsScene.Register();
     }
 
     /// <summary>The start scene: platform settings, services, and the managers kept for the game.</summary>
@@ -50,6 +51,25 @@ public static class Scenes
         main.ID = "Main";
         main.texMapFile = (TextAsset)Resources.Load("XML/textMain");
         td.textTables = new TextTable[] { main };
+
+        // The loading overlay, kept across loads by its own Awake. A tip is picked from the scene
+        // being left, so the mini game's own tip is listed under MainScene, where it is entered from.
+        GameObject loading = new GameObject("LoadingScreen");
+        LoadScene overlay = loading.AddComponent<LoadScene>();
+        overlay.guiSkin = new GUISkin();
+        overlay.guiSkin.customStyles = System.Array.ConvertAll(new string[] { overlay.guiStyle_loading, overlay.guiStyle_loading_big, overlay.guiStyle_tips, overlay.guiStyle_tips_big }, n => new GUIStyle { name = n });
+        overlay.defaultLoadingScreen = (Texture)Resources.Load(LoadScene.DefaultLoadingScreenResourcePath);
+        overlay.loadingIcon = (Texture)Resources.Load(LoadScene.DefaultLoadingIconResourcePath);
+        overlay.loadingTips = new LoadScene.LoadingTip[] { Tip("Feed Cuby to keep it happy"), Tip("Pop the bubbles in time to earn stars", "MainScene") };
+        loading.AddComponent<ShownLabels>();
+    }
+
+    static LoadScene.LoadingTip Tip(string text, params string[] scenes)
+    {
+        LoadScene.LoadingTip tip = new LoadScene.LoadingTip();
+        tip.tipText = text;
+        tip.effectiveScenes = scenes;
+        return tip;
     }
 
     static SwitchPlatform PlatformEntry(Platform platform, string name)

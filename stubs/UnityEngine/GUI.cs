@@ -11,8 +11,14 @@ namespace UnityEngine
 
     public class GUISkin : Object
     {
-        /// <summary>A plain new style of that name.</summary>
-        public GUIStyle GetStyle(string styleName) { return new GUIStyle { name = styleName }; }
+        public GUIStyle[] customStyles = new GUIStyle[0];
+
+        /// <summary>The custom style of that name, or a plain new style.</summary>
+        public GUIStyle GetStyle(string styleName)
+        {
+            foreach (GUIStyle s in customStyles) if (s != null && s.name == styleName) return s;
+            return new GUIStyle { name = styleName };
+        }
     }
 
     public static class GUI
@@ -26,6 +32,8 @@ namespace UnityEngine
         /// <summary>The texts GUI.Label was given in the last frame that drew any.</summary>
         public static readonly List<string> Labels = new List<string>();
         static int labelFrame = -1;
+        /// <summary>The frame Labels were drawn in.</summary>
+        public static int LabelFrame { get { return labelFrame; } }
 
         public static void Label(Rect position, string text, GUIStyle style)
         {

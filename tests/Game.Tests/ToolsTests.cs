@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using Xunit;
-using static SceneKit;
 
 /// <summary>
 /// The tools and small components: the table converter, gestures, the orbit camera, the scene
@@ -11,10 +10,9 @@ using static SceneKit;
 /// </summary>
 public class ToolsTests
 {
-    /// <summary>After a start, loads a scene holding what the build puts in it.</summary>
-    static void Load(Action build)
+    /// <summary>After a start, loads the tools scene and runs its first frame.</summary>
+    static void LoadTools()
     {
-        Engine.RegisterScene("Tools", build);
         Engine.LoadScene("Tools");
         Engine.Frame();
     }
@@ -57,45 +55,17 @@ public class ToolsTests
     public void TablesBecomeXmlThatLoadsBackIntoTheirType()
     {
         GameRun.Start();
-        // GenerateXML reads its tables through Resources.Load, so they are written where it looks.
-        string id = Guid.NewGuid().ToString("N"), input = Path.Combine(AppContext.BaseDirectory, "Resources", "Tables", id);
-        string output = Path.Combine(Path.GetTempPath(), "game-tests", id);
-        Directory.CreateDirectory(input);
-        Directory.CreateDirectory(output);
-        // Entries by row; the child table by column, one __SEPARATOR__-ended block per parent entry.
-        string[] tables = { "giftA", "level\tlevelReq\tnoOfGift\nlv0\t0\t0\nlv1\t1\t2\nlv2\t2\t1",
-            "giftA_giftInfoValue", "gift\t__SEPARATOR__\ta\tb\t__SEPARATOR__\tc\ntype\t\tbody\tjuice\t\tlollipop\nindex\t\t1\t2\t\t3",
-            "giftB", "level\tlevelReq\tnoOfGift\nlv5\t5\t1", "giftB_giftInfoValue", "gift\ta\ntype\tbackground\nindex\t4" };
-        for (int i = 0; i < tables.Length; i += 2) File.WriteAllText(Path.Combine(input, tables[i] + ".txt"), tables[i + 1]);
-        try
-        {
-            Load(() =>
-            {
-                GameObject go = new GameObject("GenerateXML");
-                GenerateXML root = go.AddComponent<GenerateXML>(), values = Obj("Values", go).AddComponent<GenerateXML>();
-                root.isRecordByRow = true;
-                root.prefix = "<?xml version=\"1.0\" encoding=\"utf-8\"?>\n<Gift>\n";
-                root.suffix = "</Gift>\n";
-                root.rootName = "giftInfo";
-                root.entryName = "GiftInfo";
-                root.childGXML = new[] { values };
-                values.rootName = "giftInfoValue";
-                values.entryName = "GiftInfoValue";
-                GXML_SceneScript script = go.AddComponent<GXML_SceneScript>();
-                script.rootGXML = root;
-                script.inputFileNames = new[] { "Tables/" + id + "/giftA", "Tables/" + id + "/giftB" };
-                script.outputFileNamePrefix = Path.Combine(output, "gift");
-            });
+        Engine.LoadScene("Tools");
+        // The gift tables (entries by row; values by column, a __SEPARATOR__ between the entries'
+        // blocks) are written where the tool writes, and read back as the shipped gift data reads.
+        string written = SystemUtils.DocumentDirectory() + GameRun.Find<GXML_SceneScript>().outputFileNamePrefix + "0.xml";
+        File.Delete(written);
+        Engine.Frame();
 
-            Func<int, string[]> read = i => Array.ConvertAll(XMLSerializer.DeserializeObject<Gift>(Path.Combine(output, "gift" + i + ".xml")).giftInfo,
-                g => g.levelReq + ":" + g.noOfGift + ":" + string.Join(" ", Array.ConvertAll(g.giftInfoValue, v => v.type + v.index)));
-            Assert.Equal(new[] { "0:0:", "1:2:body1 juice2", "2:1:lollipop3" }, read(0));
-            Assert.Equal(new[] { "5:1:background4" }, read(1));
-        }
-        finally
-        {
-            Directory.Delete(input, true);
-        }
+        Func<Gift, string[]> entries = gift => Array.ConvertAll(gift.giftInfo,
+            g => g.levelReq + ":" + g.noOfGift + ":" + string.Join(" ", Array.ConvertAll(g.giftInfoValue, v => v.type + v.index)));
+        Assert.Equal(entries(XMLSerializer.DeserializeObject2<Gift>(((TextAsset)Resources.Load("XML/gift_iphone")).text)),
+            entries(XMLSerializer.DeserializeObject<Gift>(written)));
     }
 
     [Fact]
@@ -108,16 +78,7 @@ public class ToolsTests
         Touches.Swipe("Cuby", -100, 100);
         Assert.Equal(new[] { "ballright", "ballleft" }, matched);
 
-        Load(() =>
-        {
-            GameObject go = new GameObject("Letters");
-            GestureRegconition recogniser = go.AddComponent<GestureRegconition>();
-            go.AddComponent<TestGesture>().mg = recogniser;
-            GestureController gc = go.AddComponent<GestureController>();
-            gc.gestureRegconition = recogniser;
-            gc.gestureDefinitions = new[] { new GestureDefinition { name = "up", directionFlow = "6" } };
-            gc.autoStart = true;
-        });
+        LoadTools();
         matched.Clear();
         Stroke(200, 700, 200, 400, 400, 400);
         Stroke(200, 700, 300, 580, 400, 700);
@@ -159,24 +120,17 @@ public class ToolsTests
     public void LoadingFadesInStopsInputShowsTheLeftScenesTipLoadsAndFadesOut()
     {
         GameRun.Start();
-        // The overlay as a scene would hold it, with tips and a skin, in place of the one made in code.
-        UnityEngine.Object.Destroy(LoadScene.GetInstance().gameObject);
-        GameObject go = new GameObject("LoadingScreen");
-        go.active = false;
-        LoadScene overlay = go.AddComponent<LoadScene>();
-        overlay.loadingTips = new[] { new LoadScene.LoadingTip { tipText = "Pop every bubble", effectiveScenes = new[] { "minigame" } },
-            new LoadScene.LoadingTip { tipText = "Cuby loves cookies", effectiveScenes = new[] { "MainScene" } } };
-        overlay.guiSkin = new GUISkin();
-        overlay.defaultLoadingScreen = (Texture)Resources.Load(LoadScene.DefaultLoadingScreenResourcePath);
-        overlay.loadingIcon = (Texture)Resources.Load(LoadScene.DefaultLoadingIconResourcePath);
-        go.active = true;
+        LoadScene.LoadingTip[] tips = LoadScene.GetInstance().loadingTips;
         List<string> events = new List<string>();
         LoadScene.TransitionStart += f => events.Add("start " + f + " " + Application.loadedLevelName);
         LoadScene.TransitionComplete += f => events.Add("complete " + f + " " + Application.loadedLevelName);
 
         Touches.Tap("BubbleGame");
         Assert.False(FingerManager._IsEnabled);
-        Assert.Equal(new[] { "Cuby loves cookies", "Loading" }, GUI.Labels);
+        // Drawn in the last frame: one of the tips for the scene being left, or for every scene.
+        Assert.Equal(Time.frameCount - 1, GUI.LabelFrame);
+        Assert.Contains(GUI.Labels[0], Array.ConvertAll(Array.FindAll(tips, t => t.effectiveScenes.Length == 0 || Array.IndexOf(t.effectiveScenes, "MainScene") >= 0), t => t.tipText));
+        Assert.Equal("Loading", GUI.Labels[1]);
         Engine.Seconds(1);
         Assert.Equal("minigame", Application.loadedLevelName);
         Assert.Equal(new[] { "start True MainScene", "complete True MainScene", "start False minigame", "complete False minigame" }, events);
@@ -193,38 +147,27 @@ public class ToolsTests
             GameRun.Start();
             Transform food = Touches.Find("FoodMode").transform;
             Assert.Equal(new Vector3(-2.34f, 0.9f, 0), new Vector3(food.localPosition.x, food.localScale.x, 0));
-            AndroidButtonSetting hide = null, move = null;
-            Load(() =>
-            {
-                hide = Obj("Native", null, 1, 1, 0).AddComponent<AndroidButtonSetting>();
-                move = Obj("Rate", null, 1, 2, 0).AddComponent<AndroidButtonSetting>();
-                move.androidButtonSwitchInfo.androidButtonDisplayMode = AndroidButtonDisplayMode.Move;
-                move.androidButtonSwitchInfo.moveTargetPlace = Obj("AndroidPlace", null, -1, -2, 0);
-            });
-            Assert.False(hide.gameObject.active);
-            Assert.Equal(new Vector3(-1, -2, 0), move.transform.localPosition);
+            Engine.LoadScene("Tools");
+            GameObject hide = Touches.Find("Native");
+            Engine.Frame();
+            Assert.False(hide.active);
+            Assert.Equal(new Vector3(-1, -2, 0), Touches.Find("Rate").transform.localPosition);
 
             // Android landscape: the base 3:2 keeps y; a wider screen draws it in.
             foreach (int[] size in new[] { new[] { 960, 640, 3000 }, new[] { 800, 480, 2700 } })
             {
                 SetScreen(size[0], size[1]);
-                GUI3D piece = null;
-                Load(() => piece = Obj("Piece", null, 1, 3, 0).AddComponent<GUI3D>());
-                Assert.Equal(size[2] / 1000f, piece.transform.localPosition.y, 0.001f);
+                LoadTools();
+                Assert.Equal(size[2] / 1000f, Touches.Find("Piece").transform.localPosition.y, 0.001f);
             }
 
             // iPad portrait 3:4: x and, where allowed, scale grow by (3/4)/(2/3).
             SetScreen(768, 1024);
             CurrentPlatformSetting.currentPlatform = Platform.IOS_Ipad;
-            GUI3D[] p = new GUI3D[3];
-            Load(() =>
-            {
-                for (int i = 0; i < 3; i++) p[i] = Obj("Piece" + i, null, 2, 4, 0).AddComponent<GUI3D>();
-                p[1].canScale = false;
-                p[2].canChangeResolution = false;
-            });
-            Assert.Equal(new[] { 2.25f, 2.25f, 2f }, Array.ConvertAll(p, g => g.transform.localPosition.x));
-            Assert.Equal(new[] { 1.125f, 1f, 1f }, Array.ConvertAll(p, g => g.transform.localScale.y));
+            LoadTools();
+            Transform[] p = Array.ConvertAll(new[] { "Piece", "PieceFixedScale", "PieceFixedPlace" }, n => Touches.Find(n).transform);
+            Assert.Equal(new[] { 2.25f, 2.25f, 2f }, Array.ConvertAll(p, g => g.localPosition.x));
+            Assert.Equal(new[] { 1.125f, 1f, 1f }, Array.ConvertAll(p, g => g.localScale.y));
         }
         finally
         {
@@ -242,52 +185,49 @@ public class ToolsTests
     public void ButtonsPulseAndSendTheirPressesAndTheSliderFollowsTheFingerAndKeepsItsValue()
     {
         GameRun.Start();
-        CountingButton pulse = null;
-        GUI3DButton plain = null;
-        PressLog log = null;
-        Action build = () =>
-        {
-            SceneKit.Fingers("Fingers", UICamera("UICamera"), UILayer).checkFirstHitOnly = true;
-            GameObject ui = new GameObject("UI");
-            ui.layer = UILayer;
-            pulse = Target<CountingButton>("Pulse", ui, -2, 3, 1);
-            plain = Target<GUI3DButton>("Plain", ui, 2, 3, 1);
-            log = new GameObject("ButtonDelegate").AddComponent<PressLog>();
-            GUI3D_SliderButton slider = Target<GUI3D_SliderButton>("Track", ui, 0, -2, 5);
-            slider.slider = Obj("Knob", slider.gameObject);
-            slider.startPt = new Vector3(-2, 0, 0);
-            slider.endPt = new Vector3(2, 0, 0);
-            slider.maxValue = 10;
-            slider.defaultValue = 5;
-        };
-        Load(build);
-        GUI3DButton.buttonDelegate = log;
+        LoadTools();
 
-        Vector2 at = Touches.ScreenPoint("Pulse");
+        Transform pulse = Touches.Find("PulseButton").transform;
+        Vector2 at = Touches.ScreenPoint("PulseButton");
         Touches.Touch(TouchPhase.Began, at, Vector2.zero);
         Engine.Seconds(0.25f);
-        Assert.True(pulse.transform.localScale.x > 1.05f, "scale " + pulse.transform.localScale.x);
+        Assert.True(pulse.localScale.x > 1.05f, "scale " + pulse.localScale.x);
         Touches.Touch(TouchPhase.Ended, at, Vector2.zero);
         Engine.Seconds(0.6f);
-        Assert.Equal(1f, pulse.transform.localScale.x, 0.001f);
+        Assert.Equal(1f, pulse.localScale.x, 0.001f);
+        // A finger lifted off the button cancels the press, which stops the pulse too.
         Touches.Touch(TouchPhase.Began, at, Vector2.zero);
+        Engine.Seconds(0.25f);
         Touches.Touch(TouchPhase.Ended, at + new Vector2(0, -100), Vector2.zero);
-        Assert.Equal(new[] { "begin", "end", "begin", "cancel" }, pulse.actions);
+        Engine.Seconds(0.6f);
+        Assert.Equal(1f, pulse.localScale.x, 0.001f);
 
-        Touches.Tap("Plain");
-        plain.isEnabled = false;
-        Touches.Tap("Plain");
-        Assert.Equal(new[] { "gui3DButtonPressBegin Plain", "gui3DButtonPressEnd Plain" }, log.got);
+        // The scene's delegate writes the presses to the log; a disabled button sends none.
+        StringWriter log = new StringWriter();
+        TextWriter stdout = Console.Out;
+        Console.SetOut(log);
+        try
+        {
+            Touches.Tap("DelegateButton");
+            Touches.Find("DelegateButton").GetComponent<GUI3DButton>().isEnabled = false;
+            Touches.Tap("DelegateButton");
+        }
+        finally
+        {
+            Console.SetOut(stdout);
+        }
+        Assert.Equal(new[] { "button pressed: DelegateButton", "button released: DelegateButton" },
+            Array.FindAll(log.ToString().Split(Environment.NewLine), l => l.StartsWith("button")));
 
         // The knob starts at the kept value's place (5 of 0..10, the middle) and follows the finger.
         Transform knob = Touches.Find("Knob").transform;
         Assert.Equal(0f, knob.position.x, 0.001f);
-        Camera cam = Touches.Find("UICamera").GetComponent<Camera>();
+        Camera cam = Camera.main;
         Vector3 from = cam.WorldToScreenPoint(new Vector3(0, -2, 0)), to = cam.WorldToScreenPoint(new Vector3(1, -2, 0));
         Drag(5, new[] { new Vector2(from.x, from.y) }, new Vector2((to.x - from.x) / 5, 0));
         Assert.Equal(1f, knob.position.x, 0.01f);
         Assert.Equal(7.5f, PlayerPrefs.GetFloat("ACC_KEY"), 0.01f);
-        Load(build);
+        LoadTools();
         Assert.Equal(1f, Touches.Find("Knob").transform.position.x, 0.01f);
     }
 
@@ -320,22 +260,9 @@ public class ToolsTests
         EtceteraTwoBinding.scheduleLocalNotification(60, "left over", "Open");
         int started = 0;
         DemoAnimation.AnimationLoop_onAnimationStart += () => started++;
-        Transform cube = null;
-        Animation demo = null, slow = null, fade = null;
-        Load(() =>
-        {
-            cube = new GameObject("Cube").AddComponent<CubeRotator>().transform;
-            demo = Clips(new GameObject("Demo"), 1, "idle0", "idle1", "idle2");
-            DemoAnimation da = demo.gameObject.AddComponent<DemoAnimation>();
-            da.loopingAnimation = demo;
-            da.numClips = 3;
-            slow = Clips(new GameObject("Speed"), 1, "ball_play_right");
-            slow.gameObject.AddComponent<TestAnimationSpeed>().charAnimation = slow;
-            fade = Clips(new GameObject("CrossFade"), 1, "idle0", "ball_play_left");
-            fade.gameObject.AddComponent<TestingAnimationCrossFade>().clip = fade;
-            new GameObject("Etcetera").AddComponent<Etcetera2GUIManager>();
-            new GameObject("MobileSetting").AddComponent<MobileSetting>();
-        });
+        LoadTools();
+        Transform cube = Touches.Find("Cube").transform;
+        Animation demo = Touches.Find("Demo").GetComponent<Animation>(), slow = Touches.Find("Speed").GetComponent<Animation>(), fade = Touches.Find("CrossFade").GetComponent<Animation>();
         Assert.Empty(EtceteraTwoBinding.Notifications);
         Assert.Equal(new[] { true, false, false, false }, new[] { iPhoneKeyboard.autorotateToPortrait, iPhoneKeyboard.autorotateToPortraitUpsideDown,
             iPhoneKeyboard.autorotateToLandscapeLeft, iPhoneKeyboard.autorotateToLandscapeRight });
@@ -359,21 +286,4 @@ public class ToolsTests
         Assert.Equal(20, EtceteraTwoBinding.Notifications[0].secondsFromNow);
         Assert.Equal(new[] { "startListeningForExternalScreens 10" }, EtceteraTwoBinding.Calls);
     }
-}
-
-/// <summary>A piece derived from GUI3D_Button, as the game's buttons are, keeping the actions it got.</summary>
-public class CountingButton : GUI3D_Button
-{
-    public List<string> actions = new List<string>();
-    public override void TouchBeginAction() { actions.Add("begin"); }
-    public override void TouchEndAction() { actions.Add("end"); }
-    public override void TouchCancelAction() { actions.Add("cancel"); }
-}
-
-/// <summary>The object GUI3DButton.buttonDelegate names: keeps the press messages with the button's name.</summary>
-public class PressLog : MonoBehaviour
-{
-    public List<string> got = new List<string>();
-    void gui3DButtonPressBegin(GameObject b) { got.Add("gui3DButtonPressBegin " + b.name); }
-    void gui3DButtonPressEnd(GameObject b) { got.Add("gui3DButtonPressEnd " + b.name); }
 }

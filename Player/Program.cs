@@ -8,7 +8,21 @@ using UnityEngine;
 /// </summary>
 public static class Program
 {
+    /// <summary>A step naming an object that is not there ends the run, as an unknown step does.</summary>
     public static int Main(string[] args)
+    {
+        try
+        {
+            return Run(args);
+        }
+        catch (ArgumentException e)
+        {
+            Console.WriteLine(e.Message);
+            return 2;
+        }
+    }
+
+    static int Run(string[] args)
     {
         Scenes.RegisterAll();
         Engine.LoadScene("Initialization");

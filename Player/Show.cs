@@ -3,8 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// The "show" step: prints an object and its children, one a line, with the textures on their
-/// renderers, their texts, the clips their animations play and the effects emitting, as the
-/// player sees them.
+/// renderers, their texts, the clips their animations play, the effects emitting and their audio
+/// sources (clip, playing or not, volume), as the player sees and hears them.
 /// </summary>
 public static class Show
 {
@@ -51,6 +51,13 @@ public static class Show
         if (pe != null && pe.emit)
         {
             seen.Add("emitting");
+        }
+        foreach (AudioSource a in t.GetComponentsInChildren<AudioSource>())
+        {
+            if (a.transform == t)
+            {
+                seen.Add("sound " + (a.clip != null ? a.clip.name : "none") + (a.isPlaying ? " playing" : " not playing") + " at volume " + a.volume);
+            }
         }
         Debug.Log(indent + t.name + (seen.Count > 0 ? ": " + string.Join(", ", seen) : ""));
         for (int i = 0; i < t.childCount; i++)

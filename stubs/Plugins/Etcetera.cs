@@ -3,6 +3,7 @@
 // given by a call (rate, clickAlertButton).
 using System;
 using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
 
 public class EtceteraBinding
@@ -15,14 +16,24 @@ public class EtceteraBinding
 	/// The last review prompt asked for; null until askForReview is called.
 	public static ReviewRequest LastReviewRequest;
 
+	/// Once the player has rated, the file rated under Application.persistentDataPath says so, and
+	/// no prompt is asked or answered again, also after a restart.
+	static string RatedFile { get { return Path.Combine(Application.persistentDataPath, "rated"); } }
+
 	public static void askForReview(int launchesUntilPrompt, int hoursUntilPrompt, string title, string message, string url)
 	{
+		if (File.Exists(RatedFile))
+		{
+			Debug.Log("EtceteraBinding.askForReview: already rated, no prompt");
+			return;
+		}
 		LastReviewRequest = new ReviewRequest { title = title, url = url };
 		Debug.Log("EtceteraBinding.askForReview: " + launchesUntilPrompt + " launches, " + hoursUntilPrompt + " hours, \"" + title + "\" " + url);
 	}
 
 	/// The user taps "Rate" on the review prompt (a call made between frames): in the coming frame
-	/// every RatingAgent gets clickedRating. Returns false (and sends nothing) when no prompt was asked for.
+	/// every RatingAgent gets clickedRating. Returns false (and sends nothing) when no prompt was asked for
+	/// or the player has rated already.
 	public static bool rate()
 	{
 		if (LastReviewRequest == null)
@@ -30,6 +41,12 @@ public class EtceteraBinding
 			Debug.Log("EtceteraBinding.rate: no review prompt was asked for");
 			return false;
 		}
+		if (File.Exists(RatedFile))
+		{
+			Debug.Log("EtceteraBinding.rate: already rated");
+			return false;
+		}
+		File.WriteAllText(RatedFile, LastReviewRequest.url);
 		Debug.Log("EtceteraBinding.rate: " + LastReviewRequest.url);
 		Native.Later(() => Native.Send("RatingAgent", "clickedRating", string.Empty), 0);
 		return true;
@@ -49,20 +66,39 @@ public class EtceteraTwoBinding
 		public string text;
 	}
 
-	/// The local notifications scheduled and not cancelled, in order.
-	public static readonly List<LocalNotification> Notifications = new List<LocalNotification>();
+	/// The local notifications scheduled and not cancelled, in order, kept as the phone keeps them
+	/// across starts: one a line in the file notifications under Application.persistentDataPath.
+	public static List<LocalNotification> Notifications
+	{
+		get
+		{
+			List<LocalNotification> kept = new List<LocalNotification>();
+			if (File.Exists(NotificationsFile))
+				foreach (string line in File.ReadAllLines(NotificationsFile))
+				{
+					string[] p = line.Split('\t');
+					kept.Add(new LocalNotification { secondsFromNow = int.Parse(p[0]), text = Uri.UnescapeDataString(p[1]) });
+				}
+			return kept;
+		}
+	}
+	/// How many notifications the last cancelAllLocalNotifications cancelled.
+	public static int Cancelled;
 	/// The demo-only calls (external screen, movie), one line each.
 	public static readonly List<string> Calls = new List<string>();
 
 	public static void cancelAllLocalNotifications()
 	{
-		Debug.Log("EtceteraTwoBinding.cancelAllLocalNotifications: " + Notifications.Count + " cancelled");
-		Notifications.Clear();
+		Cancelled = Notifications.Count;
+		Debug.Log("EtceteraTwoBinding.cancelAllLocalNotifications: " + Cancelled + " cancelled");
+		File.Delete(NotificationsFile);
 	}
+
+	static string NotificationsFile { get { return Path.Combine(Application.persistentDataPath, "notifications"); } }
 
 	public static void scheduleLocalNotification(int secondsFromNow, string text, string action, int badgeCount = 0, string sound = "", string launchImage = "")
 	{
-		Notifications.Add(new LocalNotification { secondsFromNow = secondsFromNow, text = text });
+		File.AppendAllText(NotificationsFile, secondsFromNow + "\t" + Uri.EscapeDataString(text) + "\n");
 		Debug.Log("EtceteraTwoBinding.scheduleLocalNotification: in " + secondsFromNow + " s, \"" + text + "\"");
 	}
 
@@ -83,7 +119,7 @@ public class EtceteraTwoBinding
 
 	internal static void Reset()
 	{
-		Notifications.Clear();
+		Cancelled = 0;
 		Calls.Clear();
 	}
 }

@@ -25,8 +25,19 @@ namespace UnityEngine
             }
         }
         public static bool isEditor { get { return false; } }
-        /// <summary>UNITY_DATA_PATH, by default Data under the working folder.</summary>
-        public static string dataPath { get { return Setting("UNITY_DATA_PATH", "Data"); } }
+        /// <summary>
+        /// UNITY_DATA_PATH, by default Data under the working folder; on IPhonePlayer by default the phone's
+        /// layout under iPhone in the working folder: Cuby.app/Data, with the Documents folder beside Cuby.app (made when missing).
+        /// </summary>
+        public static string dataPath
+        {
+            get
+            {
+                if (platform != RuntimePlatform.IPhonePlayer) return Setting("UNITY_DATA_PATH", "Data");
+                if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("UNITY_DATA_PATH"))) Directory.CreateDirectory(Path.Combine("iPhone", "Documents"));
+                return Setting("UNITY_DATA_PATH", Path.Combine("iPhone", "Cuby.app", "Data"));
+            }
+        }
         /// <summary>UNITY_PERSISTENT_DATA_PATH, by default PersistentData under the working folder; the folder is created.</summary>
         public static string persistentDataPath
         {

@@ -160,6 +160,15 @@ public class OnlineServicesTests : IDisposable
     }
 
     [Fact]
+    public void OnIPhoneTheStartOpensThePanelWithItsAppsFromTheDocumentsFolder()
+    {
+        _server.Stop();
+        GameRun.Start("IPhonePlayer", false);
+        Assert.True(Active("AppStatusPanel"));
+        Assert.Equal(new[] { "Sample Puzzle", "Sample Paint", "Sample Piano" }, Names(Buttons()));
+    }
+
+    [Fact]
     public void TheGeneratorMenusReadTheListWithItsThumbnailsAndWriteItBack()
     {
         GameRun.Start();

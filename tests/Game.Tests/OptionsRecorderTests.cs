@@ -117,15 +117,15 @@ public class OptionsRecorderTests
     [Fact]
     public void OnIPhoneQuitSchedulesOneReminderADayAheadAndTheNextStartCancelsIt()
     {
-        Run(null, "IPhonePlayer");
+        string dir = Run(null, "IPhonePlayer");
         Engine.Pause(true);
         Engine.Quit();
         EtceteraTwoBinding.LocalNotification note = Assert.Single(EtceteraTwoBinding.Notifications);
         Assert.Equal(86400, note.secondsFromNow);
         Assert.StartsWith("Cuby", note.text);
 
-        Engine.LoadScene("MainScene");
-        Engine.Frames(2);
+        Run(dir, "IPhonePlayer");
+        Assert.Equal(1, EtceteraTwoBinding.Cancelled);
         Assert.Empty(EtceteraTwoBinding.Notifications);
     }
 
@@ -143,7 +143,7 @@ public class OptionsRecorderTests
     }
 
     [Fact]
-    public void OnIPhoneTheReviewPromptIsAskedAndRatingGivesOneSavedIceCream()
+    public void OnIPhoneTheReviewPromptIsAskedAndRatingGivesOneSavedIceCreamOnceAlsoAfterARestart()
     {
         string dir = Run(null, "IPhonePlayer");
         Assert.StartsWith("Free Ice-Cream", EtceteraBinding.LastReviewRequest.title);
@@ -151,6 +151,13 @@ public class OptionsRecorderTests
         int before = GameRun.Save(dir).ownIceCream;
 
         Assert.True(EtceteraBinding.rate());
+        Engine.Frames(2);
+        EtceteraBinding.rate();
+        Engine.Frames(2);
+        Assert.Equal(before + 1, GameRun.Save(dir).ownIceCream);
+
+        Run(dir, "IPhonePlayer");
+        EtceteraBinding.rate();
         Engine.Frames(2);
         Assert.Equal(before + 1, GameRun.Save(dir).ownIceCream);
     }

@@ -22,7 +22,10 @@ public static class MainSceneBuilder
         camGo.tag = "MainCamera";
         Camera mainCam = camGo.AddComponent<Camera>();
 
-        GameObject pet = Pet();
+        GameObject extra = Obj("ExtraProps", null, 0, 0, 0.5f);
+        extra.tag = "extraProps";
+        extra.layer = CharLayer;
+        GameObject pet = Pet(extra);
         TouchOrbit orbit = camGo.AddComponent<TouchOrbit>();
         orbit.target = pet.transform.Find("CharMidPoint");
         orbit.distance = 1.5f;
@@ -40,7 +43,7 @@ public static class MainSceneBuilder
         orbit.translateSensitivity = 1f;
         orbit.minOffset = new Vector2(-0.5f, -0.5f);
         orbit.maxOffset = new Vector2(0.5f, 0.5f);
-        camGo.AddComponent<TouchOrbitControl>().enabled = false;
+        camGo.GetComponent<TouchOrbitControl>().enabled = false;
 
         // Every pet region under the finger gets the touch, so a stroke begun on the head also
         // moves over the FullScreen collider behind it, where the stroke is read.
@@ -51,10 +54,6 @@ public static class MainSceneBuilder
         GameObject bgManager = Obj("BackgroundManager", null, 0, 0, 1f);
         bgManager.tag = "backgroundManager";
         bgManager.AddComponent<BackgroundManager>().spwanTran = Obj("SpawnPoint", bgManager).transform;
-
-        GameObject extra = Obj("ExtraProps", null, 0, 0, 0.5f);
-        extra.tag = "extraProps";
-        Obj("ExtraProp", extra).AddComponent<ExtraProps>();
 
         GameObject shadow = Obj("FakeShadow", null, 0, -0.45f, 0);
         FakeShadow fs = new GameObject("FakeShadowController").AddComponent<FakeShadow>();
@@ -73,7 +72,7 @@ public static class MainSceneBuilder
         AppPanel(uiCam);
     }
 
-    static GameObject Pet()
+    static GameObject Pet(GameObject extra)
     {
         GameObject pet = Obj("Cuby", null, 0, 0, 0);
         pet.tag = "mainChar";
@@ -102,7 +101,7 @@ public static class MainSceneBuilder
                 }
             }
         }
-        props.Add(Ball(pet));
+        props.Add(Ball(extra));
         bundled.animationObj = props.ToArray();
 
         AnimationDataSource source = pet.AddComponent<AnimationDataSource>();
@@ -135,10 +134,10 @@ public static class MainSceneBuilder
         return go;
     }
 
-    /// <summary>The ball the pet plays with: a shared prop, switched on by backgrounds that list it.</summary>
-    static Animation Ball(GameObject pet)
+    /// <summary>The ball the pet plays with: an extra prop, hidden at each change of room and switched on by backgrounds that list it.</summary>
+    static Animation Ball(GameObject extra)
     {
-        GameObject ball = Target("Env", pet, 0.3f, -0.3f, 0.15f);
+        GameObject ball = Target("Env", extra, 0.3f, -0.3f, 0.15f);
         Animation anim = Clips(ball, 1f, "ball_idle", "ball_start", "ball_playing", "ball_play_idle", "ball_end");
         PlayModeObjAnimationController pm = ball.AddComponent<PlayModeObjAnimationController>();
         pm.interactiveObj = anim;
@@ -148,7 +147,7 @@ public static class MainSceneBuilder
         pm.playIdleAnimation = "ball_play_idle";
         pm.endAnimation = "ball_end";
         ball.AddComponent<ObjAnimationDetector>().sharedObj = SharedObj.Env;
-        ball.active = false;
+        ball.AddComponent<ExtraProps>();
         return anim;
     }
 
@@ -166,7 +165,7 @@ public static class MainSceneBuilder
         GameObject bottom = Obj("BottomBar", buttons);
         Buttons(bottom, -4.3f, ButtonType.FoodMode, ButtonType.DrinkMode, ButtonType.SpecialMode, ButtonType.Shopping, ButtonType.BubbleGame, ButtonType.RecorderControl);
         GameObject top = Obj("TopBar", buttons);
-        Buttons(top, 4.4f, ButtonType.MoreGame, ButtonType.ResetEmotion, ButtonType.None, ButtonType.None, ButtonType.None, ButtonType.BuyRemoveAdBtn);
+        Buttons(top, 4.4f, ButtonType.MoreGame, ButtonType.None, ButtonType.None, ButtonType.None, ButtonType.None, ButtonType.BuyRemoveAdBtn);
         GameObject home = Obj("HomeButton", buttons);
         Button(home, ButtonType.Home, -2.6f, 3.4f);
         GameObject cam = Obj("CamModeGroup", buttons);

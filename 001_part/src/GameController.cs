@@ -578,6 +578,7 @@ public class GameController : MonoBehaviour
 
             if (_isBuyingAd)
             {
+                _isBuyingAd = false;
                 ChangeGameMode(GameMode.Game);
             }
 
@@ -600,6 +601,7 @@ public class GameController : MonoBehaviour
 
         if (_isBuyingAd)
         {
+            _isBuyingAd = false;
             ChangeGameMode(GameMode.Game);
         }
 
@@ -825,7 +827,7 @@ public class GameController : MonoBehaviour
 
     public void CheckHappyLv(int pe)
     {
-        if (pe >= 100)
+        if (pe >= 100 && !_canGift)
         {
             tempHappyLv += 1;
             UnityEngine.Debug.Log(tempHappyLv);
@@ -1673,7 +1675,7 @@ public class GameController : MonoBehaviour
     void closePanel()
     {
         UnityEngine.Debug.Log("close Panel");
-        ChangeGameMode(GameMode.Game);
+        ChangeGameMode(_canGift ? GameMode.PopUp : GameMode.Game);
     }
 
     void registerRatingListeners()

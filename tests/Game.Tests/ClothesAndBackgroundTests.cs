@@ -60,7 +60,7 @@ public class ClothesAndBackgroundTests
     }
 
     [Fact]
-    public void AnOwnedBackgroundReplacesTheRoomSwitchesOnTheBallAndComesBack()
+    public void AnOwnedBackgroundReplacesTheRoomWithItsBallOrNoneAndComesBack()
     {
         string dir = GameRun.StartOn(s =>
         {
@@ -69,8 +69,6 @@ public class ClothesAndBackgroundTests
         });
         Assert.Equal("background_0(Clone)", Background());
         Assert.Throws<ArgumentException>(() => Touches.Find("Env"));
-        GameObject extra = GameObject.FindWithTag("extraProps").transform.GetChild(0).gameObject;
-        extra.active = true;
 
         Touches.Tap("Shopping");
         Touches.Tap("BackgroundPage");
@@ -78,13 +76,21 @@ public class ClothesAndBackgroundTests
         Engine.Frame();
 
         Assert.Equal("background_2(Clone)", Background());
-        Assert.False(extra.active);
         Assert.True(GameObject.FindWithTag("mainChar").animation.IsPlaying("changeroom0"));
         Assert.Equal("ball_idle", Playing("Env").name);
         Assert.Equal(2, GameRun.Save(dir).currentBackground);
 
         GameRun.Restart(dir);
         Assert.Equal("background_2(Clone)", Background());
+        Vector2 ball = Touches.ScreenPoint("Env");
+        Touches.Tap("Shopping");
+        Touches.Tap("BackgroundPage");
+        Touches.Tap("ItemIcon0");
+        Engine.Seconds(2f);
+        Touches.Touch(TouchPhase.Began, ball, Vector2.zero);
+        Touches.Touch(TouchPhase.Ended, ball, Vector2.zero);
+        Assert.Throws<ArgumentException>(() => Touches.Find("Env"));
+        Assert.Equal(GameMode.Game, GameRun.Find<GameController>().gameMode);
     }
 
     [Fact]

@@ -9,7 +9,7 @@ using Xunit;
 /// <summary>
 /// Caring for the pet in the main scene as a player does it: feeding, the mood over time, the
 /// level-up gift, the specials, touches, peekaboo, the ball, the daily bonus, the camera and help,
-/// the back key and the ResetEmotion button.
+/// the back key.
 /// </summary>
 public class PetCareTests
 {
@@ -138,9 +138,11 @@ public class PetCareTests
         string dir = GameRun.StartOn(s => s.petEmotion = 95);
         Tap("FoodMode", 1);
         Tap("IceCream", 3);
-        GameRun.Restart(dir, "Android", false);
+        GameRun.Restart(dir);
         Assert.True(GameRun.Find<GiftAnimation>().giftAnimationObj.IsPlaying("gift_idle"));
-        Assert.Equal((true, GameMode.PopUp), (GameRun.Save(dir).canGift, Mode()));
+        Assert.Equal((true, 1, GameMode.PopUp), (GameRun.Save(dir).canGift, GameRun.Save(dir).tempHappyLv, Mode()));
+        Tap("Tummy", 1);
+        Assert.Equal((false, 1), (GameRun.Save(dir).canGift, GameRun.Save(dir).happyLV));
     }
 
     [Fact]
@@ -233,14 +235,18 @@ public class PetCareTests
     }
 
     [Fact]
-    public void CamModeOrbitsTheCameraHomeResetsItAndHelpShowsThePlatformsTutorPage()
+    public void OnlyCamModeOrbitsTheCameraHomeResetsItAndHelpShowsThePlatformsTutorPage()
     {
         foreach (var platform in new[] { ("Android", "TutorPageAndroid"), ("IPhonePlayer", "TutorPageIOS") })
         {
             GameRun.StartOn(null, platform.Item1);
             Transform cam = Camera.main.transform;
+            Vector2[] swipe = { new Vector2(10, 0), new Vector2(10, 0), new Vector2(10, 0), new Vector2(10, 0) };
+            Stroke(new Vector2(100, 300), swipe);
+            Engine.Seconds(1);
+            Assert.Equal(0f, cam.eulerAngles.y, 1);
             Tap("CamMode", 1);
-            Stroke(new Vector2(100, 300), new Vector2(10, 0), new Vector2(10, 0), new Vector2(10, 0), new Vector2(10, 0));
+            Stroke(new Vector2(100, 300), swipe);
             Engine.Seconds(1);
             Assert.True(cam.eulerAngles.y > 10);
             Tap("Home", 2);
@@ -280,13 +286,5 @@ public class PetCareTests
             Assert.DoesNotContain("save file:", log);
         }
         Assert.Equal(3, GameRun.Save(dir).ownIceCream);
-    }
-
-    [Fact]
-    public void ResetEmotionAddsTheOfferWallPackTwiceAndLeavesTheMood()
-    {
-        string dir = GameRun.StartOn();
-        Tap("ResetEmotion", 1);
-        Assert.Equal((6, 60f), (GameRun.Save(dir).ownIceCream, GameRun.Save(dir).petEmotion));
     }
 }

@@ -179,6 +179,32 @@ public class ShopTests : IDisposable
         Assert.Equal(GameMode.Game, Game().gameMode);
     }
 
+    /// <summary>A failed or a cancelled try at ad removal, then a cancelled food purchase.</summary>
+    [Fact]
+    public void AnUnpaidAdRemovalTryLeavesALaterCancelKeepingTheDialog()
+    {
+        foreach (bool cancelled in new[] { false, true })
+        {
+            GameRun.StartOn(s => s.ownIceCream = 0);
+            if (cancelled)
+            {
+                Billing.cancelNextPurchase();
+            }
+            Touches.Tap("BuyRemoveAdBtn");
+            Engine.Seconds(1f);
+            Touches.Tap("OK");
+            Engine.Seconds(1f);
+            Touches.Tap("FoodMode");
+            Engine.Seconds(1f);
+            Touches.Tap("IceCream");
+            Engine.Seconds(1f);
+            Billing.cancelNextPurchase();
+            Touches.Tap("ThirdIcon");
+            Engine.Frames(2);
+            Assert.Equal(GameMode.PurchaseFood, Game().gameMode);
+        }
+    }
+
     [Fact]
     public void OfferWallPointsBecomeMealsAndAreSpent()
     {

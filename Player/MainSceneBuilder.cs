@@ -108,11 +108,7 @@ public static class MainSceneBuilder
         source.bundledAnimationObject = bundled;
         pet.AddComponent<AnimationController>().animationDataSource = source;
 
-        CharClothes clothes = pet.AddComponent<CharClothes>();
-        clothes.charBodyTexture = Obj("Body", pet);
-        clothes.charBodyTexture.AddComponent<Renderer>().materials = new Material[] { new Material(), new Material() };
-        clothes.charHairTexture = Obj("Hair", pet);
-        clothes.charHairTexture.AddComponent<Renderer>();
+        Clothes(pet);
 
         Region("Head", pet, InteractionMovement.Head, 0, 0.35f, 0.25f);
         Region("LeftHand", pet, InteractionMovement.LHand, -0.28f, 0.05f, 0.15f);

@@ -95,11 +95,7 @@ public static class MiniGameScene
         pet.tag = "mainChar";
         pet.layer = CharLayer;
         BlowerClips(pet);
-        CharClothes clothes = pet.AddComponent<CharClothes>();
-        clothes.charBodyTexture = Obj("Body", pet);
-        clothes.charBodyTexture.AddComponent<Renderer>().materials = new Material[] { new Material(), new Material() };
-        clothes.charHairTexture = Obj("Hair", pet);
-        clothes.charHairTexture.AddComponent<Renderer>();
+        Clothes(pet);
 
         MiniGameAnimationController mgac = pet.AddComponent<MiniGameAnimationController>();
         mgac.bubbleBlower = BlowerClips(Obj("BubbleWand", pet, 0.3f, 0.4f, 0));

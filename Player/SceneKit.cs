@@ -56,6 +56,16 @@ public static class SceneKit
         return Obj(name, parent, x, y, 0).AddComponent<TextMesh>();
     }
 
+    /// <summary>The pet's clothes: a body with two materials and the hair, each with its renderer.</summary>
+    public static void Clothes(GameObject pet)
+    {
+        CharClothes clothes = pet.AddComponent<CharClothes>();
+        clothes.charBodyTexture = Obj("Body", pet);
+        clothes.charBodyTexture.AddComponent<Renderer>().materials = new Material[] { new Material(), new Material() };
+        clothes.charHairTexture = Obj("Hair", pet);
+        clothes.charHairTexture.AddComponent<Renderer>();
+    }
+
     /// <summary>A FingerManager raycasting one layer through the given camera.</summary>
     public static FingerManager Fingers(string name, Camera cam, int layer)
     {

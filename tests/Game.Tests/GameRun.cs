@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -78,6 +79,12 @@ public static class GameRun
                 }
             }
         }
+    }
+
+    /// <summary>Whether an active object of that name is in the scene.</summary>
+    public static bool Active(string name)
+    {
+        return ((Transform[])UnityEngine.Object.FindObjectsOfType(typeof(Transform))).Any(t => t.gameObject.name == name);
     }
 
     public static T Find<T>() where T : Component

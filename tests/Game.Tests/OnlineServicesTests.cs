@@ -63,11 +63,6 @@ public class OnlineServicesTests : IDisposable
         return _server.Requests.Where(r => r.Path.StartsWith(path)).ToList();
     }
 
-    static bool Active(string name)
-    {
-        return ((Transform[])UnityEngine.Object.FindObjectsOfType(typeof(Transform))).Any(t => t.gameObject.name == name && t.gameObject.active);
-    }
-
     static AppStatusButton[] Buttons()
     {
         return ((AppStatusButton[])UnityEngine.Object.FindObjectsOfType(typeof(AppStatusButton))).OrderBy(b => b.itunesID).ToArray();
@@ -99,13 +94,13 @@ public class OnlineServicesTests : IDisposable
         Assert.Equal(File.ReadAllText(Path.Combine(dir, "device_id")), data.GetProperty("udid").GetString());
         Assert.True(ComponentController.IsOn_Main && ComponentController.IsOn_OfferWall && ComponentController.IsOn_AdMob);
         Assert.False(ComponentController.IsOn_iAd);
-        Assert.True(Active("FreeIcon"));
+        Assert.True(GameRun.Active("FreeIcon"));
         Assert.Equal("AdMob", Ads.Banner);
 
         _server.Stop();
         GameRun.Restart(dir);
         Assert.True(ComponentController.IsOn_OfferWall && ComponentController.IsOn_AdMob);
-        Assert.True(Active("FreeIcon"));
+        Assert.True(GameRun.Active("FreeIcon"));
     }
 
     [Fact]
@@ -132,7 +127,7 @@ public class OnlineServicesTests : IDisposable
         Assert.Contains("In-App Promotion Panel - Select A Not-Yet-Bought App", FlurryController.EventNames());
 
         Touches.Tap("ClosePanel");
-        Assert.False(Active("AppStatusPanel"));
+        Assert.False(GameRun.Active("AppStatusPanel"));
         Assert.Equal(GameMode.Game, gc.gameMode);
         Assert.False((bool)typeof(GamePlayButtonController).GetField("_openedAppStatus", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(GameRun.Find<GamePlayButtonController>()));
         Touches.Tap("FoodMode");
@@ -164,7 +159,7 @@ public class OnlineServicesTests : IDisposable
     {
         _server.Stop();
         GameRun.Start("IPhonePlayer", false);
-        Assert.True(Active("AppStatusPanel"));
+        Assert.True(GameRun.Active("AppStatusPanel"));
         Assert.Equal(new[] { "Sample Puzzle", "Sample Paint", "Sample Piano" }, Names(Buttons()));
     }
 

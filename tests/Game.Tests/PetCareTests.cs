@@ -235,23 +235,12 @@ public class PetCareTests
     }
 
     [Fact]
-    public void OnlyCamModeOrbitsTheCameraHomeResetsItAndHelpShowsThePlatformsTutorPage()
+    public void HelpInCamModeShowsThePlatformsTutorPage()
     {
         foreach (var platform in new[] { ("Android", "TutorPageAndroid"), ("IPhonePlayer", "TutorPageIOS") })
         {
             GameRun.StartOn(null, platform.Item1);
-            Transform cam = Camera.main.transform;
-            Vector2[] swipe = { new Vector2(10, 0), new Vector2(10, 0), new Vector2(10, 0), new Vector2(10, 0) };
-            Stroke(new Vector2(100, 300), swipe);
-            Engine.Seconds(1);
-            Assert.Equal(0f, cam.eulerAngles.y, 1);
             Tap("CamMode", 1);
-            Stroke(new Vector2(100, 300), swipe);
-            Engine.Seconds(1);
-            Assert.True(cam.eulerAngles.y > 10);
-            Tap("Home", 2);
-            Assert.Equal(0f, cam.eulerAngles.y, 1);
-
             Tap("HelpButton", 1);
             Assert.Equal((true, GameMode.Tutor), (Shown(platform.Item2), Mode()));
             Tap("FullScreen", 1);
@@ -276,6 +265,7 @@ public class PetCareTests
         start.WorkingDirectory = AppContext.BaseDirectory;
         start.Environment["UNITY_PERSISTENT_DATA_PATH"] = dir;
         start.Environment["UNITY_PLATFORM"] = "Android";
+        start.Environment["GAME_SERVER"] = "127.0.0.1:9";
         using (Process player = Process.Start(start))
         {
             string log = player.StandardOutput.ReadToEnd();

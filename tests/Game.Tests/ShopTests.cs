@@ -41,11 +41,6 @@ public class ShopTests : IDisposable
         return GameRun.Find<GameController>();
     }
 
-    static bool Shown(string name)
-    {
-        return UnityEngine.Object.FindObjectsOfType(typeof(Transform)).Cast<Transform>().Any(t => t.name == name && t.gameObject.active);
-    }
-
     static bool InputOn()
     {
         return Game().uiFingerManager.enabled && Game().interactiveFingerManager.enabled;
@@ -68,7 +63,7 @@ public class ShopTests : IDisposable
     {
         Flags(false, false, true, false);
         string dir = OpenShop();
-        Assert.False(Shown("FreeIcon"));
+        Assert.False(GameRun.Active("FreeIcon"));
         Assert.Null(Ads.Banner);
 
         Billing.approveNextPurchase();
@@ -83,7 +78,7 @@ public class ShopTests : IDisposable
         Assert.True(save.boughtAdRemove[0]);
         Assert.Equal(GameMode.Game, Game().gameMode);
         Assert.True(InputOn());
-        Assert.False(Shown("BuyRemoveAdBtn"));
+        Assert.False(GameRun.Active("BuyRemoveAdBtn"));
         Assert.Null(Ads.Banner);
     }
 
@@ -99,7 +94,7 @@ public class ShopTests : IDisposable
 
         Touches.Tap("FoodMode");
         Engine.Seconds(1f);
-        Assert.False(Shown("IceCreamOwned"));
+        Assert.False(GameRun.Active("IceCreamOwned"));
         Touches.Tap("IceCream");
         Assert.True(GameObject.FindWithTag("mainChar").animation.IsPlaying("ice_cream"));
         Engine.Seconds(4f);
@@ -120,7 +115,7 @@ public class ShopTests : IDisposable
         Engine.Frames(2);
         Assert.Equal("ads.remove", Billing.Requests.Single().productId);
         Assert.True(GameRun.Save(dir).boughtAdRemove[0]);
-        Assert.False(Shown("BuyRemoveAdBtn"));
+        Assert.False(GameRun.Active("BuyRemoveAdBtn"));
         Assert.Null(Ads.Banner);
 
         Touches.Tap("Shopping");
@@ -129,7 +124,7 @@ public class ShopTests : IDisposable
         Assert.Equal(GameMode.Game, Game().gameMode);
         Assert.Null(Ads.Banner);
         GameRun.Restart(dir);
-        Assert.False(Shown("BuyRemoveAdBtn"));
+        Assert.False(GameRun.Active("BuyRemoveAdBtn"));
         Assert.Null(Ads.Banner);
     }
 

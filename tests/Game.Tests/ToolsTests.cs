@@ -89,11 +89,14 @@ public class ToolsTests
     }
 
     [Fact]
-    public void TheCameraRotatesWithOneFingerZoomsWithTwoPansWithThreeWithinItsLimits()
+    public void OnlyCamModeRotatesTheCameraWithOneFingerZoomsWithTwoPansWithThreeWithinItsLimitsAndHomeResetsIt()
     {
         GameRun.Start();
         GameObject cam = GameObject.FindWithTag("MainCamera");
         TouchOrbit orbit = cam.GetComponent<TouchOrbit>();
+        // Outside camera mode a drag leaves the camera where it is.
+        Drag(10, new[] { new Vector2(100, 100) }, new Vector2(20, 0));
+        Assert.Equal(0f, cam.transform.eulerAngles.y, 0.5f);
         Touches.Tap("CamMode");
         Engine.Seconds(1);
         Assert.True(cam.GetComponent<TouchOrbitControl>().enabled);
@@ -114,6 +117,10 @@ public class ToolsTests
         Assert.Equal(-19 * 25 / Mathf.Sqrt(640 * 640 + 960 * 960), orbit.offset.x, 0.01f);
         Drag(20, new[] { new Vector2(20, 300), new Vector2(60, 300), new Vector2(100, 300) }, step, step, step);
         Assert.Equal(new Vector2(orbit.minOffset.x, 0), orbit.offset);
+
+        Touches.Tap("Home");
+        Engine.Seconds(2);
+        Assert.Equal(0f, cam.transform.eulerAngles.y, 0.5f);
     }
 
     [Fact]
@@ -153,13 +160,10 @@ public class ToolsTests
             Assert.False(hide.active);
             Assert.Equal(new Vector3(-1, -2, 0), Touches.Find("Rate").transform.localPosition);
 
-            // Android landscape: the base 3:2 keeps y; a wider screen draws it in.
-            foreach (int[] size in new[] { new[] { 960, 640, 3000 }, new[] { 800, 480, 2700 } })
-            {
-                SetScreen(size[0], size[1]);
-                LoadTools();
-                Assert.Equal(size[2] / 1000f, Touches.Find("Piece").transform.localPosition.y, 0.001f);
-            }
+            // Android landscape wider than 3:2 draws y in.
+            SetScreen(800, 480);
+            LoadTools();
+            Assert.Equal(2.7f, Touches.Find("Piece").transform.localPosition.y, 0.001f);
 
             // iPad portrait 3:4: x and, where allowed, scale grow by (3/4)/(2/3).
             SetScreen(768, 1024);

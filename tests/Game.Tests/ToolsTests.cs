@@ -56,8 +56,8 @@ public class ToolsTests
     {
         GameRun.Start();
         Engine.LoadScene("Tools");
-        // The gift tables (entries by row; values by column, a __SEPARATOR__ between the entries'
-        // blocks) are written where the tool writes, and read back as the shipped gift data reads.
+        // The tool turns the gift tables (entries by row; values by column, a __SEPARATOR__ between
+        // the entries' blocks) into XML that reads back as the shipped gift data does.
         string written = SystemUtils.DocumentDirectory() + GameRun.Find<GXML_SceneScript>().outputFileNamePrefix + "0.xml";
         File.Delete(written);
         Engine.Frame();

@@ -1367,6 +1367,8 @@ public class GameController : MonoBehaviour
         else
         {
             FlurryController.onStartSession();
+            _isNoted = false;
+            initNotes();
         }
     }
 
@@ -1516,12 +1518,12 @@ public class GameController : MonoBehaviour
             if (petEmotion > 0)
             {
                 setEmotion(decreaseEmotionByTime * deltaTime, false);
-
-                startCountTime = DateTime.Now;
-                currentSaveData.startCountTime = startCountTime;
-
-                saveAll();
             }
+
+            startCountTime = DateTime.Now;
+            currentSaveData.startCountTime = startCountTime;
+
+            saveAll();
         }
     }
 
@@ -1834,6 +1836,11 @@ public class GameController : MonoBehaviour
         removeAppStatusPanelListener();
         removeRatingListener();
         removeAlertListener();
+    }
+
+    void OnDestroy()
+    {
+        endListener();
     }
     #endregion
 }

@@ -61,8 +61,8 @@ public class GamePlayButtonController : MonoBehaviour {
 	
 	
 	/// <summary>
-	/// Listeners are registered here and removed only in loadLevel, so leaving the scene any other
-	/// way keeps static handlers pointing at this object.
+	/// Listeners are registered here and removed in loadLevel, or in OnDestroy when the scene is left
+	/// any other way.
 	/// </summary>
 	void Awake () {
 		init();
@@ -550,15 +550,15 @@ public class GamePlayButtonController : MonoBehaviour {
 		_currentGameMode = gm;
 		switch(gm){
 			case GameMode.Game:
-				tutorButton.SetActiveRecursively(false);
+				tutorButton.SetActiveRecursively(true);
 				_canInteractive = true;
 				_isPopUping = false;
-				// Outside the fixed camera, going back to Game restores the distance and the tutor
-				// button.
+				// Outside the fixed camera, going back to Game restores the distance and hides the
+				// tutor button.
 				if(currentCamMode != RotateCamMode.GameCam){
 					camDistance(1.1f);
 					screenDetector.SetActiveRecursively(false);
-					tutorButton.SetActiveRecursively(true);
+					tutorButton.SetActiveRecursively(false);
 				}
 			break;
 			case GameMode.DrinkMode:
@@ -904,5 +904,9 @@ public class GamePlayButtonController : MonoBehaviour {
 		removeIdleModeListeners();
 		removeAnimationStatesListener();
 		removeAppStatusPanelCloseListener();
+	}
+	
+	void OnDestroy(){
+		endListener();
 	}
 }

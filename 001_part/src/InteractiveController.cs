@@ -412,7 +412,8 @@ public class InteractiveController : MonoBehaviour
 		AnimationController.Animation_States -= new AnimationController.AnimationState_EventHandler(animation_States);
 	}
 	/// <summary>
-	/// Animations that must complete block touches until AnimationController reports the end.
+	/// Animations that must complete block touches until AnimationController reports the end. The
+	/// end frees them only for an idle pet with no animation to finish, in Game or Tutor mode.
 	/// </summary>
 	private void animation_States(AnimationStates aniStates)
 	{
@@ -422,7 +423,7 @@ public class InteractiveController : MonoBehaviour
 			this.canInteractive = false;
 			break;
 		case AnimationStates.AnimationEnd:
-			this.canInteractive = true;
+			this.canInteractive = idleType == IdleType.idle && !_needFinishAnimation && (_gameController.gameMode == GameMode.Game || _gameController.gameMode == GameMode.Tutor);
 			break;
 
 		}
@@ -645,5 +646,9 @@ public class InteractiveController : MonoBehaviour
 		this.removeGameModeListener();
 		this.removeIdleModeListeners();
 		this.removeIsNeedFinishAnimationListeners();
+	}
+	private void OnDestroy()
+	{
+		this.endListener();
 	}
 }

@@ -52,12 +52,9 @@ public class InteractiveDetector : GUI3D
 	}
 	private void FingerEnd(FingerTouch fingerTouch)
 	{
-		// A touch ended while blocked never reaches finishAction, so the controller's _im stays
-		// set until a later finishAction.
-		if(this._canInteractive&&this._canClick)
-		{
-			this.touchEndAction();
-		}
+		// A touch that ends while blocked still reaches finishAction, so the controller's _im is
+		// cleared.
+		this.touchEndAction();
 	}
 	private void touchEndAction()
 	{
@@ -150,5 +147,9 @@ public class InteractiveDetector : GUI3D
 		this.removeChangeSceneListener();
 		this.removeGameModeListeners();
 		this.removeIsNeedFinishAnimationListeners();
+	}
+	private void OnDestroy()
+	{
+		this.endListener();
 	}
 }

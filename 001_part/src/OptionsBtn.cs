@@ -8,18 +8,14 @@ public class OptionsBtn : GUI3D {
     public OptionsType optionsType;
     private OptionsController oc;
     /// <summary>
-    /// Listeners are registered in Awake so they exist before the controller raises its state event
-    /// in Start.
+    /// The controller is found and the listeners are registered in Awake so both are ready before
+    /// the controller raises its state event in Start.
     /// </summary>
     void Awake()
     {
+        oc = GameObject.FindWithTag("gameController").GetComponentInChildren<OptionsController>();
         registerChangeSceneListeners();
         registerOptionsBtnListeners();
-    }
-    void Start()
-    {
-        // Resolved in Start, so a touch before Start runs would find oc unset.
-        oc = GameObject.FindWithTag("gameController").GetComponentInChildren<OptionsController>();
     }
 
     void FingerBegin(FingerTouch fingerTouch)
@@ -135,5 +131,10 @@ public class OptionsBtn : GUI3D {
     {
         removeChangeSceneListener();
         removeOptionsBtnListeners();
+    }
+
+    void OnDestroy()
+    {
+        endListener();
     }
 }

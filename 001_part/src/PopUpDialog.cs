@@ -68,6 +68,7 @@ public class PopUpDialog : MonoBehaviour {
                 descriptionText.text = TextDictionary.GetText("Main", "2_you'veGot")+":";
                 noOfTapjoyGet.text = string.Empty;
                 tapjoyGiftIcon.SetActiveRecursively(false);
+                squareIconBackground.SetActiveRecursively(false);
                 displayIcon.SetActiveRecursively(true);
                 displayIcon.renderer.material.mainTexture = (Texture)Resources.Load("UI/food/tpp_btn_lollipop");
                 break;

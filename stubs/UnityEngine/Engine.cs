@@ -300,6 +300,7 @@ namespace UnityEngine
 
         static void DestroyComponent(Component c)
         {
+            if (c is MonoBehaviour && c.awoken && !c.destroyed) Message((MonoBehaviour)c, "OnDestroy");
             c.destroyed = true;
             if (!(c is Transform)) c.go.components.Remove(c);
             StopCoroutines(k => k.owner == c);

@@ -65,6 +65,18 @@ public class OptionsRecorderTests
         Assert.Equal(GameMode.Game, GameRun.Find<GameController>().gameMode);
     }
 
+    /// <summary>The controller's Start may come before a button's: the button still shows the state it raises.</summary>
+    [Fact]
+    public void AnOptionButtonStartingAfterTheControllerShowsTheRaisedState()
+    {
+        Run();
+        GameObject button = SceneKit.Target("LateRecorder", null, 0, 0, 0.8f);
+        TextMesh state = SceneKit.Text("State", button, 0, 0);
+        button.AddComponent<OptionsBtn>().optionsType = OptionsType.Recorder;
+        GameRun.Find<OptionsController>().initBtn();
+        Assert.Equal("OFF", state.text);
+    }
+
     [Fact]
     public void AHeardVoiceRunsListenThenTheTalkingReplayThenIdleWithTheSoundMutedMeanwhile()
     {
@@ -127,6 +139,17 @@ public class OptionsRecorderTests
         Run(dir, "IPhonePlayer");
         Assert.Equal(1, EtceteraTwoBinding.Cancelled);
         Assert.Empty(EtceteraTwoBinding.Notifications);
+    }
+
+    [Fact]
+    public void OnIPhoneAResumeCancelsTheReminderAndTheNextPauseSchedulesItAgain()
+    {
+        Run(null, "IPhonePlayer");
+        Engine.Pause(true);
+        Engine.Pause(false);
+        Assert.Empty(EtceteraTwoBinding.Notifications);
+        Engine.Pause(true);
+        Assert.Single(EtceteraTwoBinding.Notifications);
     }
 
     [Fact]

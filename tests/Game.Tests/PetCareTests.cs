@@ -113,6 +113,15 @@ public class PetCareTests
     }
 
     [Fact]
+    public void TimeSpentAtZeroIsNotTakenFromTheNextMeal()
+    {
+        string dir = GameRun.StartOn(s => { s.petEmotion = 0; s.startCountTime = DateTime.Now.AddSeconds(-10 * 1728); });
+        Tap("FoodMode", 1);
+        Tap("IceCream", 4);
+        Assert.Equal(15f, GameRun.Save(dir).petEmotion);
+    }
+
+    [Fact]
     public void ReachingAHundredDropsTheGiftAndATapGrantsTheLevelsRewards()
     {
         string dir = GameRun.StartOn(s => { s.petEmotion = 95; s.happyLV = 7; s.tempHappyLv = 7; });
@@ -190,6 +199,8 @@ public class PetCareTests
         AnimationResolver ar = GameRun.Find<AnimationResolver>();
         Engine.Seconds(17);
         Assert.Equal(IdleType.hideIdle, ar.currentIdleType);
+        Stroke(Touches.ScreenPoint("Head"), Enumerable.Range(0, 30).Select(i => new Vector2(0, i % 10 < 5 ? 4 : -4)).ToArray());
+        Assert.Equal(50f, GameRun.Save(dir).petEmotion);
         Tap("PeekabooTree" + (1 - ar.peekabooPlace()), 1);
         Assert.Equal(IdleType.hideIdle, ar.currentIdleType);
         Tap("PeekabooTree" + ar.peekabooPlace(), 0.2f);
@@ -235,17 +246,18 @@ public class PetCareTests
     }
 
     [Fact]
-    public void HelpInCamModeShowsThePlatformsTutorPage()
+    public void HelpInTheFixedCameraShowsThePlatformsTutorPageAndCamModeHidesIt()
     {
         foreach (var platform in new[] { ("Android", "TutorPageAndroid"), ("IPhonePlayer", "TutorPageIOS") })
         {
             GameRun.StartOn(null, platform.Item1);
-            Tap("CamMode", 1);
             Tap("HelpButton", 1);
             Assert.Equal((true, GameMode.Tutor), (Shown(platform.Item2), Mode()));
             Tap("FullScreen", 1);
-            Assert.Equal((false, GameMode.Game), (Shown(platform.Item2), Mode()));
+            Assert.Equal((false, GameMode.Game, true), (Shown(platform.Item2), Mode(), GameRun.Active("HelpButton")));
         }
+        Tap("CamMode", 1);
+        Assert.False(GameRun.Active("HelpButton"));
     }
 
     [Fact]

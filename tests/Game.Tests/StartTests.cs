@@ -1,5 +1,8 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -40,5 +43,21 @@ public class StartTests
         Assert.Equal(42f, gc.getCurrentEmotion());
         Assert.Equal(7, gc.ownIceCream);
         Assert.Equal("42%", GameRun.Find<DisplayBar>().displayCurrentPercertageText.text);
+    }
+
+    /// <summary>The main scene loaded again, as the load step does: its old controls hold no static event.</summary>
+    [Fact]
+    public void LoadingTheMainSceneAgainLeavesNoOldControlOnTheStaticEvents()
+    {
+        GameRun.Start();
+        Engine.LoadScene("MainScene");
+        Engine.Seconds(1);
+        foreach (FieldInfo f in typeof(GameController).Assembly.GetTypes().Where(t => !t.IsGenericTypeDefinition)
+            .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)).Where(f => typeof(Delegate).IsAssignableFrom(f.FieldType)))
+        {
+            Delegate d = (Delegate)f.GetValue(null);
+            Assert.DoesNotContain(d?.GetInvocationList() ?? new Delegate[0], h => (h.Target is GamePlayButtonController || h.Target is GameController
+                || h.Target is InteractiveController || h.Target is InteractiveDetector || h.Target is OptionsBtn) && (UnityEngine.Object)h.Target == null);
+        }
     }
 }

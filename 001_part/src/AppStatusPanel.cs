@@ -46,8 +46,8 @@ public class AppStatusPanel : MonoBehaviour {
 		int col = 0;
 		int currentPage = 0;
 
-		// Integer division: 12 items gives a page count of 1, which allows an empty last page.
-		_maxPage = appData.Length / numButtonsPerPage;
+		// Integer division of the last item's index: 12 items give a last page of 0, 13 give 1.
+		_maxPage = (appData.Length - 1) / numButtonsPerPage;
 		_currentPage = Mathf.Clamp(_currentPage, 0, _maxPage);
 		
 		// Destroy all app status buttons

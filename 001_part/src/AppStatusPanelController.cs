@@ -139,7 +139,7 @@ public class AppStatusPanelController : MonoBehaviour {
 	
 	/// <summary>
 	/// Each app has its own lookup; the panel refreshes only when the count of finished lookups
-	/// equals the list length, and failed lookups do not add to that count.
+	/// equals the list length, and failed lookups add to that count too.
 	/// </summary>
 	IEnumerator searchItunesAPI(int index, string itunesSearchURL) {
 		var www = new WWW(itunesSearchURL);
@@ -167,7 +167,7 @@ public class AppStatusPanelController : MonoBehaviour {
 				
 				Dictionary<string, string> jsonDict = new JSONObject(final2.Trim()).ToDictionary();
 				
-				float price = float.Parse(jsonDict["price"]);
+				float price = float.Parse(jsonDict["price"], System.Globalization.CultureInfo.InvariantCulture);
 				if(price < 0.0f) {
 					Debug.Log("'Price' is invalid, set it to 0.0f");
 					_appData[index].price = 0.0f;
@@ -212,6 +212,11 @@ public class AppStatusPanelController : MonoBehaviour {
 		else {
 			Debug.Log("Error searching itunes API: " + www.error);
 			_appDataThumbnailMaps.Add(_appData[index], defaultThumbnail);
+			
+			_numItunesSearches ++;
+			if (_numItunesSearches == _appData.Length) {
+				showPanel();
+			}
 		}
 	}
 	

@@ -44,7 +44,7 @@ public class ClickDisplayIcon : GUI3D
 		_orgScale = transform.localScale;
 		// Starts at scaleSize times the prefab scale and returns to it in playDisplay. A scaleSize
 		// of 2.0 doubles it.
-		_scaleSize = new Vector3(_orgScale.x*scaleSize,_orgScale.y*scaleSize, _orgScale.x*scaleSize);
+		_scaleSize = new Vector3(_orgScale.x*scaleSize,_orgScale.y*scaleSize, _orgScale.z*scaleSize);
 		
 		gameObject.transform.localScale = _scaleSize;
 		

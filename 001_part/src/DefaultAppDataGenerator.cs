@@ -51,9 +51,9 @@ public class DefaultAppDataGenerator : MonoBehaviour {
 		AppData[] appData = new AppData[appDataFactor.Length];
 		
 		for(int i = 0 ; i < appData.Length ; i ++) {
-			// An entry without a thumbnail leaves a null slot in the array that is written out.
+			// An entry without a thumbnail is written out with the thumbnail bytes it has.
+			appData[i] = appDataFactor[i].appData;
 			if (appDataFactor[i].thumbnail) {
-				appData[i] = appDataFactor[i].appData;
 				appDataFactor[i].appData.thumbnailData = appDataFactor[i].thumbnail.EncodeToPNG();	
 			}
 		}

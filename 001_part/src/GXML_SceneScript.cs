@@ -19,9 +19,12 @@ public class GXML_SceneScript : MonoBehaviour
 			rootGXML.textFileName = textFileName;
 			string path = SystemUtils.DocumentDirectory()+outputFileName;
         	FileStream f = File.Open(path, FileMode.Create);
-			rootGXML.reset();
-			rootGXML.parseToXML(f);
-			f.Close ();
+			try {
+				rootGXML.reset();
+				rootGXML.parseToXML(f);
+			} finally {
+				f.Close ();
+			}
 
 			Debug.Log("done:"+textFileName);
 		}

@@ -47,7 +47,7 @@ public class GenerateXML : MonoBehaviour
 			}
 			
 			TextAsset ta = (TextAsset)Resources.Load(textFileName);
-    		string [] strRow = ta.text.Split('\n');
+    		string [] strRow = ta.text.Replace("\r\n", "\n").TrimEnd('\n').Split('\n');
 			strArray = new string[strRow.Length][];
     		for (int i = 0; i < strRow.Length; i++)
     		{

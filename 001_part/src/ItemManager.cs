@@ -84,6 +84,7 @@ public class ItemManager : MonoBehaviour {
 	}
 	
 	public void ClickedItemPage(){
+		currentPage = 0;
 		assignIcon(PageType.Clothes);
 		
 		ChangePage(PageType.Clothes);

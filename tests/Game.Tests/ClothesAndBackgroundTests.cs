@@ -145,5 +145,18 @@ public class ClothesAndBackgroundTests
         Assert.Equal(20f, Touches.Find("ItemDialog").transform.localPosition.x);
         Assert.Equal(0, GameRun.Save(dir).currentClothes);
         Assert.Equal(3, GameRun.Save(dir).currentBackground);
+
+        // With two pages of backgrounds, the dialog left on the second opens again on the first page of clothes.
+        GameController gc = GameRun.Find<GameController>();
+        gc.backgroundInfo.backgroundInfoValue = gc.backgroundInfo.backgroundInfoValue.Concat(gc.backgroundInfo.backgroundInfoValue).ToArray();
+        GameRun.Find<ItemManager>().initItem();
+        Touches.Tap("Shopping");
+        Touches.Tap("BackgroundPage");
+        Touches.Tap("NextPage");
+        Touches.Tap("Close");
+        Engine.Seconds(1f);
+        Touches.Tap("Shopping");
+        Assert.Equal(6, Enumerable.Range(0, 6).Count(i => Icon(i).gameObject.active));
+        Assert.Throws<ArgumentException>(() => Touches.Find("NextPage"));
     }
 }

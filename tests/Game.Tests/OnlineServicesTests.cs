@@ -178,6 +178,13 @@ public class OnlineServicesTests : IDisposable
         AppData[] written = XMLSerializer.DeserializeObject<AppData[]>("defaultAppData.xml");
         Assert.Equal(new[] { "Bubble Garden", "Kite Harbor", "Leaf Puzzle" }, written.Select(a => a.name));
         Assert.All(written, a => Assert.NotEmpty(a.thumbnailData));
+
+        // An entry read without thumbnail bytes is written back too.
+        written[1].thumbnailData = null;
+        XMLSerializer.SerializeObject<AppData[]>(written, "defaultAppData.xml");
+        gen.fetchAppData();
+        gen.genAndReplaceXML();
+        Assert.Equal(new[] { "Bubble Garden", "Kite Harbor", "Leaf Puzzle" }, XMLSerializer.DeserializeObject<AppData[]>("defaultAppData.xml").Select(a => a?.name));
     }
 
     [Fact]

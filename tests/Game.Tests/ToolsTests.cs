@@ -66,6 +66,25 @@ public class ToolsTests
             g => g.levelReq + ":" + g.noOfGift + ":" + string.Join(" ", Array.ConvertAll(g.giftInfoValue, v => v.type + v.index)));
         Assert.Equal(entries(XMLSerializer.DeserializeObject2<Gift>(((TextAsset)Resources.Load("XML/gift_iphone")).text)),
             entries(XMLSerializer.DeserializeObject<Gift>(written)));
+
+        // The same tables with Windows line endings and a line end after the last row.
+        string tables = Path.Combine(AppContext.BaseDirectory, "Resources", "Tables");
+        try
+        {
+            foreach (string name in new[] { "", "_giftInfoValue" })
+                File.WriteAllText(Path.Combine(tables, "giftcrlf" + name + ".txt"), File.ReadAllText(Path.Combine(tables, "gift" + name + ".txt")).Replace("\n", "\r\n") + "\r\n");
+            File.Delete(written);
+            Engine.LoadScene("Tools");
+            GameRun.Find<GXML_SceneScript>().inputFileNames = new[] { "Tables/giftcrlf" };
+            Engine.Frame();
+            Assert.Equal(entries(XMLSerializer.DeserializeObject2<Gift>(((TextAsset)Resources.Load("XML/gift_iphone")).text)),
+                entries(XMLSerializer.DeserializeObject<Gift>(written)));
+        }
+        finally
+        {
+            File.Delete(Path.Combine(tables, "giftcrlf.txt"));
+            File.Delete(Path.Combine(tables, "giftcrlf_giftInfoValue.txt"));
+        }
     }
 
     [Fact]

@@ -85,7 +85,7 @@ public class AnimationController : MonoBehaviour
 				// playing.
 				this.ChangeAnimationState(AnimationStates.AnimationEnd);
 				_isAnimationing = false;
-				currentPlayingClips.RemoveAt(j);
+				currentPlayingClips.RemoveAt(j--);
 			}else{
 				// Each clip name must exist as a key in primaryAnimationSource, or the indexer
 				// throws.
@@ -149,7 +149,7 @@ public class AnimationController : MonoBehaviour
 
 		if(!_needCompleteAnimation)
 		{
-			for(int j = 0;j<currentPlayingClips.Count;j++)
+			if(preivousAnimation !=string.Empty)
 			{
 				if(this.checkBundleAnimation(preivousAnimation))
 				{

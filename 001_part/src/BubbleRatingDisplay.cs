@@ -27,7 +27,7 @@ public class BubbleRatingDisplay : MonoBehaviour {
 	
 	public void destroyRatingDisplay()
 	{
-		removeResetGameControlListener();
+		endListener();
 		Destroy(gameObject);
 	}
 	

@@ -47,6 +47,7 @@ public class DemoAnimation : MonoBehaviour
 	private void stopAnimation()
 	{
 		this.loopingAnimation.Stop();
+		this._reachedLastClip = false;
 		
 		if (AnimationLoop_onAllAnimationsComplete != null) {
 			AnimationLoop_onAllAnimationsComplete();

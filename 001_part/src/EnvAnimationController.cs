@@ -17,6 +17,7 @@ public class EnvAnimationController : MonoBehaviour {
 	private GameController gameController;
 	private bool[] envObjectAnimationing;
 	private string currentAnimation;
+	private int currentEnvObject;
 	private bool _isPlayingAnimation;
 	
 	public void Start () {
@@ -43,6 +44,7 @@ public class EnvAnimationController : MonoBehaviour {
 	       Animation anim = envObject[i].envObj.GetComponentInChildren<Animation>();
 	       anim.CrossFade(eat);
 	       currentAnimation = eat;
+	       currentEnvObject = i;
 	
 		
 		if(animationAC !=  null){
@@ -65,8 +67,8 @@ public class EnvAnimationController : MonoBehaviour {
 		for(int envI = 0; envI < envObject.Length; envI++){
 			Animation anim = envObject[envI].envObj.GetComponentInChildren<Animation>();
 			
-			// Any object without a playing clip raises EnvAnimationActive, every frame until a new
-			// clip starts.
+			// Any object without a playing clip stops its effects; the object of the last requested
+			// animation also raises EnvAnimationActive, every frame until a new clip starts.
 			if(anim.animation.isPlaying == false){
 				envObjectAnimationing[envI] = false;
 				
@@ -75,7 +77,7 @@ public class EnvAnimationController : MonoBehaviour {
 					emitter.emit = false;
 				}
 				
-				if(EnvAnimationActive != null){
+				if(EnvAnimationActive != null && envI == currentEnvObject){
 					EnvAnimationActive();
 				}
 			}

@@ -113,17 +113,17 @@ public class MiniGameAnimationController : MonoBehaviour {
 			
 		case MiniGameBtnType.Stage1:
 			//Count Down Starts
-			StartCoroutine(gameStart());
+			StartCoroutine("gameStart");
 			break;
 		
 		case MiniGameBtnType.Stage2:
 			//Count Down Starts
-			StartCoroutine(gameStart());
+			StartCoroutine("gameStart");
 			break;
 		
 		case MiniGameBtnType.Stage3:
 			//Count Down Starts
-			StartCoroutine(gameStart());
+			StartCoroutine("gameStart");
 			break;
 		
 		case MiniGameBtnType.Bonus:
@@ -476,6 +476,9 @@ public class MiniGameAnimationController : MonoBehaviour {
 		animation.Stop();
 		bubbleBlower.Stop();
 		StopCoroutine("gameStart");
+		countDownOne.SetActiveRecursively(false);
+		countDownTwo.SetActiveRecursively(false);
+		countDownThree.SetActiveRecursively(false);
 		StopCoroutine("bonusRound");
 
 		changeBubbleGameState(BubbleGameState.None);

@@ -198,4 +198,21 @@ public class MiniGameTests
         Assert.False(mgc.tutorPage.active);
         Assert.True(mgc.stageMenu.active);
     }
+
+    [Fact]
+    public void ARetryDuringTheCountdownStopsTheOldCountdown()
+    {
+        Enter();
+        Touches.Tap("Stage1");
+        Engine.Seconds(1f);
+        GameRun.Find<MiniGameController>().gameRetry();
+
+        // The old countdown would have ended at 3.5 s and unlocked the options; the new one runs to 4.5 s.
+        Engine.Seconds(3f);
+        Touches.Tap("Options");
+        Assert.False(PopUp().popUpDialog.active);
+        Engine.Seconds(1f);
+        Touches.Tap("Options");
+        Assert.True(PopUp().miniGamePopUpBox[(int)MiniGamePopUpState.GamePause].active);
+    }
 }

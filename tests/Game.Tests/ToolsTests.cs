@@ -284,6 +284,15 @@ public class ToolsTests
         Assert.Equal(angle + 15 * 2.1f, cube.eulerAngles.z, 0.5f);
         Assert.False(slow.isPlaying);
 
+        // Without looping, the marker clip's end stops the queue and is reported once.
+        int completed = 0;
+        DemoAnimation.AnimationLoop_onAllAnimationsComplete += () => completed++;
+        demo.GetComponent<DemoAnimation>().loop = false;
+        demo.AddClip("thinking", 1f);
+        demo.Play("thinking");
+        Engine.Seconds(2f);
+        Assert.Equal(1, completed);
+
         Engine.ClickGUI("Schedule Local Notification");
         Engine.ClickGUI("Start TVOut Monitor");
         Engine.Frame();

@@ -39,7 +39,7 @@ public class AudioController : MonoBehaviour {
 		if (AudioControllers.Length >1){
 			Debug.LogWarning ("Multiplae Audio Controller found. Delete redundancy");
 			DestroyImmediate(this.gameObject);
-			
+			return;
 		}else{			
 			DontDestroyOnLoad(gameObject);
 		}
@@ -215,21 +215,22 @@ public class AudioController : MonoBehaviour {
 	public static void PlayOneShot(int index){
 		// Skipped while sound is off; the effects source volume sets the level.
 		if (GetAudioController().SFXs!=null && GetAudioController().isSoundOn){
-			GetSFXAudioSource().PlayOneShot(GetAudioController().SFXs[index],GetSFXAudioSource().volume);
+			GetSFXAudioSource().PlayOneShot(GetAudioController().SFXs[index],1f);
 		}
 	}
 	
 	public static void PlayOneShot(AudioClip ac){
 		if (GetAudioController().isSoundOn){	
-			GetSFXAudioSource().PlayOneShot(ac,GetSFXAudioSource().volume);
+			GetSFXAudioSource().PlayOneShot(ac,1f);
 		}
 	}
 	
 	public static void PlayOneShot(AudioClip ac,float volume){
 			
 		if (GetAudioController().isSoundOn){	
-			// The final level is volume times the effects volume, for example 0.5 * 0.8 = 0.4.
-			GetSFXAudioSource().PlayOneShot(ac,(volume*GetSFXAudioSource().volume));
+			// The source applies its own volume, so the final level is volume times the effects
+			// volume, for example 0.5 * 0.8 = 0.4.
+			GetSFXAudioSource().PlayOneShot(ac,volume);
 		}
 	}
 	

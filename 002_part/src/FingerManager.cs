@@ -110,9 +110,9 @@ public class FingerManager : MonoBehaviour
 	{
 		GameObject obj = (GameObject)Instantiate(Resources.Load(DefaultResourcesPath));
 		FingerManager fm = obj.GetComponent<FingerManager>();
-        // Awake already ran inside Instantiate, so this overrides its Camera.main fallback. With a
-        // null cam, Update does nothing until one is set.
-        fm.cam = cam;
+        // Awake already ran inside Instantiate, so a given cam overrides its Camera.main fallback;
+        // without one the fallback stays.
+        if (cam) fm.cam = cam;
 		
 		return fm;
 	}

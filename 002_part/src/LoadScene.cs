@@ -55,9 +55,11 @@ public class LoadScene : MonoBehaviour {
 	}
 
 	void Awake(){
+		// An overlay kept from an earlier load stays the one GetInstance returns; a scene's own
+		// copy, loaded again, goes.
+		if (_Instance) { DestroyImmediate(gameObject); return; }
 		// Kept across loads so that OnLevelWasLoaded can fade out the overlay after the load.
 		DontDestroyOnLoad(gameObject);
-		// The last instance to wake is the one GetInstance returns.
 		_Instance = this;
 		// Alpha 0 means hidden, and OnGUI draws nothing until a fade raises it.
 		_guiColor = new Color(1, 1, 1, 0);
@@ -202,9 +204,11 @@ public class LoadScene : MonoBehaviour {
 	
 	public static void FadeInTransition(float time) {
 		LoadScene l = GetInstance();
-		// Cloned so that the custom time leaves the shared hash unchanged.
+		// Cloned so that the custom time leaves the shared hash unchanged; the level an earlier
+		// loadLevel left in it is cleared, as for the plain fade-in.
 		Hashtable hash = (Hashtable) _fadeInValueHash.Clone();
 		hash["time"] = time;
+		hash["oncompleteparams"] = string.Empty;
 		l.fadeIn(hash);
 	}
 	

@@ -38,16 +38,19 @@ public class XMLSerializer {
                 try
                 {
                     // false overwrites any existing file. WriteLine adds a trailing newline after
-                    // the XML.
-                    StreamWriter writer = new StreamWriter(filePath, false, Encoding.UTF8);
-                    writer.WriteLine(XmlizedString);
-                    writer.Flush();
-                    writer.Close();
+                    // the XML. The file is closed even when writing fails.
+                    using (StreamWriter writer = new StreamWriter(filePath, false, Encoding.UTF8))
+                    {
+                        writer.WriteLine(XmlizedString);
+                        writer.Flush();
+                        writer.Close();
+                    }
                 }
                 catch (Exception e)
                 {
-                    // A failed save is only logged. The XML string is still returned.
+                    // A failed save is logged and returns null, as a failed serialization does.
                     Debug.LogError("Error at saving file: " + e.Message);
+                    return null;
                 }
             }
 
@@ -66,15 +69,18 @@ public class XMLSerializer {
         string data = string.Empty;
         try
         {
-            StreamReader reader = new StreamReader(filePath);
-            data = reader.ReadToEnd();
-            reader.Close();
+            using (StreamReader reader = new StreamReader(filePath))
+            {
+                data = reader.ReadToEnd();
+                reader.Close();
+            }
         }
         catch (Exception e)
         {
-            // A read failure is only logged, and deserialization still runs. Exceptions from
-            // Deserialize are not caught in this method.
+            // A read failure is logged and thrown on to the caller, as are exceptions from
+            // Deserialize, which are not caught in this method.
             Debug.LogError("Error at reading file: " + filePath + " " + e.Message);
+            throw;
         }
 
         XmlSerializer xs = new XmlSerializer(typeof(T));

@@ -32,6 +32,15 @@ public class StartTests
     }
 
     [Fact]
+    public void ASecondAudioControllerGoesAndTheFirstStaysInCharge()
+    {
+        GameRun.Start();
+        AudioController first = GameRun.Find<AudioController>();
+        new GameObject("AudioController").AddComponent<AudioController>();
+        Assert.Same(first, AudioController.GetAudioController());
+    }
+
+    [Fact]
     public void ASecondStartReadsTheSaveBack()
     {
         GameRun.StartOn(s => { s.petEmotion = 42; s.ownIceCream = 7; });

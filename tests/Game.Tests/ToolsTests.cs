@@ -85,7 +85,8 @@ public class ToolsTests
         Stroke(200, 700, 400, 700, 200, 400, 400, 400);
         Stroke(300, 500);
         Stroke(300, 300, 300, 600);
-        Assert.Equal(new[] { "L", "V", "Z", "DOT", "up" }, matched);
+        Stroke(300, 300, 280, 300);
+        Assert.Equal(new[] { "L", "V", "Z", "DOT", "up", "BACKSPACE" }, matched);
     }
 
     [Fact]
@@ -142,6 +143,12 @@ public class ToolsTests
         Assert.Equal("minigame", Application.loadedLevelName);
         Assert.Equal(new[] { "start True MainScene", "complete True MainScene", "start False minigame", "complete False minigame" }, events);
         Assert.True(FingerManager._IsEnabled);
+
+        // A timed plain fade-in after that load only fades in.
+        events.Clear();
+        LoadScene.FadeInTransition(0.2f);
+        Engine.Seconds(1);
+        Assert.Equal(new[] { "start True minigame", "complete True minigame" }, events);
     }
 
     [Fact]
@@ -222,6 +229,9 @@ public class ToolsTests
         }
         Assert.Equal(new[] { "button pressed: DelegateButton", "button released: DelegateButton" },
             Array.FindAll(log.ToString().Split(Environment.NewLine), l => l.StartsWith("button")));
+        // A manager made without a camera touches through the main one.
+        Engine.RegisterPrefab(FingerManager.DefaultResourcesPath, () => SceneKit.Fingers("fingerManager", null, 0).gameObject);
+        Assert.Same(Camera.main, FingerManager.CreateInstance().cam);
 
         // The knob starts at the kept value's place (5 of 0..10, the middle) and follows the finger.
         Transform knob = Touches.Find("Knob").transform;

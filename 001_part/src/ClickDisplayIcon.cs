@@ -38,8 +38,9 @@ public class ClickDisplayIcon : GUI3D
 
 
 	// Use this for initialization
-	public void Awake ()
+	public new void Awake ()
 	{
+		base.Awake();
 		initRef();
 		_orgScale = transform.localScale;
 		// Starts at scaleSize times the prefab scale and returns to it in playDisplay. A scaleSize

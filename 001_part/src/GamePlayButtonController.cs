@@ -256,11 +256,11 @@ public class GamePlayButtonController : MonoBehaviour {
 
 				case ButtonType.CamMode:
 				if(_canInteractive){
+					_gameController.ChangeGameMode(GameMode.Game);
 					changeCamMode(RotateCamMode.RotateCam);
 					// Free-rotate mode hides the touch catcher so drags reach the orbit camera.
 					screenDetector.SetActiveRecursively(false);
 					SwitchButtonColor(bt);
-					_gameController.ChangeGameMode(GameMode.Game);
 					_uiDialogManager.buttonDisplay(ButtonMode.CamMode);
 				}
 				break;

@@ -11,8 +11,9 @@ public class OptionsBtn : GUI3D {
     /// The controller is found and the listeners are registered in Awake so both are ready before
     /// the controller raises its state event in Start.
     /// </summary>
-    void Awake()
+    new void Awake()
     {
+        base.Awake();
         oc = GameObject.FindWithTag("gameController").GetComponentInChildren<OptionsController>();
         registerChangeSceneListeners();
         registerOptionsBtnListeners();

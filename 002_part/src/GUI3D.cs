@@ -21,7 +21,7 @@ public class GUI3D : MonoBehaviour
 
     private bool _isStand;
 
-    void Awake()
+    protected void Awake()
     {
         // On iPad and Default the target is a fixed 4:3; Android uses the actual screen size.
         if (CurrentPlatformSetting.currentPlatform == Platform.IOS_Ipad ||

@@ -14,8 +14,9 @@ public class GUI3DButton : GUI3D
 
     bool canChangeColor = true;
 
-    protected void Awake()
+    protected new void Awake()
     {
+        base.Awake();
         // renderer.material gives this renderer its own material copy, so tinting one button
         // leaves others sharing the asset unchanged.
         canChangeColor = renderer.material.HasProperty("_Color");

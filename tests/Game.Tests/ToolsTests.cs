@@ -120,6 +120,7 @@ public class ToolsTests
         Touches.Tap("CamMode");
         Engine.Seconds(1);
         Assert.True(cam.GetComponent<TouchOrbitControl>().enabled);
+        Assert.Equal(1.3f, orbit.distance);
 
         Drag(10, new[] { new Vector2(100, 100) }, new Vector2(20, 0));
         Drag(10, new[] { new Vector2(100, 600) }, new Vector2(0, -20));
@@ -127,7 +128,7 @@ public class ToolsTests
         Assert.Equal(100f, cam.transform.eulerAngles.y, 0.5f);
         Assert.Equal(orbit.yMaxLimit, cam.transform.eulerAngles.x, 0.5f);
 
-        Drag(10, new[] { new Vector2(300, 480), new Vector2(340, 480) }, new Vector2(-20, 0), new Vector2(20, 0));
+        Drag(20, new[] { new Vector2(300, 480), new Vector2(340, 480) }, new Vector2(-20, 0), new Vector2(20, 0));
         Assert.Equal(orbit.minDistance, orbit.distance);
 
         // Three fingers right: the offset goes left by the way over the screen's diagonal, counted
@@ -185,6 +186,7 @@ public class ToolsTests
             Engine.Frame();
             Assert.False(hide.active);
             Assert.Equal(new Vector3(-1, -2, 0), Touches.Find("Rate").transform.localPosition);
+            Assert.Equal(1.8f, Touches.Find("DelegateButton").transform.localPosition.x, 0.001f);
 
             // Android landscape wider than 3:2 draws y in.
             SetScreen(800, 480);

@@ -25,7 +25,7 @@ public class MiniGameController : MonoBehaviour {
 	public ItemValueData tempItemValue;
 	
 	//Options Btn detector
-	private MiniGameBtnDetector mgbd;
+	private MiniGameBtnDetector optionsBtnDetector;
 	
 	//Char Clothes	
 	public ClothesInfo clothesInfo;	
@@ -117,8 +117,8 @@ public class MiniGameController : MonoBehaviour {
 		EtceteraAndroidManager.alertButtonClickedEvent -= alertButtonClickedEvent;
 	}
 	
-	private void alertButtonClickedEvent(string n){
-		if(n == "Quit"){
+	private void alertButtonClickedEvent(string buttonText){
+		if(buttonText == "Quit"){
 			StartCoroutine(quitGame());
 		}
 	}
@@ -143,7 +143,7 @@ public class MiniGameController : MonoBehaviour {
 	}
 	
 	public void initRef(){
-		mgbd = optionsBtn.GetComponent<MiniGameBtnDetector>();
+		optionsBtnDetector = optionsBtn.GetComponent<MiniGameBtnDetector>();
 		GameObject go = GameObject.FindWithTag("mainChar");
 		mgAnimationController = go.GetComponent<MiniGameAnimationController>();
 		_charClothes = go.GetComponent<CharClothes>();
@@ -239,9 +239,9 @@ public class MiniGameController : MonoBehaviour {
 	}
 	
 	public void loadStageActiveGrid(){
-		for(int a = 0, b = miniGameStage[_currentStage].actionGrid[_currentStageGrid].activeGrid.Length; a < b; a++){
+		for(int gridIns = 0, noOfActiveGrid = miniGameStage[_currentStage].actionGrid[_currentStageGrid].activeGrid.Length; gridIns < noOfActiveGrid; gridIns++){
 			
-			int stagePos = miniGameStage[_currentStage].actionGrid[_currentStageGrid].activeGrid[a].grid;
+			int stagePos = miniGameStage[_currentStage].actionGrid[_currentStageGrid].activeGrid[gridIns].grid;
 			GameObject detectorBtn = screenDetectorBtn[stagePos];
 			
 			Vector3 clickDisplayPos = detectorBtn.transform.position;
@@ -458,12 +458,12 @@ public class MiniGameController : MonoBehaviour {
 	
 	public void disableOptionBtn(){
 		optionsBtn.renderer.material.color = keyDownColor;
-		mgbd.disableBtn();
+		optionsBtnDetector.disableBtn();
 	}
 	
 	public void enableOptionBtn(){
 		optionsBtn.renderer.material.color = keyUpColor;
-		mgbd.enableBtn();
+		optionsBtnDetector.enableBtn();
 	}
 	
 	//Toggle Button
@@ -770,8 +770,8 @@ public class MiniGameController : MonoBehaviour {
         FlurryController.onEndSession();
     }
 
-    void OnApplicationPause(bool b){
-        if (b)
+    void OnApplicationPause(bool paused){
+        if (paused)
             FlurryController.onEndSession();
         else
             FlurryController.onStartSession();

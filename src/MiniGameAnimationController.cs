@@ -134,8 +134,8 @@ public class MiniGameAnimationController : MonoBehaviour {
 		
 	}
 	
-	public void changeBubbleGameState(BubbleGameState gbs){
-		_currentBubbleGameState = gbs;
+	public void changeBubbleGameState(BubbleGameState state){
+		_currentBubbleGameState = state;
 	}
 
 	#region Count Down Method
@@ -246,8 +246,8 @@ public class MiniGameAnimationController : MonoBehaviour {
 		GameObject go = (GameObject) Instantiate (bubbleObj);
 		
 		int bubbleColorRandom = Random.Range(0,bubbleColor.Length);
-		Renderer gor = go.GetComponentInChildren<Renderer>();
-		gor.material = bubbleColor[bubbleColorRandom];
+		Renderer bubbleRenderer = go.GetComponentInChildren<Renderer>();
+		bubbleRenderer.material = bubbleColor[bubbleColorRandom];
 		
 		BubbleAnimationController bac = go.GetComponent<BubbleAnimationController>();		
 		

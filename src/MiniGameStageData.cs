@@ -13,7 +13,7 @@ public class MiniGameStageData : MonoBehaviour {
 	/// Reads the stage count and nothing else.
 	/// </summary>
 	public void initStage(){
-		int numOfAdd = miniGameController.miniGameStage.Count;
+		int noOfStage = miniGameController.miniGameStage.Count;
 		
 	}
 }

@@ -9,9 +9,9 @@ public class BubbleAnimationController : MonoBehaviour {
 	
 	public GameObject clickDisplay;
 	public GameObject parentBubble;
-	private ClickDisplayIcon _cdi;
-	private bool _isDestory;
-	private float bubbelAnimationLength = 105.0F;
+	private ClickDisplayIcon _clickDisplayIcon;
+	private bool _isDestroyed;
+	private float bubbleAnimationLength = 105.0F;
 	private float clickBoxAnimationLength = 1.5F;
 		
 	
@@ -23,14 +23,14 @@ public class BubbleAnimationController : MonoBehaviour {
 	
 	// Update is called once per frame
 	public void LateUpdate () {
-		// If the clip stops before a tap, the bubble counts as a Miss and is destroyed. _isDestory
+		// If the clip stops before a tap, the bubble counts as a Miss and is destroyed. _isDestroyed
 		// keeps this from running again before Destroy takes effect.
-		if(_isPlaying && !_isDestory){
+		if(_isPlaying && !_isDestroyed){
 			Debug.Log ("counting bubble time");
 			if(!this.animation.isPlaying)
 			{
 				Debug.Log ("missing bubble");
-				_cdi.displayRating(ClickRating.Miss);
+				_clickDisplayIcon.displayRating(ClickRating.Miss);
 				DestroyObj();
 			}
 		}
@@ -55,18 +55,18 @@ public class BubbleAnimationController : MonoBehaviour {
 	public IEnumerator clickBox(MiniGameBtnType mgbt)
 	{
 		// Waits 105 / 30 - 1.5 = 2.0 seconds before spawning the click icon.
-		yield return new WaitForSeconds(bubbelAnimationLength/30F - clickBoxAnimationLength);
+		yield return new WaitForSeconds(bubbleAnimationLength/30F - clickBoxAnimationLength);
 		GameObject go = (GameObject)Instantiate(clickDisplay);				
  		go.transform.position = parentBubble.transform.position;
 		go.transform.parent = parentBubble.transform;
 
-		_cdi = go.GetComponent<ClickDisplayIcon>();
+		_clickDisplayIcon = go.GetComponent<ClickDisplayIcon>();
 		
-		_cdi.playDisplay(_round,_pos,mgbt);
- 		_cdi.sendRef(this);
+		_clickDisplayIcon.playDisplay(_round,_pos,mgbt);
+ 		_clickDisplayIcon.sendRef(this);
 		// Bonus bubbles never enable rating display, so they show no rating for a tap or a Miss.
 		if(mgbt != MiniGameBtnType.Bonus){
-			_cdi.activeDisplayRating();
+			_clickDisplayIcon.activeDisplayRating();
 		}	
 	}
 	
@@ -76,7 +76,7 @@ public class BubbleAnimationController : MonoBehaviour {
 		// Unsubscribing before Destroy stops the static GameReseted event from reaching a
 		// destroyed bubble.
 		if(gameObject){
-			_isDestory = true;
+			_isDestroyed = true;
 			_isPlaying = false;
         	Debug.Log ("bubble destory");
 			removeResetGameControlListener();

@@ -14,10 +14,10 @@ public class ClickDisplayIcon : GUI3D
 	public GameObject missText;
 	public GameObject okText;
 
-	private GameObject go;
+	private GameObject ratingText;
 	
 	public bool _canDisplay;
-	private float timefloat = 0;
+	private float elapsedTime = 0;
 	private float colorTrans = 1.3F;
 	private float scaleTrans = 1.2F;
 	public float scaleSize = 2.0f;
@@ -69,7 +69,7 @@ public class ClickDisplayIcon : GUI3D
 				_grid = grid;
 				gameObject.transform.localScale = _orgScale;
 				_isDisplay = true;
-				timefloat = 0;
+				elapsedTime = 0;
 
 				break;
 			default:
@@ -80,7 +80,7 @@ public class ClickDisplayIcon : GUI3D
 				iTween.ScaleTo(gameObject,iTween.Hash("easetype",iTween.EaseType.easeInCubic,"time",scaleTrans,"x",_orgScale.x,"y",_orgScale.y,"z",_orgScale.z));
 				iTween.ColorTo(gameObject,iTween.Hash("r",onTimeColor.r,"g",onTimeColor.g,"b",onTimeColor.b,"a",onTimeColor.a,"time",colorTrans));
 				_isDisplay = true;
-				timefloat = 0;
+				elapsedTime = 0;
 				break;
 		}
 
@@ -89,13 +89,13 @@ public class ClickDisplayIcon : GUI3D
 	// Update is called once per frame
 	public void LateUpdate ()
 	{
-		// The count stops at the tap, so timefloat holds the reaction time that is rated.
+		// The count stops at the tap, so elapsedTime holds the reaction time that is rated.
 		if(_isDisplay && !_isClicked){
-			timefloat += Time.deltaTime;
+			elapsedTime += Time.deltaTime;
 		}
 	}
 		
-	public void DestoryDisplay()
+	public void DestroyDisplay()
 	{
 		if(gameObject){
 			Destroy(gameObject);
@@ -116,28 +116,28 @@ public class ClickDisplayIcon : GUI3D
 			switch (cr)
 			{
 				case ClickRating.Good:
-					go = (GameObject)Instantiate(goodText);
+					ratingText = (GameObject)Instantiate(goodText);
 					break;
 
 			    case ClickRating.Miss:
-					go = (GameObject)Instantiate(missText);
+					ratingText = (GameObject)Instantiate(missText);
 					break;
 
 				case ClickRating.Prefect:
-					go = (GameObject)Instantiate(perfectText);
+					ratingText = (GameObject)Instantiate(perfectText);
 					break;
 
 				case ClickRating.OK:
-					go = (GameObject)Instantiate(okText);
+					ratingText = (GameObject)Instantiate(okText);
 					break;
 			 }	    
 			
-			go.transform.position = new Vector3(transform.position.x,transform.position.y,transform.position.z);
+			ratingText.transform.position = new Vector3(transform.position.x,transform.position.y,transform.position.z);
 			// Int Random.Range excludes its max, so the tilt is from -30 to 29 degrees.
 			int randomAngle = UnityEngine.Random.Range(-30,30);
-			go.transform.eulerAngles = new Vector3(transform.eulerAngles.x,transform.eulerAngles.y,randomAngle);
+			ratingText.transform.eulerAngles = new Vector3(transform.eulerAngles.x,transform.eulerAngles.y,randomAngle);
 
-	        BubbleRatingDisplay brd = go.GetComponent<BubbleRatingDisplay>();
+	        BubbleRatingDisplay brd = ratingText.GetComponent<BubbleRatingDisplay>();
 	        brd.displayText();
 		}
 	}
@@ -163,15 +163,15 @@ public class ClickDisplayIcon : GUI3D
 	private void ClickButton()
 	{
 		Debug.Log ("check rating");
-		mgController.clickedDisplay(timefloat);
+		mgController.clickedDisplay(elapsedTime);
 		
 	
 		// Over 1 s rates Perfect, over 0.5 s Good, otherwise OK. For example, 0.7 s is Good, so a
 		// later tap gets a higher rating.
-		if(timefloat > 1){
+		if(elapsedTime > 1){
 			displayRating(ClickRating.Prefect);
 		}
-		else if(timefloat > 0.5)
+		else if(elapsedTime > 0.5)
 		{
 			displayRating(ClickRating.Good);
 		}else{
@@ -181,7 +181,7 @@ public class ClickDisplayIcon : GUI3D
 		Debug.Log ("after checking rating");	         
 		 // Both the icon and the bubble are destroyed here, so the bubble's Miss check cannot fire
 		 // after a tap.
-		 DestoryDisplay();
+		 DestroyDisplay();
 		Debug.Log ("destory click display seft");	        
 				
 		_bubbleAnimationController.DestroyObj();

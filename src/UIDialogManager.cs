@@ -45,11 +45,11 @@ public class UIDialogManager : MonoBehaviour {
 		dialogDisplay(dt, iTween.EaseType.easeOutExpo);
 	}
 	
-	public void dialogDisplay(DialogType dt, iTween.EaseType it) {
+	public void dialogDisplay(DialogType dt, iTween.EaseType easeType) {
 		// Assumes dialogInfo has at least nine entries, with indexes matching DialogType values.
 		for(int i = 0 ; i < 9 ; i ++) {
 			if (i == (int)dt) {
-				dialogMovement(i, true, it);			
+				dialogMovement(i, true, easeType);			
 				dialogInfo[i].isDisplaying = true;
 			} else {
 				// Hidden dialogs always use easeOutExpo; only the shown dialog uses the passed
@@ -60,7 +60,7 @@ public class UIDialogManager : MonoBehaviour {
 		}
 	}
 	
-	private void dialogMovement(int i, bool isShow, iTween.EaseType it) {
+	private void dialogMovement(int i, bool isShow, iTween.EaseType easeType) {
 		switch(dialogInfo[i].dialogMovementType) {
 			// Hide type toggles active state with no animation; MoveTo tweens the local position
 			// over dialogMovementDuringTime.
@@ -81,7 +81,7 @@ public class UIDialogManager : MonoBehaviour {
 				iTween.MoveTo(dialogInfo[i].dialogObj, iTween.Hash("x", toMove.x, "y", toMove.y, "z", toMove.z, 
 																   "islocal", true, 
 																   "time", dialogMovementDuringTime, 
-																   "easetype", it));
+																   "easetype", easeType));
 				
 				break;
 		}

@@ -42,7 +42,7 @@ public class MiniGameStageButtonStarChecking : MonoBehaviour {
 	public void checkStar(){
 		highestStar = mgController.getStageHighestStar(stageLv);
 		
-		needActiveStar();
+		displayStars();
 		
 		checkActiveIcon();
 	}
@@ -97,7 +97,7 @@ public class MiniGameStageButtonStarChecking : MonoBehaviour {
 		}
 	}
 	
-	private void needActiveStar(){
+	private void displayStars(){
 		for(int i=0; i<star.Length; i++){
 			// Example: with highestStar 2, stars 0 and 1 are filled and the rest are empty.
 			if(i < highestStar){

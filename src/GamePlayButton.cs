@@ -7,12 +7,12 @@ public class GamePlayButton : GUI3D {
 
 	public ButtonType buttonType;
 	
-	private GamePlayButtonController gpbc;
+	private GamePlayButtonController gamePlayButtonController;
 	
 	private void Start(){
 		// Requires an object tagged gameController holding GamePlayButtonController, or clicks
 		// throw.
-		gpbc = GameObject.FindWithTag("gameController").GetComponent<GamePlayButtonController>();
+		gamePlayButtonController = GameObject.FindWithTag("gameController").GetComponent<GamePlayButtonController>();
 	}
 	
 	/// <summary>
@@ -23,7 +23,7 @@ public class GamePlayButton : GUI3D {
 	}
 	
 	private void ClickButton(){
-		gpbc.ClickButton(buttonType);
+		gamePlayButtonController.ClickButton(buttonType);
 	}
 	
 	private void FingerEnd(FingerTouch fingerTouch){

@@ -78,11 +78,11 @@ public class GamePlayButtonController : MonoBehaviour {
 	}
 	
 	private void init(){
-		GameObject temp = GameObject.FindWithTag("gameController");
-		_animationResolver = temp.GetComponent<AnimationResolver>();
-		_itemManager = temp.GetComponent<ItemManager>();
-		_gameController = temp.GetComponent<GameController>();
-		_uiDialogManager = temp.GetComponentInChildren<UIDialogManager>();
+		GameObject gameControllerGO = GameObject.FindWithTag("gameController");
+		_animationResolver = gameControllerGO.GetComponent<AnimationResolver>();
+		_itemManager = gameControllerGO.GetComponent<ItemManager>();
+		_gameController = gameControllerGO.GetComponent<GameController>();
+		_uiDialogManager = gameControllerGO.GetComponentInChildren<UIDialogManager>();
 		_touchOrbit = GameObject.FindWithTag("MainCamera").GetComponent<TouchOrbit>();
 	}
 	
@@ -524,8 +524,8 @@ public class GamePlayButtonController : MonoBehaviour {
 		}
 	}
 	
-	public void camDistance(float v){
-		_touchOrbit.setDistance(v);
+	public void camDistance(float distance){
+		_touchOrbit.setDistance(distance);
 	}
 	
 	public void resetEmotion(){

@@ -69,11 +69,11 @@ public class InteractiveController : MonoBehaviour
 	}
 	private void init()
 	{
-		// Needs an object tagged "gameController" with a GameController; with none, gc is null and
+		// Needs an object tagged "gameController" with a GameController; with none, gameControllerGO is null and
 		// the GetComponent call throws.
-		GameObject gc = GameObject.FindWithTag("gameController");
+		GameObject gameControllerGO = GameObject.FindWithTag("gameController");
 		animationResolver = GetComponent<AnimationResolver>();
-		_gameController = gc.GetComponent<GameController>();
+		_gameController = gameControllerGO.GetComponent<GameController>();
 	}
 	private void initCam()
 	{
@@ -162,7 +162,7 @@ public class InteractiveController : MonoBehaviour
 	/// Switches on the stored _im rather than the argument, so a head stroke ends its loop
 	/// animation even if the finger is lifted over another region.
 	/// </summary>
-	public void finishAction(InteractionMovement interactionMoevement)
+	public void finishAction(InteractionMovement interactionMovement)
 	{
 		switch(_im)
 		{

@@ -43,8 +43,8 @@ public class EnvInteractiveController : MonoBehaviour {
 		}
 	}
 	
-	public void playAnimation(string eat,int i,int effType, AudioClip audioName){
-		envAnimationController.playAnimation(eat,i,effType, audioName);		
+	public void playAnimation(string animationName,int envObjectIndex,int effType, AudioClip audioClip){
+		envAnimationController.playAnimation(animationName,envObjectIndex,effType, audioClip);		
 		// Locked after starting; EnvAnimationEnd sets it back.
 		_canClick = false;
 	}
@@ -53,24 +53,24 @@ public class EnvInteractiveController : MonoBehaviour {
 		int noOfPlayAnimation = gameController.envAnimations["ladybug"].noOfPlayAnimation;
 		// The integer overload picks 0 up to count-1, which names both clip playN and audio file
 		// baseN.
-		int animationType = (int)Random.Range(0, noOfPlayAnimation);
-		AudioClip teeingAC = (AudioClip) Resources.Load("Audio/EnvAudio/"+gameController.envAnimations["ladybug"].audioName+animationType);
+		int animationType = Random.Range(0, noOfPlayAnimation);
+		AudioClip audioClip = (AudioClip) Resources.Load("Audio/EnvAudio/"+gameController.envAnimations["ladybug"].audioName+animationType);
 		// Index 0 is the envObject slot for the ladybug in EnvAnimationController.
-		playAnimation("play"+animationType, 0,gameController.envAnimations["ladybug"].playAnimationEff,teeingAC);
+		playAnimation("play"+animationType, 0,gameController.envAnimations["ladybug"].playAnimationEff,audioClip);
 	}
 	
 	public void playBox(){
 		int noOfPlayAnimation = gameController.envAnimations["box"].noOfPlayAnimation;
-		int animationType = (int)Random.Range(0, noOfPlayAnimation);
-		AudioClip teeingAC = (AudioClip) Resources.Load("Audio/EnvAudio/"+gameController.envAnimations["box"].audioName+animationType);		playAnimation("play"+animationType, 0,gameController.envAnimations["box"].playAnimationEff,teeingAC);
+		int animationType = Random.Range(0, noOfPlayAnimation);
+		AudioClip audioClip = (AudioClip) Resources.Load("Audio/EnvAudio/"+gameController.envAnimations["box"].audioName+animationType);		playAnimation("play"+animationType, 0,gameController.envAnimations["box"].playAnimationEff,audioClip);
 	}
 	
 	public void playCar(){
 		int noOfPlayAnimation = gameController.envAnimations["car"].noOfPlayAnimation;
-		int animationType = (int)Random.Range(0, noOfPlayAnimation);
-		AudioClip teeingAC = (AudioClip) Resources.Load("Audio/EnvAudio/"+gameController.envAnimations["car"].audioName+animationType);
+		int animationType = Random.Range(0, noOfPlayAnimation);
+		AudioClip audioClip = (AudioClip) Resources.Load("Audio/EnvAudio/"+gameController.envAnimations["car"].audioName+animationType);
 		// The car uses envObject slot 1.
-		playAnimation("play"+animationType, 1,gameController.envAnimations["car"].playAnimationEff,teeingAC);
+		playAnimation("play"+animationType, 1,gameController.envAnimations["car"].playAnimationEff,audioClip);
 	}
 
 	/* **************************************************

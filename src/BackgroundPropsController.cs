@@ -25,8 +25,8 @@ public class BackgroundPropsController : MonoBehaviour{
 	private void checkActiveObj(){
 		int noOfSharedPro = sharedProps.Length;
 		for(int i = 0; i < noOfSharedPro; i++){
-			int bundleArr = bundleAnimationObject.animationObj.Length;
-			for(int x = 0; x < bundleArr; x++){
+			int noOfAnimationObj = bundleAnimationObject.animationObj.Length;
+			for(int x = 0; x < noOfAnimationObj; x++){
 				// Matched by comparing the enum name to the GameObject name, so the two must be
 				// spelled the same.
 				if(sharedProps[i].sharedObj.ToString()==bundleAnimationObject.animationObj[x].name){

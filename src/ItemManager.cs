@@ -24,7 +24,7 @@ public class ItemManager : MonoBehaviour {
 	public PageType currentPageType;
 	
 	private int currentPage;
-	private int ItemPageOwnItem;
+	private int iconsPerPage;
 	
 	private int noOfClothesPage;
 	private int noOfBackgroundPage;
@@ -68,14 +68,14 @@ public class ItemManager : MonoBehaviour {
 	
 	public void initItem(){
 		// Page size is the number of icon slots in the dialog.
-		ItemPageOwnItem = _itemPageIcon.itemIcon.Length;
+		iconsPerPage = _itemPageIcon.itemIcon.Length;
 
 		totalClothes =  _gameController.clothesInfo.clothesInfoValue.Length;
 		// Rounded up so a partial last page counts, e.g. 10 clothes with 4 slots gives 3 pages.
-		noOfClothesPage = (int)Mathf.Ceil((float)totalClothes/(float)ItemPageOwnItem);
+		noOfClothesPage = (int)Mathf.Ceil((float)totalClothes/(float)iconsPerPage);
 		
 		totalBackground =  _gameController.backgroundInfo.backgroundInfoValue.Length;
-		noOfBackgroundPage = (int)Mathf.Ceil((float)totalBackground/(float)ItemPageOwnItem);
+		noOfBackgroundPage = (int)Mathf.Ceil((float)totalBackground/(float)iconsPerPage);
 		
 		
 		ChangePage(PageType.Clothes);
@@ -133,13 +133,13 @@ public class ItemManager : MonoBehaviour {
 		switch(pt){
 			case PageType.Clothes:
 				ps.totalItem = totalClothes;
-				ps.itemPageOwnIcon = ItemPageOwnItem;
+				ps.iconsPerPage = iconsPerPage;
 				ps.currentUsingItem = _gameController.getCurrentClothes();
 				
 				int noOfItemPageIcon = _itemPageIcon.itemIcon.Length;
 				for(int i =0; i < noOfItemPageIcon; i++){
 					ps.iconIndex = i;
-					ps.index = i + currentPage*ps.itemPageOwnIcon;
+					ps.index = i + currentPage*ps.iconsPerPage;
 					// Slots past the last item keep values from the previous slot; createIcon
 					// hides them.
 					if(ps.index < totalClothes){
@@ -152,14 +152,14 @@ public class ItemManager : MonoBehaviour {
 			break;
 			case PageType.Background:
 				ps.totalItem = totalBackground;
-				ps.itemPageOwnIcon = ItemPageOwnItem;
+				ps.iconsPerPage = iconsPerPage;
 				ps.currentUsingItem = _gameController.getCurrentBackground();
 				
 				
 				int noOfItemPageIcon2 = _itemPageIcon.itemIcon.Length;
 				for(int i=0; i < noOfItemPageIcon2; i++){
 					ps.iconIndex = i;
-					ps.index = i + currentPage*ps.itemPageOwnIcon;
+					ps.index = i + currentPage*ps.iconsPerPage;
 					if(ps.index < totalBackground){
 						ps.UITarget = _gameController.backgroundInfo.backgroundInfoValue[ps.index].UIPath;
 						ps.unlockLv = _gameController.backgroundInfo.backgroundInfoValue[ps.index].unlockLv;
@@ -176,35 +176,34 @@ public class ItemManager : MonoBehaviour {
 	}
 	
 	public void createIcon(PageState ps){
-		ItemIconInfo i = _itemPageIcon.itemIcon[ps.iconIndex].GetComponent<ItemIconInfo>();
-		ItemIconBtn iib = _itemPageIcon.itemIcon[ps.iconIndex].GetComponent<ItemIconBtn>();
+		ItemIconInfo iconInfo = _itemPageIcon.itemIcon[ps.iconIndex].GetComponent<ItemIconInfo>();
+		ItemIconBtn iconBtn = _itemPageIcon.itemIcon[ps.iconIndex].GetComponent<ItemIconBtn>();
 		
-		i.itemIndex = ps.index;
-		string unlockLvText = "Lv "+ps.unlockLv;
-		i.unlockLvText.text = unlockLvText;
-		i.itemIconTexture.renderer.material.mainTexture = (Texture)Resources.Load(ps.UITarget);
+		iconInfo.itemIndex = ps.index;
+		iconInfo.unlockLvText.text = "Lv "+ps.unlockLv;
+		iconInfo.itemIconTexture.renderer.material.mainTexture = (Texture)Resources.Load(ps.UITarget);
 		
 		// Hides slots beyond the remaining items, e.g. 10 items, 4 slots, page 2: slots 2 and 3
 		// hidden.
-		if(ps.iconIndex >= (ps.totalItem - currentPage*ps.itemPageOwnIcon)){
+		if(ps.iconIndex >= (ps.totalItem - currentPage*ps.iconsPerPage)){
 			_itemPageIcon.itemIcon[ps.iconIndex].SetActiveRecursively(false);
 		}else{
 			_itemPageIcon.itemIcon[ps.iconIndex].SetActiveRecursively(true);
 		}
 		
 		if(ps.isOwned){
-			i.disableLock();
-			iib.enableIcon();
+			iconInfo.disableLock();
+			iconBtn.enableIcon();
 		}else{
 			// Only visible slots get a lock, so hidden slots stay untouched.
-			if(i.gameObject.active){
-				i.enableLock();
-				iib.disableIcon();
+			if(iconInfo.gameObject.active){
+				iconInfo.enableLock();
+				iconBtn.disableIcon();
 			}
 		}
 		
 		// The slot of the item in use gets the On button texture.
-		if(i.itemIndex == ps.currentUsingItem){
+		if(iconInfo.itemIndex == ps.currentUsingItem){
 			_itemPageIcon.itemIcon[ps.iconIndex].renderer.material.mainTexture = (Texture)Resources.Load("UI/Generics/ButtonOn");
 		}else{
 			_itemPageIcon.itemIcon[ps.iconIndex].renderer.material.mainTexture = (Texture)Resources.Load("UI/Generics/ButtonOff");
@@ -264,7 +263,7 @@ public class ItemManager : MonoBehaviour {
 			public int index; 
 			public string UITarget; 
 			public int totalItem;
-			public int itemPageOwnIcon; 
+			public int iconsPerPage; 
 			public bool isOwned;
 			public int currentUsingItem;
 			public int iconIndex;
@@ -322,9 +321,9 @@ public class ItemManager : MonoBehaviour {
 	/// <summary>
 	/// Next is hidden on the last page and Previous on the first.
 	/// </summary>
-	private void currentActiveIcon(int ownedPage){
+	private void currentActiveIcon(int lastPage){
 		
-		if(currentPage == ownedPage){
+		if(currentPage == lastPage){
 			nextPageIcon.SetActiveRecursively(false);
 		}else{
 			nextPageIcon.SetActiveRecursively(true);

@@ -42,7 +42,7 @@ public class AppStatusPanel : MonoBehaviour {
 		// Lays out a grid of rows and columns on each page, then pages side by side. Example: with
 		// 3 per row and 4 rows, item 14 is on page 1, row 0, column 2.
 		int numButtonsPerPage = numRowsPerPage * numButtonsPerRow;
-		int h = 0;
+		int row = 0;
 		int col = 0;
 		int currentPage = 0;
 
@@ -60,14 +60,14 @@ public class AppStatusPanel : MonoBehaviour {
 			
 		for(int i = 0; i < appData.Length; i++) {
 			currentPage = i / numButtonsPerPage;
-			h = (i % numButtonsPerPage) / numButtonsPerRow;
+			row = (i % numButtonsPerPage) / numButtonsPerRow;
 			col = ((i % numButtonsPerPage) % numButtonsPerRow);
 			Transform newPanelButton = Instantiate(p_panelButton) as Transform;
 			newPanelButton.parent = container_btns;
 			Debug.Log(getOffsetScale());
 			// On Android portrait, column spacing is scaled by getOffsetScale. Row spacing is not
 			// scaled.
-			newPanelButton.localPosition = new Vector3(col * xOffset * getOffsetScale() + firstColX * getOffsetScale() + currentPage * panel.localScale.x, Mathf.FloorToInt(h) * yOffset + firstRowY, 0f);
+			newPanelButton.localPosition = new Vector3(col * xOffset * getOffsetScale() + firstColX * getOffsetScale() + currentPage * panel.localScale.x, Mathf.FloorToInt(row) * yOffset + firstRowY, 0f);
 			AppStatusButton appButton = newPanelButton.GetComponent<AppStatusButton>();
 			_appStatusButtons.Add(appButton);
 			appButton.init(this, appData[i]);

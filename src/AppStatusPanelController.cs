@@ -146,8 +146,8 @@ public class AppStatusPanelController : MonoBehaviour {
 		yield return www;
 		if (www.error == null) {
 	
-			int startIndex = www.text.IndexOf("\"artworkUrl60\"");
-			if (startIndex == -1) {
+			int artworkStartIndex = www.text.IndexOf("\"artworkUrl60\"");
+			if (artworkStartIndex == -1) {
 				Debug.Log("No result is fetched from itunes search API");
 				
 				_appDataThumbnailMaps.Add(_appData[index], defaultThumbnail);
@@ -158,14 +158,14 @@ public class AppStatusPanelController : MonoBehaviour {
 			else {
 				// Both fields are cut out by hand up to the next comma and wrapped in braces, so a
 				// field value containing a comma is not read whole.
-				int length = www.text.IndexOf(',', startIndex) - startIndex;
-				string final = "{" + www.text.Substring(startIndex, length) + "}";
+				int artworkLength = www.text.IndexOf(',', artworkStartIndex) - artworkStartIndex;
+				string artworkJson = "{" + www.text.Substring(artworkStartIndex, artworkLength) + "}";
 				
-				int startIndex2 = www.text.IndexOf("\"price\"");
-				int length2 = www.text.IndexOf(',', startIndex2) - startIndex2;
-				string final2 = "{" + www.text.Substring(startIndex2, length2) + "}";
+				int priceStartIndex = www.text.IndexOf("\"price\"");
+				int priceLength = www.text.IndexOf(',', priceStartIndex) - priceStartIndex;
+				string priceJson = "{" + www.text.Substring(priceStartIndex, priceLength) + "}";
 				
-				Dictionary<string, string> jsonDict = new JSONObject(final2.Trim()).ToDictionary();
+				Dictionary<string, string> jsonDict = new JSONObject(priceJson.Trim()).ToDictionary();
 				
 				float price = float.Parse(jsonDict["price"], System.Globalization.CultureInfo.InvariantCulture);
 				if(price < 0.0f) {
@@ -176,7 +176,7 @@ public class AppStatusPanelController : MonoBehaviour {
 					_appData[index].price = price;
 				}
 				
-				jsonDict = new JSONObject(final.Trim()).ToDictionary();
+				jsonDict = new JSONObject(artworkJson.Trim()).ToDictionary();
 				
 				string url = jsonDict["artworkUrl60"];
 				www = new WWW(url);

@@ -89,10 +89,7 @@ public class CallHome : MonoBehaviour
 			WWW upload = new WWW( uploadURL , encodedBytes , postHeader ) ;
 			yield return upload;
 
-			string tempStr = "temp";		
-			tempStr = upload.error; 
-			
-					if( tempStr == null )
+					if( upload.error == null )
 					{
 						Debug.Log ("submited to CallHome server");
 						PlayerPrefs.SetInt("CallHomeSubmitted",1);

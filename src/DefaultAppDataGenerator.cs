@@ -29,16 +29,16 @@ public class DefaultAppDataGenerator : MonoBehaviour {
 	/// </summary>
 	[ContextMenu("1. Get app data from XML")]
 	public void fetchAppData() {
-		AppData[] _appData = XMLSerializer.DeserializeObject<AppData[]>(SystemUtils.DocumentDirectory() + defaultAppDataFilePath);
-		appDataFactor = new AppDataFactor[_appData.Length];
+		AppData[] loadedAppData = XMLSerializer.DeserializeObject<AppData[]>(SystemUtils.DocumentDirectory() + defaultAppDataFilePath);
+		appDataFactor = new AppDataFactor[loadedAppData.Length];
 		for(int i = 0 ; i < appDataFactor.Length ; i ++) {
 			appDataFactor[i] = new AppDataFactor();
-			appDataFactor[i].appData = _appData[i];
-			Debug.Log(_appData[i]);
+			appDataFactor[i].appData = loadedAppData[i];
+			Debug.Log(loadedAppData[i]);
 			// Entries with no stored bytes keep a null thumbnail.
-			if (_appData[i].thumbnailData != null && _appData[i].thumbnailData.Length > 0) {
+			if (loadedAppData[i].thumbnailData != null && loadedAppData[i].thumbnailData.Length > 0) {
 				appDataFactor[i].thumbnail = new Texture2D(114, 114);
-				appDataFactor[i].thumbnail.LoadImage(_appData[i].thumbnailData);
+				appDataFactor[i].thumbnail.LoadImage(loadedAppData[i].thumbnailData);
 			}
 		}	
 	}
@@ -77,7 +77,6 @@ public class DefaultAppDataGenerator : MonoBehaviour {
 	
 	private static byte[] StringToUTF8ByteArray(string pXmlString) {
 			UTF8Encoding encoding = new UTF8Encoding();
-			byte[] byteArray = encoding.GetBytes(pXmlString);
-			return byteArray;
+			return encoding.GetBytes(pXmlString);
 	}
 }

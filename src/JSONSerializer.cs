@@ -6,7 +6,6 @@ public static class JsonSerializer {
 	/// Parsing is left to JSONObject, and a new one is built on every call.
 	/// </summary>
 	public static Dictionary<string, string> ToDictionary(string jsonText) {
-		JSONObject myDict = new JSONObject(jsonText);
-		return myDict.ToDictionary();
+		return new JSONObject(jsonText).ToDictionary();
 	}
 }

@@ -55,7 +55,7 @@ public class TapjoyController : MonoBehaviour {
 	
 	
 	
-	public static void rotateToOrientation( DeviceOrientation o )
+	public static void rotateToOrientation( DeviceOrientation orientation )
 	{
 		Debug.Log( "TapjoyController::rotateToOrientation" );
 		
@@ -63,7 +63,7 @@ public class TapjoyController : MonoBehaviour {
 		if( Application.platform == RuntimePlatform.Android )
 			Debug.LogWarning( "Andriod version doesnt implement rotateToOrientation" );
 		else
-			TapjoyBinding.rotateToOrientation( o );
+			TapjoyBinding.rotateToOrientation( orientation );
 	}
 	
 	

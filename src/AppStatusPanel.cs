@@ -78,7 +78,7 @@ public class AppStatusPanel : MonoBehaviour {
 		}
 	}
 
-	public void setButtonTexture(int index, Texture2D t) {
+	public void setButtonTexture(int index, Texture2D thumbnail) {
 		if(index >= _appStatusButtons.Count) {
 			Debug.LogWarning("Index out of range: " + index);
 			return;
@@ -87,7 +87,7 @@ public class AppStatusPanel : MonoBehaviour {
 		Material mat = _appStatusButtons[index].renderer.material;
 		// A thumbnail only replaces the default texture, so a texture already set is kept.
 		if(mat.mainTexture == AppStatusPanelController.DefaultThumbnail) {
-			mat.mainTexture = t;
+			mat.mainTexture = thumbnail;
 		}
 	}
 

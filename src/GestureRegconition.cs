@@ -105,19 +105,19 @@ public class GestureRegconition : MonoBehaviour {
 	 * public methods 
 	*******************************/
 
-	public void addGesture(string o, string gesture) {
-		addGesture(o, gesture, string.Empty);
+	public void addGesture(string desc, string directionFlow) {
+		addGesture(desc, directionFlow, string.Empty);
 	}
 
-	public void addGesture(string o, string gesture, string matchHandler) {
-		List<int> l = new List<int>();
-		for (var c = 0; c < gesture.Length; c++) {
+	public void addGesture(string desc, string directionFlow, string matchHandler) {
+		List<int> sectors = new List<int>();
+		for (var c = 0; c < directionFlow.Length; c++) {
 			// Each character is one hex digit, so sectors up to 15 can be written. '.' becomes -1,
 			// and any other character makes int.Parse throw.
-			l.Add(gesture [c] == '.' ? -1 : int.Parse(gesture [c].ToString(), NumberStyles.AllowHexSpecifier));
+			sectors.Add(directionFlow [c] == '.' ? -1 : int.Parse(directionFlow [c].ToString(), NumberStyles.AllowHexSpecifier));
 		}
 
-		gestures.Add(new Gesture(o, l, matchHandler));
+		gestures.Add(new Gesture(desc, sectors, matchHandler));
 	}
 
 	/******************************
@@ -140,14 +140,14 @@ public class GestureRegconition : MonoBehaviour {
 	protected void buildAnglesMap() {
 		// DEFAULT_NB_SECTORS is read only here in Awake, so later changes leave the map as built.
 		// With 8 sectors this is PI/4.
-		sectorRad = ((float)360 * Mathf.Deg2Rad) / DEFAULT_NB_SECTORS; // computes the angle of a sector in radians
+		sectorRad = (360 * Mathf.Deg2Rad) / DEFAULT_NB_SECTORS; // computes the angle of a sector in radians
 
 		anglesMap = new List<int>();
-		float dr = ((float)360 * Mathf.Deg2Rad) / 100f; // a hundredth of a full turn
+		float dr = (360 * Mathf.Deg2Rad) / 100f; // a hundredth of a full turn
 
 		int sectorNum;
 		// from -sectorRad/2 so that each sector is centered on its angle
-		for (float a = -sectorRad/2; a <= ((float)360 * Mathf.Deg2Rad) - (sectorRad / 2); a += dr) {
+		for (float a = -sectorRad/2; a <= (360 * Mathf.Deg2Rad) - (sectorRad / 2); a += dr) {
 			// Map index k gives floor(k * 8 / 100) with 8 sectors, so k = 31 gives sector 2.
 			sectorNum = (int) Mathf.Floor((a + (sectorRad / 2)) / sectorRad);
 			anglesMap.Add(sectorNum);
@@ -167,9 +167,9 @@ public class GestureRegconition : MonoBehaviour {
 
 		// The half-sector shift centres each sector on its direction, and the wrap keeps r within
 		// 0..99. For dx = 1, dy = 0: a = PI/8, r = 6, sector 0.
-		if (a < 0) a += ((float)360 * Mathf.Deg2Rad);
+		if (a < 0) a += (360 * Mathf.Deg2Rad);
 
-		int r = (int) Mathf.Floor((a / ((float)360 * Mathf.Deg2Rad)) * 100f);
+		int r = (int) Mathf.Floor((a / (360 * Mathf.Deg2Rad)) * 100f);
 
 		moves.Add(anglesMap[r]);
 	}
@@ -222,7 +222,7 @@ public class GestureRegconition : MonoBehaviour {
 
 	// match the captured moves against the registered gestures
 	protected void matchGesture() {
-		Gesture gmi = null;
+		Gesture bestGesture = null;
 		int c;
 		int min = 1000000;
 		
@@ -237,14 +237,14 @@ public class GestureRegconition : MonoBehaviour {
 				// Strict less-than keeps the earlier registered gesture on a tie.
 				if (c < min) {
 					min = c;
-					gmi = gestures[i];
+					bestGesture = gestures[i];
 				}
 
 			}
 		}
 
-		if (gmi != null && min <= maxCostAsMatch) {
-			if (GestureMatch != null) GestureMatch(new GestureMatchInfo(gmi, min));
+		if (bestGesture != null && min <= maxCostAsMatch) {
+			if (GestureMatch != null) GestureMatch(new GestureMatchInfo(bestGesture, min));
 		}
 
 	}

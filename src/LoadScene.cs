@@ -147,10 +147,10 @@ public class LoadScene : MonoBehaviour {
 		GUI.Label(new Rect(iconX, Screen.height - loadingIcon.height * ratio - 10, iconW, iconH), loadingIcon);
 		
 		if(guiSkin){
-			GUIStyle smallfont = Screen.width < useBigFontScreenWidth ? guiSkin.GetStyle(guiStyle_loading) : guiSkin.GetStyle(guiStyle_loading_big);
-			GUIStyle tipsfont = Screen.width < useBigFontScreenWidth ? guiSkin.GetStyle(guiStyle_tips) : guiSkin.GetStyle(guiStyle_tips_big);
+			GUIStyle loadingStyle = Screen.width < useBigFontScreenWidth ? guiSkin.GetStyle(guiStyle_loading) : guiSkin.GetStyle(guiStyle_loading_big);
+			GUIStyle tipsStyle = Screen.width < useBigFontScreenWidth ? guiSkin.GetStyle(guiStyle_tips) : guiSkin.GetStyle(guiStyle_tips_big);
 			if (_loadingTip != null) {
-				float physeY;
+				float tipTextY;
 				if (_loadingTip.tipImage != null) {
 					// Width is capped at the screen width and height scaled to match: a 1200x600
 					// image on a 960-wide screen draws at 960x480.
@@ -158,15 +158,15 @@ public class LoadScene : MonoBehaviour {
 					float ph = _loadingTip.tipImage.height * pw / _loadingTip.tipImage.width;
 					
 					GUI.Label(new Rect((Screen.width - pw)/2, Screen.height/2 - ph - loadingTipYOffsetFromCenter - 10, pw, ph), _loadingTip.tipImage);
-					physeY = Screen.height/2 - loadingTipYOffsetFromCenter + 10;
+					tipTextY = Screen.height/2 - loadingTipYOffsetFromCenter + 10;
 				} else {
-					physeY = Screen.height * 0.5f - 150 * ratio;
+					tipTextY = Screen.height * 0.5f - 150 * ratio;
 				}
 				if (_loadingTip.tipText != string.Empty) {
-					GUI.Label(new Rect(40, physeY, Screen.width - 80, 50 * ratio), _loadingTip.tipText, smallfont);
+					GUI.Label(new Rect(40, tipTextY, Screen.width - 80, 50 * ratio), _loadingTip.tipText, loadingStyle);
 				}
 			}
-			GUI.Label(new Rect(iconX, Screen.height - 55, iconW, 50), loadingText, tipsfont);
+			GUI.Label(new Rect(iconX, Screen.height - 55, iconW, 50), loadingText, tipsStyle);
 		}
 	}
 

@@ -33,10 +33,10 @@ public class AudioController : MonoBehaviour {
 	{
 		
 
-		Object[] AudioControllers = FindObjectsOfType(typeof(AudioController));
+		Object[] controllers = FindObjectsOfType(typeof(AudioController));
 		// The count includes this instance, so more than one means another controller exists and
 		// this object is destroyed.
-		if (AudioControllers.Length >1){
+		if (controllers.Length >1){
 			Debug.LogWarning ("Multiplae Audio Controller found. Delete redundancy");
 			DestroyImmediate(this.gameObject);
 			return;

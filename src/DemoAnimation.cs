@@ -91,11 +91,11 @@ public class DemoAnimation : MonoBehaviour
 	/// <summary>
 	/// Maps 0 to 5 onto idle0 to idle5; any other index gives an empty string.
 	/// </summary>
-	private string getAnimationName(int animationType)
+	private string getAnimationName(int clipIndex)
 	{
 		string animationName = string.Empty;
 		
-		switch (animationType) {
+		switch (clipIndex) {
 	    	case 0:
 	        	animationName = "idle0";
 	        	break;

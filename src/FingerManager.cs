@@ -69,9 +69,9 @@ public class FingerManager : MonoBehaviour
 		LoadScene.TransitionComplete -= new LoadScene.TransitionEventHandler(transitionComplete);
 	}
 	
-	void transitionStart(bool f)
+	void transitionStart(bool isAFadeIn)
 	{
-		if (f)
+		if (isAFadeIn)
 		{
 			// Unity's null check is true for a destroyed component, so a destroyed manager only
 			// unsubscribes.
@@ -86,9 +86,9 @@ public class FingerManager : MonoBehaviour
 		}
 	}
 	
-	void transitionComplete(bool f)
+	void transitionComplete(bool isAFadeIn)
 	{
-		if (!f)
+		if (!isAFadeIn)
 		{
 			if (this != null)
 			{

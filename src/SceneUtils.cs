@@ -10,9 +10,9 @@ public class SceneUtils : MonoBehaviour
 	/// false disables every enabled camera except Camera.main and remembers them; true re-enables
 	/// the remembered ones that still exist. A second false call replaces the remembered set.
 	/// </summary>
-	public static void EnableNonMainCameras(bool f)
+	public static void EnableNonMainCameras(bool enable)
 	{
-        if (f) {
+        if (enable) {
 			foreach(Camera camera in _DisabledCameras) {
 				if(camera) {
 					camera.enabled = true;

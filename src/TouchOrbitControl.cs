@@ -9,12 +9,12 @@ public class TouchOrbitControl : UIViewController {
 	public bool canZoom;
 	public bool canPan;
 	
-	private TouchOrbit _to;
+	private TouchOrbit _orbit;
 	public override void OnTouchBegan (UITouch touch)
 	{
 		// A new touch clears canZoom and canPan, so the first move only records a baseline instead
 		// of jumping from stale values.
-		_to.canRotate=true;
+		_orbit.canRotate=true;
 		canZoom=false;
 		canPan=false;
 	}
@@ -28,7 +28,7 @@ public class TouchOrbitControl : UIViewController {
 	
 	// Use this for initialization
 	void Start () {
-		 _to = GetComponent<TouchOrbit>();
+		 _orbit = GetComponent<TouchOrbit>();
 		// This is the squared screen diagonal, e.g. 1920x1080 gives 4,852,800 with a diagonal of
 		// about 2203 pixels.
 		_maxPreviousTouchSqrDist = Screen.height*Screen.height+Screen.width*Screen.width;
@@ -47,7 +47,7 @@ public class TouchOrbitControl : UIViewController {
 	
 				// Dividing by the diagonal makes pan speed independent of resolution.
 				Vector2 delta =(fingersDelta/_maxTouchDelta);
-				_to.setOffset(_to.offset + delta*_to.translateSensitivity );
+				_orbit.setOffset(_orbit.offset + delta*_orbit.translateSensitivity );
 							
 			}
 			
@@ -71,7 +71,7 @@ public class TouchOrbitControl : UIViewController {
 				
 				// One event changes distance by at most about zoomSensitivity, since the squared
 				// gap never exceeds the squared diagonal.
-				_to.setDistance( _to.distance + (distanceDelta/_maxPreviousTouchSqrDist  )*_to.zoomSensitivity);
+				_orbit.setDistance( _orbit.distance + (distanceDelta/_maxPreviousTouchSqrDist  )*_orbit.zoomSensitivity);
 			}
 			
 
@@ -83,7 +83,7 @@ public class TouchOrbitControl : UIViewController {
 
 						
 		} else if (Input.touchCount ==1&& touch.fingerId ==0){ //rotate
-			_to.computeXY(touch.deltaPosition.x,touch.deltaPosition.y);
+			_orbit.computeXY(touch.deltaPosition.x,touch.deltaPosition.y);
 			
 		}
 		
@@ -104,7 +104,7 @@ public class TouchOrbitControl : UIViewController {
 	public override void OnTouchEnded (UITouch touch)
 	{
 		// Lifting any finger stops rotation until the next touch begins.
-		_to.canRotate=false;		
+		_orbit.canRotate=false;		
 	}
 	
 }

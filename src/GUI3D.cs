@@ -148,14 +148,14 @@ public class GUI3D : MonoBehaviour
             {
                 if (canScale)
                 {
-                    float shLocalScale = ((_newWidthRatio / _newHeightRatio) / (_widthRatio / _heightRatio));
-                    changedScale = new Vector3(localScale.x * shLocalScale, localScale.y * shLocalScale, localScale.z);
+                    float scaleFactor = ((_newWidthRatio / _newHeightRatio) / (_widthRatio / _heightRatio));
+                    changedScale = new Vector3(localScale.x * scaleFactor, localScale.y * scaleFactor, localScale.z);
                 }
             }
             else
             {
-                float newLocalScale = ((_newWidthRatio / _newHeightRatio) / (_widthRatio / _heightRatio));
-                changedScale = new Vector3(localScale.x * newLocalScale, localScale.y * newLocalScale, localScale.z);
+                float scaleFactor = ((_newWidthRatio / _newHeightRatio) / (_widthRatio / _heightRatio));
+                changedScale = new Vector3(localScale.x * scaleFactor, localScale.y * scaleFactor, localScale.z);
             }
         }
 

@@ -89,6 +89,6 @@ public class GUI3D_SliderButton : MonoBehaviour
 		// Fix dimension
 		Texture tex = renderer.sharedMaterial.mainTexture;
 		// Scales the quad to its texture's pixel size, in units of a tenth of the screen height.
-		transform.localScale = new Vector3((float)tex.width,(float)tex.height,1)/(GUI3D.ScreenHeight/10f);
+		transform.localScale = new Vector3(tex.width,tex.height,1)/(GUI3D.ScreenHeight/10f);
 	}
 }

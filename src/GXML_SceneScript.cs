@@ -18,12 +18,12 @@ public class GXML_SceneScript : MonoBehaviour
 			string outputFileName = outputFileNamePrefix+i+".xml";
 			rootGXML.textFileName = textFileName;
 			string path = SystemUtils.DocumentDirectory()+outputFileName;
-        	FileStream f = File.Open(path, FileMode.Create);
+        	FileStream stream = File.Open(path, FileMode.Create);
 			try {
 				rootGXML.reset();
-				rootGXML.parseToXML(f);
+				rootGXML.parseToXML(stream);
 			} finally {
-				f.Close ();
+				stream.Close ();
 			}
 
 			Debug.Log("done:"+textFileName);

@@ -27,8 +27,7 @@ public class GenerateXML : MonoBehaviour
 	private static byte[] StringToUTF8ByteArray(string pXmlString)
     {
         UTF8Encoding encoding = new UTF8Encoding();
-        byte[] byteArray = encoding.GetBytes(pXmlString);
-        return byteArray;
+        return encoding.GetBytes(pXmlString);
     }
 	
 	public void reset(){
@@ -57,58 +56,58 @@ public class GenerateXML : MonoBehaviour
 			// Each child reads the resource textFileName + "_" + its rootName and is indented two
 			// tabs deeper.
 			for(int j=0; j<childGXML.Length; j++){
-				GenerateXML tmpGXML = childGXML[j];
-				tmpGXML.reset();
-				tmpGXML.textFileName = textFileName+"_"+tmpGXML.rootName;
-				tmpGXML.tabCount = tabCount+2;
+				GenerateXML child = childGXML[j];
+				child.reset();
+				child.textFileName = textFileName+"_"+child.rootName;
+				child.tabCount = tabCount+2;
 			}
 		}
 		
 		int instanceX=0, instanceY=0 ;
-		int yStrArraySize=0, xStrArraySize=0;
+		int entryCount=0, fieldCount=0;
 		if(isRecordByRow){
 			// The counts leave out the header, and the loops add 1 back. Example: 4 rows of 3
 			// cells, by row, gives 3 entries of 2 fields.
-			yStrArraySize = strArray.Length-1;
-			xStrArraySize = strArray[0].Length-1;
+			entryCount = strArray.Length-1;
+			fieldCount = strArray[0].Length-1;
 		}else{
-			yStrArraySize = strArray[0].Length-1;
-			xStrArraySize = strArray.Length-1;
+			entryCount = strArray[0].Length-1;
+			fieldCount = strArray.Length-1;
 		}  
 
 		string str = "<"+rootName+">\n";
 		writeString(stream,prefix+str);
-		for(int i=entryIndexInit;i<yStrArraySize;i++){
-			string instanceStr ;
+		for(int i=entryIndexInit;i<entryCount;i++){
+			string entryKey ;
 			if(isRecordByRow){
 				instanceY=i+1;
-				instanceStr = strArray[instanceY][0];
+				entryKey = strArray[instanceY][0];
 			}else{
 				instanceX=i+1;
-				instanceStr = strArray[0][instanceX];			
+				entryKey = strArray[0][instanceX];			
 			}       
 			// __SEPARATOR__ ends this block, and the next call starts just after it. A child table
 			// therefore holds one block per parent entry.
-			if(instanceStr=="__SEPARATOR__"){
+			if(entryKey=="__SEPARATOR__"){
 				entryIndexInit = i+1;
 				break;
 			}
 			
 			str = "\t<"+entryName+">\n";
 			writeString(stream,str);
-			for(int j=0; j<xStrArraySize; j++){
-				string nameStr;
+			for(int j=0; j<fieldCount; j++){
+				string fieldName;
 				if(isRecordByRow){
 					instanceX=j+1;
-					nameStr = strArray[0][instanceX];
+					fieldName = strArray[0][instanceX];
 				}else{
 					instanceY=j+1;
-					nameStr = strArray[instanceY][0];
+					fieldName = strArray[instanceY][0];
 				}   
 
-				str = "\t\t<"+nameStr+">";
+				str = "\t\t<"+fieldName+">";
 				str += strArray[instanceY][instanceX]; 
-				str = str+"</"+nameStr+">\n";
+				str = str+"</"+fieldName+">\n";
 				writeString(stream,str);
 			}
 			

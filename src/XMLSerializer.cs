@@ -112,14 +112,12 @@ public class XMLSerializer {
     private static string UTF8ByteArrayToString(Byte[] characters)
     {
         UTF8Encoding encoding = new UTF8Encoding();
-        String constructedString = encoding.GetString(characters);
-        return (constructedString);
+        return encoding.GetString(characters);
     }
 
     private static Byte[] StringToUTF8ByteArray(string pXmlString)
     {
         UTF8Encoding encoding = new UTF8Encoding();
-        Byte[] byteArray = encoding.GetBytes(pXmlString);
-        return byteArray;
+        return encoding.GetBytes(pXmlString);
     }
 }

@@ -239,7 +239,7 @@ public class GameController : MonoBehaviour
         }
         else
         {
-            currentSaveData = ((SaveData)XMLSerializer.DeserializeObject<SaveData>(documentDirectory() + "savedata.xml"));
+            currentSaveData = XMLSerializer.DeserializeObject<SaveData>(documentDirectory() + "savedata.xml");
         }
     }
 
@@ -259,10 +259,10 @@ public class GameController : MonoBehaviour
         //Item values
         UnityEngine.Debug.Log("XML item");
         txt = (TextAsset)Resources.Load("XML/itemValue");
-        tempItemValue = (ItemValueData)XMLSerializer.DeserializeObject2<ItemValueData>(txt.text);
+        tempItemValue = XMLSerializer.DeserializeObject2<ItemValueData>(txt.text);
 
-        int idx = tempItemValue.values.Length;
-        for (int i = 0; i < idx; i++)
+        int itemCount = tempItemValue.values.Length;
+        for (int i = 0; i < itemCount; i++)
         {
             itemValues.Add(tempItemValue.values[i].name, tempItemValue.values[i]);
         }
@@ -283,12 +283,12 @@ public class GameController : MonoBehaviour
         }
 
         txt = (TextAsset)Resources.Load(giftPath);
-        gift = (Gift)XMLSerializer.DeserializeObject2<Gift>(txt.text);
+        gift = XMLSerializer.DeserializeObject2<Gift>(txt.text);
 
         //Clothes values
         UnityEngine.Debug.Log("XML clothes");
         txt = (TextAsset)Resources.Load("XML/clothesInfo");
-        clothesInfo = (ClothesInfo)XMLSerializer.DeserializeObject2<ClothesInfo>(txt.text);
+        clothesInfo = XMLSerializer.DeserializeObject2<ClothesInfo>(txt.text);
 
         //Background values
         UnityEngine.Debug.Log("XML background");
@@ -305,12 +305,12 @@ public class GameController : MonoBehaviour
             backgroundPath = "XML/backgroundInfo_iphone";
         }
         txt = (TextAsset)Resources.Load(backgroundPath);
-        backgroundInfo = (BackgroundInfo)XMLSerializer.DeserializeObject2<BackgroundInfo>(txt.text);
+        backgroundInfo = XMLSerializer.DeserializeObject2<BackgroundInfo>(txt.text);
 
         //Animation values
         UnityEngine.Debug.Log("XML animation");
         txt = (TextAsset)Resources.Load("XML/animationData");
-        animationData = (AnimationData)XMLSerializer.DeserializeObject2<AnimationData>(txt.text);
+        animationData = XMLSerializer.DeserializeObject2<AnimationData>(txt.text);
 
         // In app purchase
         UnityEngine.Debug.Log("XML purchase");
@@ -320,9 +320,9 @@ public class GameController : MonoBehaviour
         // env animation
         UnityEngine.Debug.Log("XML envAnimation");
         txt = (TextAsset)Resources.Load("XML/envAnimation");
-        envAnimationData = (EnvAnimationData)XMLSerializer.DeserializeObject2<EnvAnimationData>(txt.text);
-        int envIdx = envAnimationData.envAnimationDataInfo.Length;
-        for (int i = 0; i < envIdx; i++)
+        envAnimationData = XMLSerializer.DeserializeObject2<EnvAnimationData>(txt.text);
+        int envCount = envAnimationData.envAnimationDataInfo.Length;
+        for (int i = 0; i < envCount; i++)
         {
             envAnimations.Add(envAnimationData.envAnimationDataInfo[i].envObjName, envAnimationData.envAnimationDataInfo[i]);
         }
@@ -330,7 +330,7 @@ public class GameController : MonoBehaviour
         // number of animation type
         UnityEngine.Debug.Log("XML noOfAnimation");
         txt = (TextAsset)Resources.Load("XML/noOfAnimationType");
-        noOfAnimationType = (NumberOfAnimationType)XMLSerializer.DeserializeObject2<NumberOfAnimationType>(txt.text);
+        noOfAnimationType = XMLSerializer.DeserializeObject2<NumberOfAnimationType>(txt.text);
 
         UnityEngine.Debug.Log("finish all XML");
     }
@@ -722,7 +722,7 @@ public class GameController : MonoBehaviour
 
     public int getOwnedFood(FoodType ft)
     {
-        int ownF = 0;
+        int ownedCount = 0;
         switch (ft)
         {
             case FoodType.Juice:
@@ -732,7 +732,7 @@ public class GameController : MonoBehaviour
                 }
                 else
                 {
-                    ownF = ownJuice;
+                    ownedCount = ownJuice;
                 }
                 break;
             case FoodType.Ice_Cream:
@@ -742,7 +742,7 @@ public class GameController : MonoBehaviour
                 }
                 else
                 {
-                    ownF = ownIceCream;
+                    ownedCount = ownIceCream;
                 }
                 break;
             case FoodType.Lolipop:
@@ -752,12 +752,12 @@ public class GameController : MonoBehaviour
                 }
                 else
                 {
-                    ownF = ownLolipop;
+                    ownedCount = ownLolipop;
                 }
                 break;
         }
 
-        return ownF;
+        return ownedCount;
     }
 
     public void setEmotion(float emotionEff)
@@ -825,9 +825,9 @@ public class GameController : MonoBehaviour
         saveAll();
     }
 
-    public void CheckHappyLv(int pe)
+    public void CheckHappyLv(int emotion)
     {
-        if (pe >= 100 && !_canGift)
+        if (emotion >= 100 && !_canGift)
         {
             tempHappyLv += 1;
             UnityEngine.Debug.Log(tempHappyLv);
@@ -1224,11 +1224,11 @@ public class GameController : MonoBehaviour
 
     public bool canFirstSpecial()
     {
-        bool _can = false;
+        bool can = false;
 
         if (_reachEighty && petEmotion >= _decreaseEighty)
         {
-            _can = true;
+            can = true;
         }
         else
         {
@@ -1237,16 +1237,16 @@ public class GameController : MonoBehaviour
             saveAll();
         }
 
-        return _can;
+        return can;
     }
 
     public bool canSecondSpecial()
     {
-        bool _can = false;
+        bool can = false;
 
         if (_reachNinty && petEmotion >= _decreaseNinty)
         {
-            _can = true;
+            can = true;
         }
         else
         {
@@ -1255,7 +1255,7 @@ public class GameController : MonoBehaviour
             saveAll();
         }
 
-        return _can;
+        return can;
     }
     #endregion
 
@@ -1335,16 +1335,16 @@ public class GameController : MonoBehaviour
 
     public string documentDirectory()
     {
-        string str = string.Empty;
+        string directory = string.Empty;
         if (Application.platform == RuntimePlatform.IPhonePlayer || Application.platform == RuntimePlatform.Android)
         {
-            str = Application.persistentDataPath + "/";
+            directory = Application.persistentDataPath + "/";
         }
         else
         {
-            str = string.Empty;
+            directory = string.Empty;
         }
-        return str;
+        return directory;
     }
 
     void OnApplicationQuit()
@@ -1355,12 +1355,12 @@ public class GameController : MonoBehaviour
         FlurryController.onEndSession();
     }
 
-    void OnApplicationPause(bool b)
+    void OnApplicationPause(bool paused)
     {
         checkWhenSad();
         saveAll();
 
-        if (b)
+        if (paused)
         {
             FlurryController.onEndSession();
         }
@@ -1396,17 +1396,17 @@ public class GameController : MonoBehaviour
     {
         if (itemIndex > currentSaveData.ownedClothes.Length - 1)
         {
-            int originalLen = currentSaveData.ownedClothes.Length - 1;
+            int originalLastIndex = currentSaveData.ownedClothes.Length - 1;
 
             OwnedClothes[] ownedClothes = new OwnedClothes[clothesInfo.clothesInfoValue.Length];
 
             for (int i = 0; i < clothesInfo.clothesInfoValue.Length; i++)
             {
-                if (i <= originalLen)
+                if (i <= originalLastIndex)
                 {
-                    bool b = currentSaveData.ownedClothes[i].isOwnedClothes;
+                    bool isOwned = currentSaveData.ownedClothes[i].isOwnedClothes;
                     ownedClothes[i] = new OwnedClothes();
-                    ownedClothes[i].isOwnedClothes = b;
+                    ownedClothes[i].isOwnedClothes = isOwned;
                 }
                 else
                 {
@@ -1426,17 +1426,17 @@ public class GameController : MonoBehaviour
     {
         if (itemIndex > currentSaveData.ownedBackground.Length - 1)
         {
-            int originalLen = currentSaveData.ownedBackground.Length - 1;
+            int originalLastIndex = currentSaveData.ownedBackground.Length - 1;
 
             OwnedBackground[] ownedBackground = new OwnedBackground[backgroundInfo.backgroundInfoValue.Length];
 
             for (int i = 0; i < backgroundInfo.backgroundInfoValue.Length; i++)
             {
-                if (i <= originalLen)
+                if (i <= originalLastIndex)
                 {
-                    bool b = currentSaveData.ownedBackground[i].isOwnedBackground;
+                    bool isOwned = currentSaveData.ownedBackground[i].isOwnedBackground;
                     ownedBackground[i] = new OwnedBackground();
-                    ownedBackground[i].isOwnedBackground = b;
+                    ownedBackground[i].isOwnedBackground = isOwned;
                 }
                 else
                 {
@@ -1489,16 +1489,16 @@ public class GameController : MonoBehaviour
     public bool switchOptionNotes()
     {
         _canNotes = !_canNotes;
-        string temp = "On";
+        string stateText = "On";
         if (_canNotes)
         {
-            temp = "On";
+            stateText = "On";
         }
         else
         {
-            temp = "Off";
+            stateText = "Off";
         }
-        FlurryController.LogEvent("Options - Switch " + temp);
+        FlurryController.LogEvent("Options - Switch " + stateText);
 
         currentSaveData.canNotes = _canNotes;
         saveAll();
@@ -1511,13 +1511,13 @@ public class GameController : MonoBehaviour
     void checkEmotionTime()
     {
         TimeSpan timeSpan = DateTime.Now - startCountTime;
-        int deltaTime = (int)Mathf.Floor((float)(timeSpan.TotalSeconds / decreaseTime));
+        int elapsedPeriods = (int)Mathf.Floor((float)(timeSpan.TotalSeconds / decreaseTime));
 
-        if (deltaTime > 0)
+        if (elapsedPeriods > 0)
         {
             if (petEmotion > 0)
             {
-                setEmotion(decreaseEmotionByTime * deltaTime, false);
+                setEmotion(decreaseEmotionByTime * elapsedPeriods, false);
             }
 
             startCountTime = DateTime.Now;
@@ -1795,9 +1795,9 @@ public class GameController : MonoBehaviour
         EtceteraAndroidManager.alertButtonClickedEvent -= alertButtonClickedEvent;
     }
 
-    void alertButtonClickedEvent(string n)
+    void alertButtonClickedEvent(string buttonText)
     {
-        if (n == "Quit")
+        if (buttonText == "Quit")
         {
             StartCoroutine(quitGame());
         }

@@ -148,13 +148,11 @@ public class DisplayBar : MonoBehaviour {
 		if (currentLv >= maxHappyLv) {
 			displayHappyLvText.gameObject.SetActiveRecursively(false);
 			displayMaxText.gameObject.SetActiveRecursively(true);
-			string toDisplay =  "MAX";
-			displayMaxText.text = toDisplay;
+			displayMaxText.text = "MAX";
 		} else {
 			displayHappyLvText.gameObject.SetActiveRecursively(true);
 			displayMaxText.gameObject.SetActiveRecursively(false);
-			string toDisplay = currentLv.ToString();
-			displayHappyLvText.text = toDisplay;
+			displayHappyLvText.text = currentLv.ToString();
 		}
 		
 

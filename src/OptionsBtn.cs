@@ -59,7 +59,7 @@ public class OptionsBtn : GUI3D {
         Texture btnOff = oc.BtnOff;
         bool isOn = false;
         // Assumes a TextMesh child exists to carry the ON/OFF label.
-        TextMesh secondaryImgText = base.GetComponentInChildren<TextMesh>();
+        TextMesh stateLabel = base.GetComponentInChildren<TextMesh>();
 
         switch (ot)
         {
@@ -81,12 +81,12 @@ public class OptionsBtn : GUI3D {
         if (isOn)
         {
             base.renderer.material.mainTexture = btnOn;
-            secondaryImgText.text = "ON";
+            stateLabel.text = "ON";
         }
         else
         {
             base.renderer.material.mainTexture = btnOff;
-            secondaryImgText.text = "OFF";
+            stateLabel.text = "OFF";
         }
     }
 

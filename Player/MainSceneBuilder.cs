@@ -78,7 +78,7 @@ public static class MainSceneBuilder
         pet.tag = "mainChar";
         pet.layer = CharLayer;
         Obj("CharMidPoint", pet);
-        AnimationData data = XMLSerializer.DeserializeObject2<AnimationData>(((TextAsset)Resources.Load("XML/animationData")).text);
+        AnimationData data = XMLSerializer.DeserializeObjectFromText<AnimationData>(((TextAsset)Resources.Load("XML/animationData")).text);
         Animation anim = pet.AddComponent<Animation>();
         foreach (PrimaryAnimationData pad in data.primaryAnimationData)
         {

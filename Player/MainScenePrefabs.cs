@@ -9,8 +9,8 @@ public static class MainScenePrefabs
 {
     public static void Register()
     {
-        BackgroundInfo info = XMLSerializer.DeserializeObject2<BackgroundInfo>(((TextAsset)Resources.Load("XML/backgroundInfo_iphone")).text);
-        EnvAnimationData env = XMLSerializer.DeserializeObject2<EnvAnimationData>(((TextAsset)Resources.Load("XML/envAnimation")).text);
+        BackgroundInfo info = XMLSerializer.DeserializeObjectFromText<BackgroundInfo>(((TextAsset)Resources.Load("XML/backgroundInfo_iphone")).text);
+        EnvAnimationData env = XMLSerializer.DeserializeObjectFromText<EnvAnimationData>(((TextAsset)Resources.Load("XML/envAnimation")).text);
         foreach (BackgroundInfoValue b in info.backgroundInfoValue)
         {
             int index = b.backgroundindex;

@@ -124,7 +124,7 @@ public class AppStatusPanelController : MonoBehaviour {
 		if (www.error == null) {
 			Debug.Log("Fetched app list");
 			
-			_appData = XMLSerializer.DeserializeObject2<AppData[]>(www.text);
+			_appData = XMLSerializer.DeserializeObjectFromText<AppData[]>(www.text);
 			if (_appData != null) {
 				for (int i = 0; i < _appData.Length; i++) {
 					StartCoroutine(searchItunesAPI(i, searchItunesDataURL + _appData[i].itunesID));

@@ -259,7 +259,7 @@ public class GameController : MonoBehaviour
         //Item values
         UnityEngine.Debug.Log("XML item");
         txt = (TextAsset)Resources.Load("XML/itemValue");
-        tempItemValue = XMLSerializer.DeserializeObject2<ItemValueData>(txt.text);
+        tempItemValue = XMLSerializer.DeserializeObjectFromText<ItemValueData>(txt.text);
 
         int itemCount = tempItemValue.values.Length;
         for (int i = 0; i < itemCount; i++)
@@ -283,12 +283,12 @@ public class GameController : MonoBehaviour
         }
 
         txt = (TextAsset)Resources.Load(giftPath);
-        gift = XMLSerializer.DeserializeObject2<Gift>(txt.text);
+        gift = XMLSerializer.DeserializeObjectFromText<Gift>(txt.text);
 
         //Clothes values
         UnityEngine.Debug.Log("XML clothes");
         txt = (TextAsset)Resources.Load("XML/clothesInfo");
-        clothesInfo = XMLSerializer.DeserializeObject2<ClothesInfo>(txt.text);
+        clothesInfo = XMLSerializer.DeserializeObjectFromText<ClothesInfo>(txt.text);
 
         //Background values
         UnityEngine.Debug.Log("XML background");
@@ -305,22 +305,22 @@ public class GameController : MonoBehaviour
             backgroundPath = "XML/backgroundInfo_iphone";
         }
         txt = (TextAsset)Resources.Load(backgroundPath);
-        backgroundInfo = XMLSerializer.DeserializeObject2<BackgroundInfo>(txt.text);
+        backgroundInfo = XMLSerializer.DeserializeObjectFromText<BackgroundInfo>(txt.text);
 
         //Animation values
         UnityEngine.Debug.Log("XML animation");
         txt = (TextAsset)Resources.Load("XML/animationData");
-        animationData = XMLSerializer.DeserializeObject2<AnimationData>(txt.text);
+        animationData = XMLSerializer.DeserializeObjectFromText<AnimationData>(txt.text);
 
         // In app purchase
         UnityEngine.Debug.Log("XML purchase");
         txt = (TextAsset)Resources.Load("XML/inAppPurchase");
-        inAppPurchaseComponent = (InAppPurchaseComponent)XMLSerializer.DeserializeObject2<InAppPurchaseComponent>(txt.text);
+        inAppPurchaseComponent = (InAppPurchaseComponent)XMLSerializer.DeserializeObjectFromText<InAppPurchaseComponent>(txt.text);
 
         // env animation
         UnityEngine.Debug.Log("XML envAnimation");
         txt = (TextAsset)Resources.Load("XML/envAnimation");
-        envAnimationData = XMLSerializer.DeserializeObject2<EnvAnimationData>(txt.text);
+        envAnimationData = XMLSerializer.DeserializeObjectFromText<EnvAnimationData>(txt.text);
         int envCount = envAnimationData.envAnimationDataInfo.Length;
         for (int i = 0; i < envCount; i++)
         {
@@ -330,7 +330,7 @@ public class GameController : MonoBehaviour
         // number of animation type
         UnityEngine.Debug.Log("XML noOfAnimation");
         txt = (TextAsset)Resources.Load("XML/noOfAnimationType");
-        noOfAnimationType = XMLSerializer.DeserializeObject2<NumberOfAnimationType>(txt.text);
+        noOfAnimationType = XMLSerializer.DeserializeObjectFromText<NumberOfAnimationType>(txt.text);
 
         UnityEngine.Debug.Log("finish all XML");
     }

@@ -13,7 +13,7 @@ public class GestureController : MonoBehaviour {
 		
 		// The file replaces the inspector definitions only when it is enabled and assigned.
 		if (useDefinitionFile && definitionFile){
-			gestureDefinitions = XMLSerializer.DeserializeObject2<GestureDefinition[]>(definitionFile.text);
+			gestureDefinitions = XMLSerializer.DeserializeObjectFromText<GestureDefinition[]>(definitionFile.text);
 		}
 		
 		foreach(GestureDefinition gd in gestureDefinitions){

@@ -153,14 +153,14 @@ public class MiniGameController : MonoBehaviour {
 		
 		//Init Action Stage
 		TextAsset xmlText = (TextAsset) Resources.Load("XML/actionStage");
-		tempActionStageComponent = XMLSerializer.DeserializeObject2<ActionStageComponent>(xmlText.text);
+		tempActionStageComponent = XMLSerializer.DeserializeObjectFromText<ActionStageComponent>(xmlText.text);
 		for(int noOfStage = tempActionStageComponent.actionStage.Length, stageIns = 0; stageIns < noOfStage; stageIns++){
 			miniGameStage.Add(tempActionStageComponent.actionStage[stageIns]);
 		}
 		
 		//Init Item Value
 		xmlText = (TextAsset) Resources.Load("XML/itemValue");
-		tempItemValue = XMLSerializer.DeserializeObject2<ItemValueData>(xmlText.text);
+		tempItemValue = XMLSerializer.DeserializeObjectFromText<ItemValueData>(xmlText.text);
 		for(int noOfItemValues = tempItemValue.values.Length, valuesIns = 0; valuesIns <  noOfItemValues; valuesIns ++){
 			// Dictionary.Add throws if two item values share a name; playEff and canAddEmotion
 			// expect stage0, stage1 and stage2 keys.
@@ -169,7 +169,7 @@ public class MiniGameController : MonoBehaviour {
 		
 		//Init Clothes
 		xmlText = (TextAsset) Resources.Load("XML/clothesInfo");
-		clothesInfo = XMLSerializer.DeserializeObject2<ClothesInfo>(xmlText.text);
+		clothesInfo = XMLSerializer.DeserializeObjectFromText<ClothesInfo>(xmlText.text);
 	}
 	
 	public void initClothes(){

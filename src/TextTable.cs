@@ -22,7 +22,7 @@ public class TextTable  {
 	public void populate(){
 	
 		// This overwrites textMaps with the file's contents; texMapFile must be assigned.
-		textMaps = XMLSerializer.DeserializeObject2<TextMap[]>(texMapFile.text);
+		textMaps = XMLSerializer.DeserializeObjectFromText<TextMap[]>(texMapFile.text);
 		foreach (TextMap each in textMaps){
 			// The first entry for an ID wins; later duplicates are logged and ignored.
 			if (!_textMaps.ContainsKey(each.ID)){

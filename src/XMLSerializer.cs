@@ -93,7 +93,7 @@ public class XMLSerializer {
     /// This parses XML text directly instead of reading it from a file. Parse errors propagate to
     /// the caller.
     /// </summary>
-    public static T DeserializeObject2<T>(string data) {
+    public static T DeserializeObjectFromText<T>(string data) {
 
         MemoryStream memoryStream = new MemoryStream(StringToUTF8ByteArray(data));
         XmlSerializer xs = new XmlSerializer(typeof(T));

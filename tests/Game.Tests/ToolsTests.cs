@@ -64,7 +64,7 @@ public class ToolsTests
 
         Func<Gift, string[]> entries = gift => Array.ConvertAll(gift.giftInfo,
             g => g.levelReq + ":" + g.noOfGift + ":" + string.Join(" ", Array.ConvertAll(g.giftInfoValue, v => v.type + v.index)));
-        Assert.Equal(entries(XMLSerializer.DeserializeObject2<Gift>(((TextAsset)Resources.Load("XML/gift_iphone")).text)),
+        Assert.Equal(entries(XMLSerializer.DeserializeObjectFromText<Gift>(((TextAsset)Resources.Load("XML/gift_iphone")).text)),
             entries(XMLSerializer.DeserializeObject<Gift>(written)));
 
         // The same tables with Windows line endings and a line end after the last row.
@@ -77,7 +77,7 @@ public class ToolsTests
             Engine.LoadScene("Tools");
             GameRun.Find<GXML_SceneScript>().inputFileNames = new[] { "Tables/giftcrlf" };
             Engine.Frame();
-            Assert.Equal(entries(XMLSerializer.DeserializeObject2<Gift>(((TextAsset)Resources.Load("XML/gift_iphone")).text)),
+            Assert.Equal(entries(XMLSerializer.DeserializeObjectFromText<Gift>(((TextAsset)Resources.Load("XML/gift_iphone")).text)),
                 entries(XMLSerializer.DeserializeObject<Gift>(written)));
         }
         finally

@@ -296,13 +296,13 @@ public class AnimationResolver : MonoBehaviour
 				hideThinkingBubble();
 				break;	
 			case "ball_play_left":
-				finishGestureAniamtion();
+				finishGestureAnimation();
 				break;
 			case "ball_play_center":
-				finishGestureAniamtion();
+				finishGestureAnimation();
 				break;
 			case "ball_play_right":
-				finishGestureAniamtion();
+				finishGestureAnimation();
 				break;	
 			case "music0":
 				switchMusicEff(false);
@@ -481,7 +481,7 @@ public class AnimationResolver : MonoBehaviour
 		GestureRegconition.GestureMatch += new GestureRegconition.GestureRegGestureEvent(gesture_motion);
 	}
 
-	void removeGuestureListener()
+	void removeGestureListener()
 	{
 		GestureRegconition.GestureMatch -= new GestureRegconition.GestureRegGestureEvent(gesture_motion);
 	}
@@ -668,8 +668,7 @@ public class AnimationResolver : MonoBehaviour
 			_idleTimer += Time.deltaTime;
 			if(_idleTimer > _idleToPeekabooHideTimeLength)
 			{
-				int ranIdleNo = Random.Range(0, noOfPeekaboo);
-				currentPeekabooType = ranIdleNo;
+				currentPeekabooType = Random.Range(0, noOfPeekaboo);
 
 				EndListening() ;
 
@@ -782,20 +781,20 @@ public class AnimationResolver : MonoBehaviour
 	}
 
 	//play animation
-	public void playAnimation(string ca)
+	public void playAnimation(string animationName)
 	{
-		ac.playAnimation(ca);
+		ac.playAnimation(animationName);
 		// Must run before _currentAnimation changes so the tired flag follows the clip actually
 		// started.
-		checkTriedAnimationStart(ca);
-		_currentAnimation = ca;
+		checkTiredAnimationStart(animationName);
+		_currentAnimation = animationName;
 	}
 
-	public void checkTriedAnimationStart(string ca)
+	public void checkTiredAnimationStart(string animationName)
 	{
 		// Any tired clip keeps the tired sequence going; any other clip means the next sad Idle
 		// replays "tired_idle_start" first.
-		if(ca == "tired_idle_start" || ca == "tired_idle0" || ca == "tired_idle1" || ca == "tired_idle2" || ca == "tired_thinking0" || ca == "tired_thinking1" || ca == "tired_thinking2")
+		if(animationName == "tired_idle_start" || animationName == "tired_idle0" || animationName == "tired_idle1" || animationName == "tired_idle2" || animationName == "tired_thinking0" || animationName == "tired_thinking1" || animationName == "tired_thinking2")
 		{
 			_isStartedTiredAnimation = true;
 		}
@@ -805,9 +804,9 @@ public class AnimationResolver : MonoBehaviour
 		}
 	}
 
-	public void stopAnimation(string ca)
+	public void stopAnimation(string animationName)
 	{
-		ac.stopAnimation(ca);
+		ac.stopAnimation(animationName);
 	}
 
 
@@ -950,8 +949,7 @@ public class AnimationResolver : MonoBehaviour
 		_canRecord = false;
 		_isIdle = false;
 		EndListening();
-		string ani = "peekaboo_hide"+currentPeekabooType;
-		playAnimation(ani);
+		playAnimation("peekaboo_hide"+currentPeekabooType);
 		_gamePlayButtonController.changeCamMode(RotateCamMode.RotateCam);
 		uiDialogManager.buttonDisplay(ButtonMode.PetHideMode);
 		ChangeIdleType(IdleType.moving);
@@ -969,8 +967,7 @@ public class AnimationResolver : MonoBehaviour
 	//peekaboo idle
 	public void PeekabooIdle()
 	{
-		string ani = "peekaboo_idle"+currentPeekabooType;
-		playAnimation(ani);
+		playAnimation("peekaboo_idle"+currentPeekabooType);
 		ChangeIdleType(IdleType.hideIdle);
 	}
 
@@ -1289,7 +1286,7 @@ public class AnimationResolver : MonoBehaviour
 		}
 	}
 
-	public void finishGestureAniamtion()
+	public void finishGestureAnimation()
 	{
 		if(_isPlayingGestureAnimation)
 		{
@@ -1384,7 +1381,7 @@ public class AnimationResolver : MonoBehaviour
 		removeChangeSceneListener();
 		removeAnimationListeners();
 		removeGameModeListener();
-		removeGuestureListener();
+		removeGestureListener();
 		removePlayModeListener();
 		removeAnimationStatesListener();
 		removeIsNeedFinishAnimationListeners();

@@ -120,21 +120,21 @@ public class AnimationController : MonoBehaviour
 	public void playAnimation(string animationName,bool useBundledAnimation)
 	{
 		
-		bool _needCompleteAnimation;
+		bool previousNeedsComplete;
 		
 		// preivousAnimation starts empty unless set in the inspector. An unknown name throws at
 		// the dictionary lookup.
 		if(preivousAnimation !=string.Empty)
 		{
-			_needCompleteAnimation = animationDataSource.primaryAnimationSource[preivousAnimation].needCompleteAnimation;
+			previousNeedsComplete = animationDataSource.primaryAnimationSource[preivousAnimation].needCompleteAnimation;
 		}else
 		{
-			_needCompleteAnimation = false;
+			previousNeedsComplete = false;
 		}
 		// Looks up animationName first, so an unknown name throws before any playback starts.
 		AudioClip clip = animationDataSource.primaryAnimationSource[animationName].audioClip;
 
-		if(_needCompleteAnimation)
+		if(previousNeedsComplete)
 		{
 			this.ChangeAnimationState(AnimationStates.AnimationPlaying);
 			animation.CrossFadeQueued(animationName);
@@ -147,7 +147,7 @@ public class AnimationController : MonoBehaviour
 			pendingToPlayClips.Add(animationName);
 		}
 
-		if(!_needCompleteAnimation)
+		if(!previousNeedsComplete)
 		{
 			if(preivousAnimation !=string.Empty)
 			{

@@ -30,8 +30,7 @@ public class AnimationAudioManager : MonoBehaviour {
 	private void animationAudioControl(string animationName){
 		// The animation name must be a key in primaryAnimationSource.
 		if(animationDataSource.primaryAnimationSource[animationName].audioClip != null){
-			AudioClip playingAudioClip = animationDataSource.primaryAnimationSource[animationName].audioClip;	
-			AudioController.PlayOneShot(playingAudioClip);
+			AudioController.PlayOneShot(animationDataSource.primaryAnimationSource[animationName].audioClip);
 			
 			if(PlayingAnimationAudio != null){
 				// Listeners are only told when a clip actually played.

@@ -50,9 +50,9 @@ public class AnimationDataSource : MonoBehaviour {
 			pas.primaryAnimation = pad.primaryClip;
 			
 			//Initialize bundled animation.
-			int _animationKeysIndex = pad.bundledAnimationDataInfo.Length;
-			pas.bundledAnimationSource = new BundledAnimationSource[_animationKeysIndex];
-			for (int j = 0; j < _animationKeysIndex; j++) 
+			int bundledCount = pad.bundledAnimationDataInfo.Length;
+			pas.bundledAnimationSource = new BundledAnimationSource[bundledCount];
+			for (int j = 0; j < bundledCount; j++) 
 			{
 				pas.bundledAnimationSource[j] = new BundledAnimationSource();
 				BundledAnimationSource bds = pas.bundledAnimationSource[j];
@@ -65,9 +65,8 @@ public class AnimationDataSource : MonoBehaviour {
 				//get extra object animation Order
 				bds.order = bdi.order;
 				//get extra animation object
-				string objectName = bdi.ObjectName;
 				// Extra objects are resolved by name through bundledAnimationObject.
-				bds.bundledAnimationObject = bundledAnimationObject.getAnimatioObj(objectName);
+				bds.bundledAnimationObject = bundledAnimationObject.getAnimatioObj(bdi.ObjectName);
 			}
 			 
 			// Dictionary.Add throws on a duplicate animationName, so every name in the data must

@@ -16,7 +16,6 @@ public class BundledAnimationsObject : MonoBehaviour {
 	
 	public Animation getAnimatioObj( string objName ){
 		// Throws KeyNotFoundException for a name not registered in Start.
-		Animation animationObj = AnimationObjRef[objName].animation;
-		return animationObj;
+		return AnimationObjRef[objName].animation;
 	}
 }

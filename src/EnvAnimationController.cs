@@ -9,7 +9,7 @@ public class EnvAnimationController : MonoBehaviour {
 	public delegate void EnvAnimation_EventHandler();
 	public static event EnvAnimation_EventHandler EnvAnimationActive;	
 	
-	public delegate void PlayingEnvAnimationAuido_EventHandler(bool isPlaying,GameObject objName);
+	public delegate void PlayingEnvAnimationAuido_EventHandler(bool isPlaying,GameObject envObj);
 	public static event PlayingEnvAnimationAuido_EventHandler PlayingEnvAnimationAudio;	
 	
 	public EnvObjAnimation[] envObject;
@@ -38,29 +38,28 @@ public class EnvAnimationController : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// effType below zero means no particle effect; otherwise it indexes bundleEff of object i.
+	/// effType below zero means no particle effect; otherwise it indexes bundleEff of object envIndex.
 	/// </summary>
-	public void playAnimation(string eat,int i,int effType, AudioClip animationAC){
-	       Animation anim = envObject[i].envObj.GetComponentInChildren<Animation>();
-	       anim.CrossFade(eat);
-	       currentAnimation = eat;
-	       currentEnvObject = i;
+	public void playAnimation(string clipName,int envIndex,int effType, AudioClip animationAC){
+	       Animation anim = envObject[envIndex].envObj.GetComponentInChildren<Animation>();
+	       anim.CrossFade(clipName);
+	       currentAnimation = clipName;
+	       currentEnvObject = envIndex;
 	
 		
 		if(animationAC !=  null){
 			AudioController.PlayOneShot(animationAC);
 			if(PlayingEnvAnimationAudio != null){
-				GameObject envObjGO = envObject[i].envObj;
-				PlayingEnvAnimationAudio(true, envObjGO);
+				PlayingEnvAnimationAudio(true, envObject[envIndex].envObj);
 			}
 		}
 		if(effType >= 0){
 			// effType must be below bundleEff.Length for this object.
-			ParticleEmitter emitter = envObject[i].bundleEff[effType].particleEmitter;
+			ParticleEmitter emitter = envObject[envIndex].bundleEff[effType].particleEmitter;
 			emitter.emit = true;
 		}
 		_isPlayingAnimation = true;
-		envObjectAnimationing[i] = true;
+		envObjectAnimationing[envIndex] = true;
 	}
 	
 	public void Update () {
@@ -87,8 +86,7 @@ public class EnvAnimationController : MonoBehaviour {
 			if(envObjectAnimationing[envI] == false){
 				string envObjectName = envObject[envI].envObj.name;
 				if(PlayingEnvAnimationAudio != null){
-					GameObject envObjGO = envObject[envI].envObj;
-					PlayingEnvAnimationAudio(false, envObjGO);
+					PlayingEnvAnimationAudio(false, envObject[envI].envObj);
 				}
 				
 				

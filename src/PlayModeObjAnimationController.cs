@@ -61,11 +61,11 @@ public class PlayModeObjAnimationController : MonoBehaviour {
     }
 
     /// <summary>
-    /// needComplete true cross-fades now; false queues the clip after the current one.
+    /// crossFadeNow true cross-fades now; false queues the clip after the current one.
     /// </summary>
-    public void playAnimation(string clip, bool needComplete)
+    public void playAnimation(string clip, bool crossFadeNow)
     {
-        if (needComplete)
+        if (crossFadeNow)
         {
             interactiveObj.CrossFade(clip);
         }
@@ -136,14 +136,14 @@ public class PlayModeObjAnimationController : MonoBehaviour {
     {
         if (_canAnimation && !interactiveObj.animation.isPlaying)
         {
-            reflashAnimation();
+            refreshAnimation();
         }
     }
 
     /// <summary>
     /// Playing and Finish restart nothing and wait for another state change.
     /// </summary>
-    public void reflashAnimation()
+    public void refreshAnimation()
     {
         switch (pmAniState)
         {
@@ -189,9 +189,9 @@ public class PlayModeObjAnimationController : MonoBehaviour {
         AnimationResolver.playingGestureAnimation -= new AnimationResolver.PlayingGestureAnimation_EventHandler(playingGestureAnimation);
     }
 
-    void playingGestureAnimation(bool _isPlaying)
+    void playingGestureAnimation(bool isPlaying)
     {
-        if (_isPlaying)
+        if (isPlaying)
         {
             changePlayModeAnimationState(PlayModeAnimationState.Playing);
         }

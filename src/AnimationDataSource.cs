@@ -66,7 +66,7 @@ public class AnimationDataSource : MonoBehaviour {
 				bds.order = bdi.order;
 				//get extra animation object
 				// Extra objects are resolved by name through bundledAnimationObject.
-				bds.bundledAnimationObject = bundledAnimationObject.getAnimatioObj(bdi.ObjectName);
+				bds.bundledAnimationObject = bundledAnimationObject.getAnimationObj(bdi.ObjectName);
 			}
 			 
 			// Dictionary.Add throws on a duplicate animationName, so every name in the data must

@@ -972,7 +972,7 @@ public class AnimationResolver : MonoBehaviour
 	}
 
 	//when go out
-	public void PeekabooSuprised()
+	public void PeekabooSurprised()
 	{
 		string ani = "peekaboo_surprised"+currentPeekabooType;
 		// Guards against restarting the surprise clip and counting the find twice when touched
@@ -1052,7 +1052,7 @@ public class AnimationResolver : MonoBehaviour
 	}
 
 	//do special 80 percentage
-	public void doSpecialEigth()
+	public void doSpecialEighty()
 	{
 		if(_gameController.canFirstSpecial())
 		{
@@ -1080,7 +1080,7 @@ public class AnimationResolver : MonoBehaviour
 	public string getEightyDoingAnimation()
 	{
 		string doingAnimation;
-		// Reports the clip doSpecialEigth would have played, falling back to the thinking clip
+		// Reports the clip doSpecialEighty would have played, falling back to the thinking clip
 		// chosen when the special is not allowed.
 		if(_gameController.canFirstSpecial())
 		{

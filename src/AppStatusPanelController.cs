@@ -250,7 +250,7 @@ public class AppStatusPanelController : MonoBehaviour {
 			FlurryController.LogEvent("In-App Promotion Panel - Show Panel");
 		}
 		appStatusPanel.init(_appData, _appDataThumbnailMaps);
-		SceneUtils.EnableOnlyThisFingerManger(fingerManager);
+		SceneUtils.EnableOnlyThisFingerManager(fingerManager);
 	}
 	
 	/// <summary>

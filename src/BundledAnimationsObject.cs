@@ -14,7 +14,7 @@ public class BundledAnimationsObject : MonoBehaviour {
 		}
 	}
 	
-	public Animation getAnimatioObj( string objName ){
+	public Animation getAnimationObj( string objName ){
 		// Throws KeyNotFoundException for a name not registered in Start.
 		return AnimationObjRef[objName].animation;
 	}

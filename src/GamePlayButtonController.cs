@@ -826,7 +826,7 @@ public class GamePlayButtonController : MonoBehaviour {
 			if(_canInteractive && _isIdlePose){
 				screenDetector.SetActiveRecursively(false);
 				FlurryController.LogEvent("Button - Clicked Special 1");
-				_animationResolver.doSpecialEigth();
+				_animationResolver.doSpecialEighty();
 				_doingSpecial = true;
 				previousPlayAnimation = _animationResolver.getEightyDoingAnimation();
 				// Emotion is changed only if canFirstSpecial allows it, but the animation plays

@@ -603,7 +603,7 @@ public class InteractiveController : MonoBehaviour
 			
 			if(animationResolver.peekabooPlace()==currentpeekabo)
 			{
-				animationResolver.PeekabooSuprised();
+				animationResolver.PeekabooSurprised();
 			}
 		}
 	}

@@ -36,7 +36,7 @@ public class SceneUtils : MonoBehaviour
 	/// Deactivates every other manager's GameObject and records each once, so
 	/// RestoreDisabledFingerManagers can reactivate them.
 	/// </summary>
-	public static void EnableOnlyThisFingerManger(FingerManager fm)
+	public static void EnableOnlyThisFingerManager(FingerManager fm)
 	{
 		FingerManager[] fingerManagers = FindObjectsOfType(typeof(FingerManager)) as FingerManager[];
 		foreach(FingerManager f in fingerManagers) {

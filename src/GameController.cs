@@ -1461,11 +1461,11 @@ public class GameController : MonoBehaviour
     public void ChangeBackground(int backgroundIndex)
     {
         currentSaveData.currentBackground = backgroundIndex;
-        reflashEnvProps();
+        refreshEnvProps();
         saveAll();
     }
 
-    public void reflashEnvProps()
+    public void refreshEnvProps()
     {
         for (int i = 0; i < exProps.Length; i++)
         {

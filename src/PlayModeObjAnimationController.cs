@@ -35,7 +35,7 @@ public class PlayModeObjAnimationController : MonoBehaviour {
         registerChangeSceneListeners();
         registerHomeBtnListeners();
         registerGameModeListeners();
-        registerPlayingGuestureListeners();
+        registerPlayingGestureListeners();
     }
 
     public void changePlayModeAnimationState(PlayModeAnimationState pm)
@@ -179,12 +179,12 @@ public class PlayModeObjAnimationController : MonoBehaviour {
 
     }
 
-    void registerPlayingGuestureListeners()
+    void registerPlayingGestureListeners()
     {
         AnimationResolver.playingGestureAnimation += new AnimationResolver.PlayingGestureAnimation_EventHandler(playingGestureAnimation);
     }
 
-    void removePlayingGuestureListener()
+    void removePlayingGestureListener()
     {
         AnimationResolver.playingGestureAnimation -= new AnimationResolver.PlayingGestureAnimation_EventHandler(playingGestureAnimation);
     }
@@ -259,6 +259,6 @@ public class PlayModeObjAnimationController : MonoBehaviour {
         removeChangeSceneListener();
         removeGameModeListener();
         removeHomeBtnListener();
-        removePlayingGuestureListener();
+        removePlayingGestureListener();
     }
 }
